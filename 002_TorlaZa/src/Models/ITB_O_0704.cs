@@ -1,0 +1,18 @@
+using TorlaZa.ViewModels;
+
+namespace TorlaZa.Models
+{
+    /// <summary>
+    /// Sets cardStatus on the card named by cardToken. memberToken is taken from the current login
+    /// at construction.
+    /// </summary>
+    public class ITB_O_0704 : RequestBase
+    {
+        /// <summary>
+        /// 會員token
+        /// </summary>
+        public string memberToken { get; set; } = PRISALIN.Support.DataCentre.Instance.LoginInfo.MemberToken;
+        public string cardToken { get; set; } = "";
+        public string cardStatus { get; set; } = "";
+    }
+}

@@ -1,0 +1,10 @@
+namespace TorlaZa.Services
+{
+    /// <summary>
+    /// Internal by default, so only this assembly can reference it.
+    /// </summary>
+    class CookieManager
+    {
+
+    }
+}

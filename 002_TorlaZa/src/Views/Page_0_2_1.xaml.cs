@@ -1,0 +1,31 @@
+using Behaviors;
+using System;
+using TorlaZa.ViewModels;
+using TorlaZa.ViewModels.LoginVM;
+using Toolbox.Controls;
+using Toolbox.Enums;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace TorlaZa.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Page_0_2_1 : PageBase
+    {		
+        /// <summary>
+        /// All XAML bindings resolve against BindingContext, and this constructor does not assign
+        /// one.
+        /// </summary>
+        public Page_0_2_1()
+        {
+
+            try
+            {
+                InitializeComponent();
+
+            }
+            catch (Exception e)
+            {
+            }
+        }
+    }
+}

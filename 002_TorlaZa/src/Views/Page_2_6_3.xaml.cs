@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography.X509Certificates;
+using Prism.Navigation;
+using TorlaZa.Models;
+using Toolbox.Controls;
+using Toolbox.Extensions.Commands;
+using Utility;
+using Utility.Interfaces;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaZa.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Page_2_6_3 : PageBase
+    {
+        /// <summary>
+        /// The binding context must expose CreditCards, AddCreditCardCommand, ConfirmCommand and
+        /// CreditCardCommand, which each card reaches through the page root.
+        /// </summary>
+        public Page_2_6_3()
+        {
+            try
+            {
+                this.InitializeComponent();
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using Prism.Navigation;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
+using TorlaZa.ViewModels;
+using TorlaZa.Views.Effect;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaZa.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Page_3_1_8 : PageBase
+    {
+        public Page_3_1_8()
+        {
+            try
+            {
+                InitializeComponent();
+                // This fires on every appearance, not just the first, so the animation replays.
+                Appearing += (s, e) =>
+                {
+                    Animate();
+                };
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        async void Animate()
+        {
+        }
+
+        void ProductTabs_Tapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                if (sender is View view)
+                {
+                    // Only taps on views bound to a ProductObject are handled; other senders are
+                    // ignored.
+                    if (view.BindingContext is ProductObject product)
+                    {
+                        if (BindingContext is Page_3_1_8_ViewModel vm)
+                        {
+                            // CanExecute is checked first, so a tap on an offer the view model
+                            // disallows does nothing.
+                            if (vm.ProductCommand.CanExecute(product))
+                            {
+                                vm.ProductCommand.Execute(product);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+    }
+}

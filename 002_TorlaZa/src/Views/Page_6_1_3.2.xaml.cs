@@ -1,0 +1,63 @@
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorlaZa.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class Page_6_1_3 : PageBase
+	{
+		public Page_6_1_3()
+		{
+			InitializeComponent();
+            // Set the template after InitializeComponent, because cfaView is only created there.
+            cfaView.ItemTemplate = CreateCardTemplate();
+
+            new MyAppServer_Page(App.ServerId, this, async () =>
+            {
+
+            });
+
+            LoadEvents();
+
+            // Phones get a smaller title font than other devices.
+            if (DeviceInfo.DeviceType == DeviceType.Phone)
+            {
+                title.FontSize = 17;
+                title.LineBreakMode = LineBreakMode.NoWrap;
+                title.LineHeight = 0;
+            }
+            else
+            {
+                title.FontSize = 25;
+                title.LineBreakMode = LineBreakMode.NoWrap;
+                title.LineHeight = 1.2;
+            }
+
+        }
+
+        public void LoadEvents()
+        {
+            prevBtn.OnTapped = () => Navigation.PopAsync();
+        }
+
+        private DataTemplate CreateCardTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                // Each card gets a reference to the carousel through ParentControl.
+                var view = new View_6_1_3
+                {
+                    ParentControl = cfaView
+                };
+
+                // The ticket view is wrapped in a ScrollView so that a tall ticket scrolls inside
+                // its own card.
+                return new ScrollView
+                {
+                    Content = view
+                };
+            });
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Rg.Plugins.Popup.Extensions;
+using System;
+
+using Xamarin.Auth;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using XmlDataUtil;
+
+namespace TorlaZa.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [XamlFilePath("Views\\Member\\View_5_3_3.xaml")]
+    public partial class View_5_3_3 : ContentView
+    {
+        public View_5_3_3()
+        {
+            // Any layout build failure is swallowed, leaving the view empty rather than crashing.
+            try { InitializeComponent(); } catch (Exception e) { }
+        }
+    }
+}
