@@ -9,7 +9,6 @@ using TorlaZa.ViewModels;
 using Prism.Navigation;
 using PRISALIN.Support;
 using Toolbox.Interface;
-using Toolbox.Abstractions;
 using Xamarin.Essentials;
 using Toolbox.AppleSignIn;
 

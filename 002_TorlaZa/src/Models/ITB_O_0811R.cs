@@ -60,7 +60,7 @@ namespace TorlaZa.Models
             {
                 try
                 {
-                    return EnumExtension.GetValueFromCode<public_code.PaymentType>(pay_type).GetDescription();
+                    return EnumExtension.GetValueFromCode<PaymentType>(pay_type).GetDescription();
                 }
                 catch (Exception)
                 {
@@ -70,7 +70,7 @@ namespace TorlaZa.Models
         }
 
         /// <summary>
-        /// Maps status through public_code.PaymentStatus. A value that fails to map shows as an
+        /// Maps status through PaymentStatus. A value that fails to map shows as an
         /// empty string, not as the raw code.
         /// </summary>
         public string PaymentStatus
@@ -79,7 +79,7 @@ namespace TorlaZa.Models
             {
                 try
                 {
-                    return EnumExtension.GetValueFromCode<public_code.PaymentStatus>(status).GetDescription();
+                    return EnumExtension.GetValueFromCode<PaymentStatus>(status).GetDescription();
                 }
                 catch (Exception)
                 {                    

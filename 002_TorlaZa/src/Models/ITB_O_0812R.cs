@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TorlaZa.ViewModels;
-using public_code;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;
 
@@ -52,7 +51,7 @@ namespace TorlaZa.Models
             {
                 try
                 {
-                    return EnumExtension.GetValueFromCode<public_code.PaymentType>(pay_type).GetDescription();
+                    return EnumExtension.GetValueFromCode<PaymentType>(pay_type).GetDescription();
                 }
                 catch (Exception)
                 {

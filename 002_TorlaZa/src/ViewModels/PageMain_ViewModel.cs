@@ -270,9 +270,9 @@ namespace TorlaZa.ViewModels
                             else
                             {
                                 this.HideLoading();
-                                // The message is read through ApiResultBase because the failure
+                                // The message is read through ResponseBase because the failure
                                 // text lives on the base result.
-                                DataCentre.Instance.ToastMessage((dbObj0510 as ApiResultBase).message);
+                                DataCentre.Instance.ToastMessage((dbObj0510 as ResponseBase).message);
                                 await this.NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_6_1_2");
                             }
                         }

@@ -7,7 +7,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using PRISALIN.Support;
-using TorlaZa.Base;
 
 namespace TorlaZa.ViewModels
 {

@@ -8,7 +8,6 @@ using Prism.Navigation;
 using PRISALIN.Support;
 using Prism.Services;
 using System.Text.RegularExpressions;
-using TorlaZa.Base;
 
 namespace TorlaZa.ViewModels
 {

@@ -8,7 +8,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Utility;
 using Utility.Toolbox.Extensions;
-using TorlaZa.Base;
 
 namespace TorlaZa.ViewModels
 {

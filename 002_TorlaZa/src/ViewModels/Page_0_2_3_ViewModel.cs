@@ -8,7 +8,7 @@ using Prism.Navigation;
 using Prism.Services;
 using Utility;
 using System.Text.RegularExpressions;
-using TorlaZa.Base;
+using PRISALIN.Support;
 
 namespace TorlaZa.ViewModels
 {
@@ -93,7 +93,7 @@ namespace TorlaZa.ViewModels
 
 				// Phone is set only from the "Phone" parameter. Without it, an empty string is
 				// sent.
-				var response = await ApiCentre.Instance.Request0108(phone: Phone, password: Password, passwordConfirm: PasswordConfirm);
+				var response = await ApiCentre.Instance.Request0108(phone: Phone, pwd: Password, pwdCk: PasswordConfirm);
 
                 if (response.result == "0")
                 {

@@ -7,7 +7,7 @@ using Xamarin.Forms;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using TorlaZa.Base;
+using PRISALIN.Support;
 using Utility;
 using Utility.Toolbox.Extensions;
 using System.Text.RegularExpressions;

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using TorlaZa.Base;
 using PRISALIN.Support;
 
 namespace TorlaZa.ViewModels

@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using TorlaZa.Models;
 using Utility.Toolbox.Extensions;
 using Toolbox.Interface;
-using Toolbox.Static;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using TorlaZa.CustomControls;
 using TorlaZa.Models;
 using TorlaZa.Views;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using DLToolkit.Controls;
 using FFImageLoading.Forms;
 using PRISALIN.Support;
 using Prism.Commands;

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 using TorlaZa.Views;
+using Utility.Toolbox.Extensions;
 using Xamarin.Forms;
 
 namespace TorlaZa.ViewModels
@@ -110,12 +111,12 @@ namespace TorlaZa.ViewModels
                         ShowLoading();
                         // 1412: [訂票- 確認訂單資訊，完成退票條款並付款 - 5] 平面車次取得空位座位號碼
                         var orderResponse = await ApiCentre.Instance.Request0310(
-                            CompId: OrderData.OrderData.compId,
+                            compId: OrderData.OrderData.compId,
                             schNo: OrderData.OrderData.schNo,
-                            begstnid: OrderData.begStnId,
-                            endstnid: OrderData.endStnId,
-                            schtime: OrderData.schTime,
-                            LisTK: TicketPickList
+                            begStnId: OrderData.begStnId,
+                            endStnId: OrderData.endStnId,
+                            schTime: OrderData.schTime,
+                            tktKindNum: TicketPickList
                             .Where(f => f.SelectedCount > 0)
                             .Select(s => new Models.ITB_O_0310_Tick()
                             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using PRISALIN.Support;
-using PRISALIN.Models.CommResult;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Prism.Commands;

@@ -212,7 +212,7 @@ namespace TorlaZa.ViewModels
                 var tmpdata = TicketData.DataObject as ITB_O_0309R;
                 if (tmpdata != null)
                 {
-                    var response = await ApiCentre.Instance.Request0115(tmpdata.compId, "", tmpdata._begStnName, tmpdata._endStnName);
+                    var response = await ApiCentre.Instance.Request0115(tmpdata.compId, "", tmpdata._begStnName, tmpdata._endStnName, "", "");
                     // The server's reply is shown as a toast whatever the result code.
                     DataCentre.Instance.ToastMessage(response);
                     if (response.result == "0")

@@ -9,7 +9,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
-using TorlaZa.Support;
 using TorlaZa.Views;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

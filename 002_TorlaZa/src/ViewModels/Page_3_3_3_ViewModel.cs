@@ -7,7 +7,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Rg.Plugins.Popup.Extensions;
 using TorlaZa.Models;
-using TorlaZa.Support;
 using TorlaZa.Views;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using PRISALIN.Support;
 using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
-using TorlaZa.Support;
 using Xamarin.Forms;
 
 namespace TorlaZa.ViewModels

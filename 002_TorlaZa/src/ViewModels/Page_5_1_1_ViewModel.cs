@@ -90,6 +90,7 @@ namespace TorlaZa.ViewModels
         public ICommand FunctionMenuCommand { get; set; }
         public ICommand LogoutCommand { get; set; }
         public ICommand PhotoCommand { get; set; }
+        public DelegateCommand QrcodeRegCommand { get; set; }
 
         #endregion 
 
@@ -251,6 +252,32 @@ namespace TorlaZa.ViewModels
                 {
                     // do nothing
                 }
+            });
+            // 實名登記: scans the venue's QR code and registers it (Request0123), as the "Covid" link
+            // does on the home page.
+            this.QrcodeRegCommand = new DelegateCommand(() =>
+            {
+                var scanPage = new ZXingScannerPage(new ZXing.Mobile.MobileBarcodeScanningOptions
+                {
+                    PossibleFormats = new List<ZXing.BarcodeFormat> { ZXing.BarcodeFormat.QR_CODE }
+                }, null);
+                scanPage.OnScanResult += (result) =>
+                {
+                    scanPage.IsScanning = false;
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await Xamarin.Forms.Application.Current.MainPage.Navigation.PopAsync();
+                        string qrCode = result?.Text ?? string.Empty;
+                        if (!qrCode.IsAny())
+                        {
+                            await PageDialogService.DisplayAlertAsync("", "請重新掃描QrCode", "確認");
+                            return;
+                        }
+                        var response = await ApiCentre.Instance.Request0123(new ITB_O_0123 { companions = "1", qrCode = qrCode });
+                        await PageDialogService.DisplayAlertAsync("", response.popupMsg.IsAny() ? response.popupMsg : response.message, "確認");
+                    });
+                };
+                Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(scanPage);
             });
             this.LogoutCommand = new DelegateCommand(async () =>
             {

@@ -8,7 +8,7 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
-using Utility.Toolbox.Interface;
+using Toolbox.Interface;
 using Xamarin.Forms;
 
 namespace TorlaZa.ViewModels
@@ -63,7 +63,7 @@ namespace TorlaZa.ViewModels
 
                 // The device version gets a "Ver. " prefix. The test-server label is appended only
                 // when the runtime server mode is Dev.
-                Version = "Ver. " + DependencyService.Get<IDevice>().Version + (ApiCentre.RuntimeServerMode == ServerMode.Dev ? " 測試機" : "");
+                Version = "Ver. " + DependencyService.Get<IDevice>().Version + (ApiCentre.RuntimeServerMode == ApiCentre.ServerMode.DEVELOP ? " 測試機" : "");
             });
 
             TapCommand = new DelegateCommand<MenuObject>(async (obj) =>

@@ -184,8 +184,8 @@ namespace TorlaZa.ViewModels
                         email = Email,
                         categoryId = IssueOptions.list.Where(f => f.name == IssueType).Select(s => s.id).FirstOrDefault(),
                         description = IssueDescription,
-                        deviceModel = DependencyService.Get<Utility.Toolbox.Interface.IDevice>().Model,
-                        deviceVersion = DependencyService.Get<Utility.Toolbox.Interface.IDevice>().Version,
+                        deviceModel = DependencyService.Get<Toolbox.Interface.IDevice>().Model,
+                        deviceVersion = DependencyService.Get<Toolbox.Interface.IDevice>().Version,
                         deviceOs = Device.RuntimePlatform == "iOS" ? "1" : "2",
                     });
                     HideLoading();

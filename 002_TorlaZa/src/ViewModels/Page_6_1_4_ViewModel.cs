@@ -9,8 +9,6 @@ using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using TorlaZa.Views;
 using TorlaZa.Models;
-using IntelligentCommunication.src.ViewModels;
-using IntelligentCommunication.src;
 using Utility.Toolbox.Extensions;
 using Newtonsoft.Json;
 using static TorlaZa.ViewModels.Page_2_1_4_ViewModel;

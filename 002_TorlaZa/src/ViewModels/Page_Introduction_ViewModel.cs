@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using PRISALIN.Support;
-using Utility.Toolbox.Support;
 using TorlaZa.Models;
 
 namespace TorlaZa.ViewModels

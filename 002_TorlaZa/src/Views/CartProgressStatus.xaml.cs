@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using TorlaZa.MVVM.Models.Entities;
-using Utility.AppSetting;
 using Utility.Toolbox;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

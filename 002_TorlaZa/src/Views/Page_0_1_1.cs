@@ -1,7 +1,6 @@
 using Prism.Mvvm;
 using Prism.Services;
 using System;
-using Toolbox.CustomUtility;
 using Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

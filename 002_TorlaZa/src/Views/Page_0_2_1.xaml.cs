@@ -1,9 +1,7 @@
 using Behaviors;
 using System;
 using TorlaZa.ViewModels;
-using TorlaZa.ViewModels.LoginVM;
 using Toolbox.Controls;
-using Toolbox.Enums;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views

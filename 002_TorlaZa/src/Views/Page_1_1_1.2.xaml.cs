@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Prism.Commands;
 using Toolbox.Controls;
 using TorlaZa.ViewModels;
-using Toolbox.Services;
 using PanCardView.Extensions;
 using PanCardView;
 

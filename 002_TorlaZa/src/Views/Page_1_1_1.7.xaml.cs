@@ -1,5 +1,4 @@
 using PanCardView;
-using TorlaZa.Utilitys;
 using Xamarin.Forms;
 
 namespace TorlaZa.Views

@@ -1,5 +1,4 @@
 using Toolbox.Controls;
-using Toolbox.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

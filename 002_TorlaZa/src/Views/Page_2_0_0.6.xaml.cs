@@ -1,6 +1,5 @@
 using Toolbox.Controls;
 using TorlaZa.Services;
-using TorlaZa.Utilities;
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

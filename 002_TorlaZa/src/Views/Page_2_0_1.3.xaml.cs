@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
-using TorlaZa.Extension;
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

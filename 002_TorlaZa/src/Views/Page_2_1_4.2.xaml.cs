@@ -5,13 +5,7 @@ namespace TorlaZa.Views
     using Acr.UserDialogs;
     using DLToolkit.Forms.Controls;
     using FFImageLoading.Transformations;
-    using Toolbox.Components;
     using Toolbox.Controls;
-    using Toolbox.Model;
-    using Toolbox.Extensions;
-    using Toolbox.Parser;
-    using TorlaZa.BaseClass;
-    using TorlaZa.Components;
     using Xamarin.Forms;
 
     public partial class Page_2_1_4 : PageBase

@@ -1,8 +1,6 @@
 using Prism.AppModel;
 using Prism.Common;
 using Prism.Navigation;
-using Toolbox.Commands;
-using Toolbox.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,26 +1,13 @@
 using System;
 using Acr.UserDialogs;
-using PRISALIN.Business;
-using PRISALIN.Data;
-using PRISALIN.Method.Update;
 using PRISALIN.Support;
-using PRISALIN.Support.Bus;
 using Prism.Navigation;
-using TorlaZa.Views.Popup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Toolbox.Manager;
-using Toolbox.Views;
-using Toolbox.Method.JWT;
-using Utility.Views;
 using Xamarin.Auth;
-using PRISALIN.Method;
-using PRISALIN.Support.Driver.Response;
 using Toolbox.Controls;
-using PRISALIN.Support.Driver;
 using AiForms.Layouts;
 using FFImageLoading;
-using Toolbox.Method.ObjectMove;
 
 namespace TorlaZa.Views
 {

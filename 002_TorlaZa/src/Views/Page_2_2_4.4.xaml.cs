@@ -3,9 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorlaZa.ViewModels;
 using Acr.UserDialogs;
-using TorlaZa.ResponseJsonObj;
-using TorlaZa.Helpers;
-using TorlaZa.RequestJsonObj;
 
 namespace TorlaZa.Views
 {

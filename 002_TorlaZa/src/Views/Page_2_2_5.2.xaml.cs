@@ -3,10 +3,7 @@ using Prism.Events;
 using Prism.Ioc;
 using Prism.Navigation;
 using Prism.Services;
-using TorlaZa.GAPSs.Member;
 using TorlaZa.ViewModels;
-using TorlaZa.ViewModels.Order;
-using Toolbox.Functions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

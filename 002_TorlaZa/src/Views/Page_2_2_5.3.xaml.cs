@@ -1,6 +1,5 @@
 using Prism.Navigation;
 using System.Runtime.CompilerServices;
-using TorlaZa.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

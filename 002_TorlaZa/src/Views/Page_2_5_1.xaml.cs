@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 using Prism.Navigation;
 
-using Utility.DataModels;
 using Utility.Toolbox.Extensions;
 
 using TorlaZa.ViewModels;

@@ -1,8 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Toolbox.Structs;
-using TorlaZa.ViewModels.Order;
-using TorlaZa.Promotion;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

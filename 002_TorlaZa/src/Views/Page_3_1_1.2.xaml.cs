@@ -1,6 +1,5 @@
 using FFImageLoading.Forms;
 using Prism.Navigation;
-using TorlaZa.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PanCardView;

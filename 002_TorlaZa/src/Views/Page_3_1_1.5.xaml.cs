@@ -4,9 +4,7 @@ using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 using FFImageLoading.Forms;
 using Xamarin.Essentials;
-using TorlaZa.Toolbox;
 using Toolbox.Controls;
-using static TorlaZa.Toolbox.Common;
 
 namespace TorlaZa.Views
 {

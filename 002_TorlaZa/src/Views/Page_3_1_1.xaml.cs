@@ -1,6 +1,5 @@
 using System;
 using Prism.Navigation;
-using TorlaZa.Libs.Data;
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

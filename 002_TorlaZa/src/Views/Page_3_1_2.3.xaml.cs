@@ -2,8 +2,6 @@ using Xamarin.Forms.Xaml;
 using TorlaZa.Models;
 using System;
 using System.Diagnostics;
-using TorlaZa.Helpers;
-using TorlaZa.Extentions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;

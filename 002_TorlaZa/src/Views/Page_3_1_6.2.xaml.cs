@@ -1,5 +1,3 @@
-using TorlaZa.ViewModels.Offer;
-using TorlaZa.ViewModels.Tickets;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

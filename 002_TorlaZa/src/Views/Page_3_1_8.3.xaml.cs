@@ -10,7 +10,6 @@ using Utility;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TorlaZa.Models.RESTful;
 using Toolbox.Controls;
 
 namespace TorlaZa.Views

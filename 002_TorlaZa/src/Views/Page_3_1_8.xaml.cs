@@ -3,7 +3,6 @@ using Prism.Navigation;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using TorlaZa.ViewModels;
-using TorlaZa.Views.Effect;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using TorlaZa.ViewModels;
 using Toolbox;
-using Toolbox.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

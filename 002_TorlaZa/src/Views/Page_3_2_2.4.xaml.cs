@@ -3,7 +3,6 @@ using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
 using Toolbox;
-using Toolbox.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -2,9 +2,6 @@ namespace TorlaZa.Views
 {
     using FFImageLoading.Forms;
     using Prism.Navigation;
-    using TorlaZa.AppSource;
-    using TorlaZa.AppSource.Extensions;
-    using TorlaZa.Common;
     using Toolbox.Controls;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

@@ -4,9 +4,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using TorlaZa.Utilities;
 using TorlaZa.ViewModels;
-using TorlaZa.ViewModels.Base;
 
 namespace TorlaZa.Views
 {

@@ -1,8 +1,6 @@
 using System;
 using FFImageLoading.Forms;
-using TorlaZa.LocalComponents.BottomTabbedRenderer;
 using TorlaZa.ViewModels;
-using TorlaZa.Views.TransportInfo;
 using Toolbox.Controls;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@
 
 using TorlaZa.Models;
 using TorlaZa.Services;
-using TorlaZa.ViewModels._5_Member._5_7._5_7_3;
 using PRISALIN.Support;
 using System;
 using Xamarin.Essentials;

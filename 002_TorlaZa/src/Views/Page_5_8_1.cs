@@ -1,5 +1,4 @@
 using System;
-using TorlaZa.Models.SD;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

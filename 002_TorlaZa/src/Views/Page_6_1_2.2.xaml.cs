@@ -42,7 +42,7 @@ namespace TorlaZa.Views
                     TicketCell.TicketDataProperty,
                     new Binding(
                         ".",
-                        converter: new CollectionIsAnyConverter(),
+                        converter: new Utility.Support.Converters.ConvertCollectionIsAny(),
                         converterParameter: true
                     )
                 );

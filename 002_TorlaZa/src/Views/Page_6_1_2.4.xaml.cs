@@ -4,10 +4,6 @@ using Prism.Navigation;
 using FFImageLoading;
 using FFImageLoading.Forms;
 using Utility;
-using static Toolbox.Unity;
-using TorlaZa.Messages.Ticket;
-using Utility.Tools;
-using TorlaZa.ViewModels.Ticket;
 
 namespace TorlaZa.Views
 {

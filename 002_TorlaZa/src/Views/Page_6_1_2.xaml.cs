@@ -4,7 +4,6 @@ using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AiForms.Layouts;
-using TorlaZa.Behavior;
 
 namespace TorlaZa.Views
 {

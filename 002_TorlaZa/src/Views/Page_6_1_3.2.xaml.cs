@@ -21,7 +21,7 @@ namespace TorlaZa.Views
             LoadEvents();
 
             // Phones get a smaller title font than other devices.
-            if (DeviceInfo.DeviceType == DeviceType.Phone)
+            if (DeviceInfo.Idiom == DeviceIdiom.Phone)
             {
                 title.FontSize = 17;
                 title.LineBreakMode = LineBreakMode.NoWrap;

@@ -1,13 +1,7 @@
 using FFImageLoading.Forms;
 using System.IO.Compression;
-using TorlaZa.Models.Payment;
-using TorlaZa.Models.Repository;
-using TorlaZa.Models.Service;
 using TorlaZa.ViewModels;
-using TorlaZa.ViewModels.CommonMessageEntity;
-using TorlaZa.Views.Dialogs.SystemMessageEntity;
 using Toolbox.Controls;
-using Toolbox.Ulits;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,5 @@
 using Toolbox;
-using Toolbox.Extensions;
 
-using TorlaZa.Lang;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -9,8 +7,6 @@ using AiForms.Layouts;
 
 
 using Prism.Commands;
-using TorlaZa.Behaviors;
-using TorlaZa.Model;
 
 namespace TorlaZa.Views
 {

@@ -1,7 +1,6 @@
 using System;
 using TorlaZa.Models;
 using TorlaZa.ViewModels;
-using Toolbox.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,11 +5,7 @@ using ZXing;
 using ZXing.Common;
 using ZXing.Mobile;
 using Toolbox.Controls;
-using Toolbox.Models;
-using Toolbox.Services;
-using Toolbox.SharedModels;
 //
-using TorlaZa.Events;
 using TorlaZa.Services;
 
 namespace TorlaZa.Views

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using TorlaZa.Utility;
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

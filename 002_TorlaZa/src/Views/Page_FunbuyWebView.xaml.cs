@@ -1,11 +1,8 @@
 using Toolbox.Controls;
-using TorlaZa.Helpers;
-using Utility.Toolbox.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Navigation;
 
-using Utility.Module.Net.Response.Result.Data.LTaxi;
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

@@ -1,5 +1,4 @@
 using System;
-using TorlaZa.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

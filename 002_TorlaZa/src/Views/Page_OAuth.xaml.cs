@@ -4,7 +4,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using TorlaZa.Metadatas;
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

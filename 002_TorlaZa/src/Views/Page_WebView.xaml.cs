@@ -1,6 +1,5 @@
 using PRISALIN.Support;
 using System;
-using TorlaZa.Command;
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,6 @@
 using FFImageLoading.Transformations;
 using System;
 using System.Runtime.CompilerServices;
-using TorlaZa.Models.Enums;
-using TorlaZa.Tool;
 using TorlaZa.ViewModels;
 using TorlaZa.Views;
 using Xamarin.Forms;

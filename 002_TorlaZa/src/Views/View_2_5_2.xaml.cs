@@ -7,8 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using PRISALIN.Support;
-using TorlaZa.Resx;
-using TorlaZa.Modes;
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using TorlaZa.ViewModels;
-using TorlaZa.ViewModels.Member;
 using Xamarin.Essentials;
 using Xamarin.Forms.GoogleMaps;
 

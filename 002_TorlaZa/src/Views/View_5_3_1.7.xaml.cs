@@ -1,6 +1,4 @@
-using Toolbox.Services;
 using TorlaZa.Models;
-using TorlaZa.Resources.Languages.Cultures;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

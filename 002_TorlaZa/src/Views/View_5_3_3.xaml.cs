@@ -6,7 +6,6 @@ using Xamarin.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using XmlDataUtil;
 
 namespace TorlaZa.Views
 {

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorlaZa.ViewModels;
-using static TorlaZa.Define;
 
 namespace TorlaZa.Views {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

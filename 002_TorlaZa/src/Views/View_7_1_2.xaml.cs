@@ -1,5 +1,4 @@
 using TorlaZa.ViewModels;
-using Utility.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -20,7 +19,7 @@ namespace TorlaZa.Views
                 {
                     vm.PropertyChanged += (s, e) =>
                     {
-                        if (e.PropertyName == nameof(vm.ProductItems))
+                        if (e.PropertyName == nameof(vm.ProductResult))
                         {
                             // The change may be raised from a background thread, and scrolling
                             // must run on the main thread.

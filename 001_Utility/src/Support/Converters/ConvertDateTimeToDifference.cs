@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Utility.Toolbox.Resource;
 using Xamarin.Forms;
 
 namespace Utility.Support.Converters

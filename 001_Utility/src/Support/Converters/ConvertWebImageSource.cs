@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Utility.Toolbox.Extensions;
-using Utility.Toolbox.Resource;
 using Xamarin.Forms;
 using System.Net;
 

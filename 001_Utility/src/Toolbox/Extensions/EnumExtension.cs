@@ -90,7 +90,7 @@ namespace Utility.Toolbox.Extensions
         }
 
         //依據所需的屬性名稱(Code)與其值，確認是否含此值
-        public static T GetValueFromCode<T>(string code)
+        public static T GetValueFromCode<T>(this string code)
         {
             Type type = typeof(T);
             if (!type.IsEnum) throw new InvalidOperationException();

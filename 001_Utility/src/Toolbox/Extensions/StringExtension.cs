@@ -440,7 +440,7 @@ namespace Utility.Toolbox.Extensions
         {
             try
             {
-                return Crypto.Encrypt(source, encryptionPassword);
+                return Cryption.EncryptAESecbToBase64(source, encryptionPassword);
             }
             catch (Exception ex)
             {
@@ -458,7 +458,7 @@ namespace Utility.Toolbox.Extensions
         {
             try
             {
-                return Crypto.Decrypt(source, encryptionPassword);
+                return Cryption.DecryptAESecbFromBase64(source, encryptionPassword);
             }
             catch (Exception ex)
             {
@@ -477,7 +477,7 @@ namespace Utility.Toolbox.Extensions
         {
             try
             {
-                return Crypto.AESEncryptBase64(source, cryptoKey);
+                return Cryption.EncryptAESecbToBase64(source, cryptoKey);
             }
             catch (Exception ex)
             {
@@ -489,7 +489,7 @@ namespace Utility.Toolbox.Extensions
         {
             try
             {
-                return Crypto.AESDecryptBase64(source, cryptoKey);
+                return Cryption.DecryptAESecbFromBase64(source, cryptoKey);
             }
             catch (Exception ex)
             {
@@ -507,7 +507,7 @@ namespace Utility.Toolbox.Extensions
         {
             try
             {
-                return Crypto.SHA256(source);
+                return Cryption.ComputeSHA256Hash(source);
             }
             catch (Exception ex)
             {
@@ -594,11 +594,11 @@ namespace Utility.Toolbox.Extensions
             {
                 if (ToUpper)
                 {
-                    return XLabs.Cryptography.MD5.GetMd5String(source.ToUpper());
+                    return Cryption.ComputeMD5Hash(source.ToUpper());
                 }
                 else
                 {
-                    return XLabs.Cryptography.MD5.GetMd5String(source);
+                    return Cryption.ComputeMD5Hash(source);
                 }
             }
             catch (Exception ex)

@@ -52,6 +52,8 @@ namespace PRISALIN.Support
         {
             get
             {
+                string domain = Environment.GetEnvironmentVariable("TORLAZA_API");
+                if (!string.IsNullOrEmpty(domain)) return domain;
                 switch (RuntimeServerMode)
                 {
                     case ServerMode.DEVELOP:
