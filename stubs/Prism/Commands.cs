@@ -15,6 +15,8 @@ namespace Prism.Commands
 
         public event EventHandler CanExecuteChanged { add { } remove { } }
 
+        public void Execute() => _executeMethod();
+
         bool ICommand.CanExecute(object parameter) => true;
 
         void ICommand.Execute(object parameter) => _executeMethod();

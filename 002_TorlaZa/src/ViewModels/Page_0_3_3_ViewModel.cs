@@ -75,13 +75,13 @@ namespace TorlaZa.ViewModels
 		}
 
 		/// <summary>
-		/// Computed once, at construction. Example: device width 360 with fontSizeMicro 10 gives
-		/// 360 − 20 = 340.
+		/// Computed once, at construction: the device width less the page padding spaceSizeMicro
+		/// on both sides. Example: device width 360 with spaceSizeMicro 10 gives 360 − 20 = 340.
 		/// </summary>
 		private void CaculateSideLength()
 		{
 			// The unboxing cast needs the resource to be a double; any other type throws.
-			var padding = (double)Application.Current.Resources["fontSizeMicro"];
+			var padding = (double)Application.Current.Resources["spaceSizeMicro"];
 
 			SideLength = DataCentre.Instance.Device.Width - (padding * 2);
 		}

@@ -108,6 +108,9 @@ namespace TorlaZa.ViewModels
 
             this.AppearingCommand = new DelegateCommand(() =>
             {
+                // A menu tap clears IsFuctionEnable before it navigates; coming back enables the
+                // menu again.
+                IsFuctionEnable = true;
                 // Each appearance builds new menu objects, so a MessageCount set on an earlier
                 // list does not carry over. RefreshViewData finds the message entry by its
                 // "Page_5_2_1" link, so that link must stay unchanged.
@@ -146,11 +149,11 @@ namespace TorlaZa.ViewModels
             {
                 try
                 {
-                    // An alert does not end handling. The entry still goes on to the link checks
-                    // below.
+                    // An entry with an alert only shows it.
                     if (obj.AlertMessage.IsAny())
                     {
                         await PageDialogService.DisplayAlertAsync("", obj.AlertMessage, "確認");
+                        return;
                     }
                     // Links starting with "#" name in-app actions, not pages. Links starting with
                     // "http" open externally. Everything else is a Prism navigation path.
@@ -241,8 +244,7 @@ namespace TorlaZa.ViewModels
                         IsFuctionEnable = false;
                         if (obj.NavigationLoginRequired && (IsLogin == false))
                             await NavigationService.NavigateAsync("/NavigationPage/Page_0_1_1");
-
-                        if (obj.NavigationParameters != null)
+                        else if (obj.NavigationParameters != null)
                             await NavigationService.NavigateAsync(obj.NavigationLink, obj.NavigationParameters);
                         else
                             await NavigationService.NavigateAsync(obj.NavigationLink);

@@ -18,6 +18,11 @@ namespace TorlaZa.ViewModels
 {
     public class Page_5_3_1_ViewModel : Page_Base_ViewModel
     {
+        /// <summary>
+        /// The signed-in member, whose card and coins View_5_3_3 shows.
+        /// </summary>
+        public LoginInfoObject UserData => DataCentre.Instance.LoginInfo;
+
         public Page_5_3_1_ViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
         {
             this.NavigationService = navigationService;

@@ -111,7 +111,7 @@ namespace TorlaZa.ViewModels
                         // button text.
                         this.TicketData = ticketData.tktDtlList.Select(s => new Page_6_1_2_ViewModel.Page_6_1_2_MyTicketData
                         {
-                            DataObject = new ITB_O_0501R_Data { begStnName = ticketData.begStnName, endStnName = ticketData.endStnName, begStnNote = ticketData.begStnNote, compId = ticketData.compId, compName = ticketData.compName, compLogo = ticketData.compLogo, saleRecNo = ticketData.saleRecNo, schTime = ticketData.schTime, wifi = ticketData.wifi, usb = ticketData.usb, wc = ticketData.wc, tktDtlList = ticketData.tktDtlList.Select(st => new ITB_O_0501R_tktDtl() { TktPrice = st.TktPrice, subsidy = st.subsidy, refProcessFee = st.refProcessFee, ProcessFee = st.ProcessFee, seatNo = st.seatNo }).ToList(), tktPrice = s.TktPrice },
+                            DataObject = new ITB_O_0501R_Data { begStnName = ticketData.begStnName, endStnName = ticketData.endStnName, begStnNote = ticketData.begStnNote, compId = ticketData.compId, compName = ticketData.compName, compLogo = ticketData.compLogo, saleRecNo = ticketData.saleRecNo, schTime = ticketData.schTime, wifi = ticketData.wifi, usb = ticketData.usb, wc = ticketData.wc, tktDtlList = ticketData.tktDtlList.Select(st => new ITB_O_0501R_tktDtl() { tktNo = st.tktNo, TktPrice = st.TktPrice, subsidy = st.subsidy, refProcessFee = st.refProcessFee, ProcessFee = st.ProcessFee, seatNo = st.seatNo }).ToList(), tktPrice = s.TktPrice },
                             StartEndPoint = $"{ticketData.begAreaName}/{ticketData.begStnName} → {ticketData.endAreaName}/{ticketData.endStnName}",
                             BusName = ticketData.compName,
                             BusIcon = ticketData.compLogo,

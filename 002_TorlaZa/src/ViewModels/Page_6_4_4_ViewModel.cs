@@ -1,6 +1,7 @@
 using PRISALIN.Support;
 using Prism.Commands;
 using System;
+using System.Linq;
 using System.Windows.Input;
 using TorlaZa.Models;
 using TorlaZa.Views;
@@ -68,7 +69,7 @@ namespace TorlaZa.ViewModels
                 {
                 }
             });
-            RefundCommand = new DelegateCommand<object>(obj =>
+            RefundCommand = new DelegateCommand<object>(async obj =>
             {
 
                 try
@@ -76,6 +77,8 @@ namespace TorlaZa.ViewModels
                     if (this.TicketData is Page_6_1_3_ViewModel.Page_6_1_3_MyTicketData ticketData)
                     {
                         var tmpPara = new Prism.Navigation.NavigationParameters { { "TicketData", ticketData } };
+                        // The refund page also needs the 0510 pre-check, as Page_6_1_3 passes it.
+                        tmpPara.Add("RefundData", await ApiCentre.Instance.Request0510(new ITB_O_0510 { compId = ticketData.CompID, tktNo = ticketData.tktNo, saleRecNo = ticketData.SaleRecNo }));
                         // Passes the single-ticket Page_6_1_3 data, including that ticket's own
                         // price, to the refund page.
                         this.NavigationService.NavigateAsync(nameof(Page_6_2_1), tmpPara);
@@ -112,6 +115,14 @@ namespace TorlaZa.ViewModels
                                 BusIcon = initTicketData.BusIcon,
                                 BusName = initTicketData.BusName,
                                 TicketSN = initTicketData.TicketSN,
+                                tktNo = initTicketData.tktNo,
+                                CompID = ticketData.compId,
+                                SaleRecNo = ticketData.saleRecNo,
+                                RefProcessFee = ticketData.tktDtlList.FirstOrDefault(f => f.tktNo == initTicketData.tktNo)?.refProcessFee ?? "",
+                                subsidy = ticketData.tktDtlList.FirstOrDefault(f => f.tktNo == initTicketData.tktNo)?.subsidy ?? "",
+                                FilterWIFI = initTicketData.FilterWIFI,
+                                FilterUSB = initTicketData.FilterUSB,
+                                FilterWC = initTicketData.FilterWC,
                                 BegStnNote = initTicketData.BegStnNote,
                                 SeatsInfo = initTicketData.SeatsInfo,
                                 Subtotal = ticketData.tktPrice,

@@ -67,9 +67,31 @@ namespace TorlaZa.ViewModels
         public ICommand DisappearingCommand { get; set; }
         public ICommand BackCommand { get; set; }
 
+        /// <summary>
+        /// Pushes the page whose name is the command parameter.
+        /// </summary>
+        public ICommand NavigateCommand { get; set; }
+
+        /// <summary>
+        /// BottomBar 的分頁: 首頁, 客運購票, 交通票券, 旅運探索, 會員. Each tab starts a new stack
+        /// on the home page.
+        /// </summary>
+        public ICommand MainPageCommand { get; set; }
+        public ICommand BookingPageCommand { get; set; }
+        public ICommand BookingMenuCommand { get; set; }
+        public ICommand OfferPageCommand { get; set; }
+        public ICommand MemberPageCommand { get; set; }
+
         public Page_Base_ViewModel()
         {
             BackCommand = new DelegateCommand(async () => await GoBack());
+            NavigateCommand = new DelegateCommand<string>(async page => await NavigationService.NavigateAsync(page));
+
+            MainPageCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1"));
+            BookingPageCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_2_1_1"));
+            BookingMenuCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_2_0_0"));
+            OfferPageCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_3_1_1"));
+            MemberPageCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_5_1_1"));
         }
 
         #region Navigation

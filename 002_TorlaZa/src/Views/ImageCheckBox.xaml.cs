@@ -11,7 +11,7 @@ namespace TorlaZa.Views
         {
             this.Children.Add(imgDisable);
             // imgEnable is added second so it draws above imgDisable. Until Checked is first set,
-            // both stay visible and the on icon shows, matching the default of true.
+            // only the on icon shows, matching the default of true.
             this.Children.Add(imgEnable);
 
             this.GestureRecognizers.Add(new TapGestureRecognizer((arg) => {
@@ -30,7 +30,8 @@ namespace TorlaZa.Views
             HorizontalOptions = LayoutOptions.Fill,
             VerticalOptions = LayoutOptions.Fill,
             Aspect = Aspect.AspectFit,
-            Source = "btn_small_radio_off"
+            Source = "btn_small_radio_off",
+            IsVisible = false
         };
 
         CachedImage imgEnable = new CachedImage()

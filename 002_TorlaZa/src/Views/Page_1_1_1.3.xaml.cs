@@ -7,10 +7,12 @@ namespace TorlaZa.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Page_1_1_1 : PageBase
     {
+#if false // repeats the constructor in Page_1_1_1.xaml.cs
         public Page_1_1_1()
         {
             InitializeComponent();
         }
+#endif
 
         /// <summary>
         /// A new template and a new dot instance are built on every read of this property, so each

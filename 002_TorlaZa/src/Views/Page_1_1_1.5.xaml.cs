@@ -3,14 +3,18 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // repeats the attribute of Page_1_1_1.3.xaml.cs and the constructor in Page_1_1_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\MainPage\\Page_1_1_1.xaml")]
+#endif
     public partial class Page_1_1_1 : PageBase
     {
+#if false
         public Page_1_1_1()
         {
             InitializeComponent();
         }
+#endif
 
         private object FindResource(string key)
         {
@@ -40,11 +44,11 @@ namespace TorlaZa.Views
                 // The five rows hold, in order, the logo and name, the separator, the start
                 // station, the arrow and the end station; the Grid.SetRow indices below depend on
                 // this order.
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("spaceSizeMedium") });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("spaceSizeMediumX0Point5") });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("spaceSizeMedium") });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("spaceSizeMedium") });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("spaceSizeMedium") });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)FindResource("spaceSizeMedium")) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)FindResource("spaceSizeMediumX0Point5")) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)FindResource("spaceSizeMedium")) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)FindResource("spaceSizeMedium")) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)FindResource("spaceSizeMedium")) });
 
                 var column = new ColumnDefinition();
                 // The single column's width follows the item's BasicSpace through the converter,
@@ -58,8 +62,8 @@ namespace TorlaZa.Views
                 logo.SetBinding(Image.SourceProperty,
                     new Binding("Logo", converter: (IValueConverter)FindResource("convertWebImageSource")));
                 logo.HorizontalOptions = LayoutOptions.Start;
-                // These resources are cast straight to double, and row heights to GridLength, so
-                // each key must hold a value of that exact type or the cast throws.
+                // App.SetupSize stores these sizes as double; row heights and padding are made
+                // from them.
                 logo.HeightRequest = (double)FindResource("spaceSizeMedium");
                 logo.WidthRequest = (double)FindResource("spaceSizeMediumX1Point5");
                 // The logo is hidden through the stringToVisible converter applied to the Logo
@@ -131,7 +135,7 @@ namespace TorlaZa.Views
                     CornerRadius = 10f,
                     Margin = new Thickness(0d),
                     BorderColor = Color.White,
-                    Padding = (Thickness)FindResource("spaceSizeMicroX0Point5"),
+                    Padding = new Thickness((double)FindResource("spaceSizeMicroX0Point5")),
                     HasShadow = false
                 };
                 // The tap is attached to the frame, so a tap anywhere on the card fires the

@@ -36,7 +36,7 @@ namespace TorlaZa.Views
                 converter: (IValueConverter)FindTemplateResource("ConvertSize"),
                 converterParameter: "192"));
             activityList.SetBinding(ExtStackLayout.ItemsSourceProperty, new Binding("list"));
-            activityList.SetValue(ExtStackLayout.ItemTemplateProperty, new DataTemplate(LoadActivityItem));
+            activityList.SetValue(ExtStackLayout.ItemTemplateProperty, LoadDataTemplate());
 
             // Wrapping the horizontal list lets items wider than the screen scroll.
             scroller.Content = activityList;

@@ -12,6 +12,11 @@ namespace TorlaZa.Views
 			try
 			{ InitializeComponent();
 
+				InitializeBannerTemplate();
+				stkBannerIndicator.ItemTemplate = IndicatorTemplate;
+				stkFavorite.ItemTemplate = CreateTransportItemTemplate();
+				stkActivity.ItemTemplate = new DataTemplate(LoadActivityCell);
+
 				this.Appearing += (s, e) =>
 				{
 				};

@@ -11,6 +11,7 @@ namespace TorlaZa.Views
     {
         private Page_2_0_0 root;
         private CarouselView cfaBannerList;
+        private ExtStackLayout ListView_MenuItem;
 
         /// <summary>
         /// Looks in the page's own resources first, then the application's; a key missing from both
@@ -43,7 +44,7 @@ namespace TorlaZa.Views
                 RowSpacing = 0d,
                 ColumnSpacing = 0d
             };
-            layoutGrid.RowDefinitions.Add(new RowDefinition { Height = GetResource<GridLength>("titleBarHeight") });
+            layoutGrid.RowDefinitions.Add(new RowDefinition { Height = GetResource<double>("titleBarHeight") });
             layoutGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
 
             var pageScroll = new ScrollView();
@@ -77,12 +78,12 @@ namespace TorlaZa.Views
             menuGrid.RowSpacing = GetResource<double>("spaceSizeMicro");
             menuGrid.SetValue(WarpStackLayout.IsSquareProperty, true);
             menuGrid.SetBinding(WarpStackLayout.ItemsSourceProperty, new Binding("MenuList"));
-            menuGrid.SetBinding(Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
+            menuGrid.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
             menuGrid.SetValue(WarpStackLayout.ItemTemplateProperty, new DataTemplate(new MenuTemplate { root = this }.LoadDataTemplate));
             contentStack.Children.Add(menuGrid);
 
             var productHeader = new Grid { HorizontalOptions = LayoutOptions.Fill };
-            productHeader.SetBinding(Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
+            productHeader.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
             productHeader.SetBinding(VisualElement.IsVisibleProperty, new Binding("ProductTabs", converter: collectionIsAny));
 
             var productTitle = new Label
@@ -112,6 +113,7 @@ namespace TorlaZa.Views
             productScroll.SetBinding(VisualElement.IsVisibleProperty, new Binding("ProductTabs", converter: collectionIsAny));
 
             var productTabs = new ExtStackLayout();
+            ListView_MenuItem = productTabs;
             productTabs.SetBinding(ExtStackLayout.ItemsSourceProperty, new Binding("ProductTabs"));
             productTabs.Spacing = GetResource<double>("spaceSizeMicroX0Point2");
             productTabs.Orientation = StackOrientation.Horizontal;
@@ -137,6 +139,34 @@ namespace TorlaZa.Views
             nameScope.RegisterName("cfaBannerList", cfaBannerList);
 
             Content = layoutGrid;
+        }
+
+        private sealed class BannerTemplate
+        {
+            internal Page_2_0_0 root;
+
+            internal object LoadDataTemplate() => root.CreateBannerItemTemplate().CreateContent();
+        }
+
+        private sealed class BannerIndicatorTemplate
+        {
+            internal Page_2_0_0 root;
+
+            internal object LoadDataTemplate() => root.CreateIndicatorDotTemplate().CreateContent();
+        }
+
+        private sealed class MenuTemplate
+        {
+            internal Page_2_0_0 root;
+
+            internal object LoadDataTemplate() => root.CreateFunctionMenuItemTemplate().CreateContent();
+        }
+
+        private sealed class ProductTabTemplate
+        {
+            internal Page_2_0_0 root;
+
+            internal object LoadDataTemplate() => root.LoadDataTemplate().CreateContent();
         }
     }
 }

@@ -3,9 +3,12 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+    #if false // one [XamlCompilation] per class: Page_2_0_0.2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    #endif
     public partial class Page_2_0_0 : PageBase
     {
+        #if false // repeats the fields of Page_2_0_0.2.xaml.cs, which builds the page in code: no XAML to load
         private PageBase root;
         private CarouselView cfaBannerList;
 
@@ -15,6 +18,7 @@ namespace TorlaZa.Views
             root = this.FindByName<global::TorlaZa.Views.PageBase>("root");
             cfaBannerList = this.FindByName<global::Xamarin.Forms.CarouselView>("cfaBannerList");
         }
+        #endif
 
         private DataTemplate CreateBannerItemTemplate()
         {

@@ -64,6 +64,7 @@ namespace TorlaZa.Views
             });
         }
 
+        #if false // repeat of FindStaticResource in Page_2_0_0.4.xaml.cs
         /// <summary>
         /// Page resources win over application ones. A key found in neither makes the application
         /// lookup throw. Callers cast the result to double.
@@ -74,5 +75,6 @@ namespace TorlaZa.Views
                 return value;
             return Application.Current.Resources[key];
         }
+        #endif
     }
 }

@@ -5,7 +5,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
+	#if false // one [XamlCompilation] per class: Page_2_0_0.2.xaml.cs
 	[XamlCompilation(XamlCompilationOptions.Compile)]
+	#endif
 	public partial class Page_2_0_0 : PageBase
 	{
 		public Page_2_0_0()
@@ -20,7 +22,7 @@ namespace TorlaZa.Views
 			// Throws if the key is absent from StaticResources or if the stored value is not of
 			// type T, so each key and its expected type must match the application's resource
 			// table.
-			return (T)App.TheApplication.StaticResources[key];
+			return (T)Application.Current.Resources[key];
 		}
 
 		DataTemplate LoadDataTemplate()

@@ -9,6 +9,12 @@ namespace TorlaZa.Views
 {
   public partial class Page_2_0_1 : PageBase
   {
+    private Map map;
+    private ExtEntry entryStartPoint;
+    private ExtEntry entryDestination;
+    private Button btmMoreStation;
+    private Button btnConfirm;
+
     [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
     private void InitializeComponent()
     {
@@ -16,7 +22,7 @@ namespace TorlaZa.Views
       var tabColor = Color.FromHex("#EDEDED");
 
       var rootGrid = new Grid { RowSpacing = 0d };
-      rootGrid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("titleBarHeight") });
+      rootGrid.RowDefinitions.Add(new RowDefinition { Height = (double)FindResource("titleBarHeight") });
       rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 
       map = new Map

@@ -7,8 +7,11 @@ namespace TorlaZa.Views
 {
     public partial class Page_2_0_1 : PageBase
     {
-        private sealed partial class jr
+        private sealed partial class StationItemTemplate
         {
+            internal Page_2_0_1 root;
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
     /// <summary>
-    /// 叫車訂單頁面
+    /// 聯絡人資料頁面
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Page_2_0_2 : PageBase

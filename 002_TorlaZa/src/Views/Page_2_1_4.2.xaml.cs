@@ -10,7 +10,9 @@ namespace TorlaZa.Views
 
     public partial class Page_2_1_4 : PageBase
     {
+        private ScrollView scrBase;
 
+        #if false // repeat of the constructor in Page_2_1_4.xaml.cs
         /**
          * 
          * 建構子
@@ -20,6 +22,7 @@ namespace TorlaZa.Views
             // Builds the whole layout in code before any binding context is applied.
             Init();
         }
+        #endif
 
         /**
          * 
@@ -304,5 +307,19 @@ namespace TorlaZa.Views
         {
             return (double)Application.Current.Resources[key];
         }
+
+        private class SeatsColumnTemplate
+        {
+            internal Page_2_1_4 root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate() => root.CreateSeatCellTemplate().CreateContent();
+        }
+
+        private sealed class SeatsColumn1Template : SeatsColumnTemplate { }
+        private sealed class SeatsColumn2Template : SeatsColumnTemplate { }
+        private sealed class SeatsColumn3Template : SeatsColumnTemplate { }
+        private sealed class SeatsColumn4Template : SeatsColumnTemplate { }
+        private sealed class SeatsColumn5Template : SeatsColumnTemplate { }
     }
 }

@@ -11,7 +11,9 @@ using FFImageLoading;
 
 namespace TorlaZa.Views
 {
+    #if false // one [XamlCompilation] per class: Page_2_1_4.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    #endif
     public partial class Page_2_1_4 : PageBase
     {
         private DataTemplate CreateSeatCellTemplate()

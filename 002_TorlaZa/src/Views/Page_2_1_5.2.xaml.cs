@@ -12,6 +12,8 @@ namespace TorlaZa.Views
 {
     public partial class Page_2_1_5 : PageBase
     {
+        private ScrollView scrBase;
+
         /// <summary>
         /// Builds the whole layout in code.
         /// </summary>
@@ -22,9 +24,9 @@ namespace TorlaZa.Views
             var convertRadio = GetStaticResource<IValueConverter>("ConvertIntToRadioButtonSource");
 
             var rootGrid = new Grid { RowSpacing = 0 };
-            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<GridLength>("titleBarHeight") });
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<double>("titleBarHeight") });
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<GridLength>("spaceSizeSmallX3") });
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<double>("spaceSizeSmallX3") });
 
             var navigationBar = new NavigationBar();
             Grid.SetRow(navigationBar, 0);
@@ -52,7 +54,7 @@ namespace TorlaZa.Views
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill
             };
-            ticketGrid.SetBinding(Layout.PaddingProperty, new Binding("BasicSpace", converter: convertPadding, converterParameter: "25 15 25 10"));
+            ticketGrid.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding("BasicSpace", converter: convertPadding, converterParameter: "25 15 25 10"));
             var ticketTopRow = new RowDefinition();
             ticketTopRow.SetBinding(RowDefinition.HeightProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "110"));
             ticketGrid.RowDefinitions.Add(ticketTopRow);
@@ -91,13 +93,13 @@ namespace TorlaZa.Views
                     GetStaticResource<double>("spaceSizeMedium"))
             };
             Grid.SetRowSpan(ticketContentGrid, 2);
-            ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<GridLength>("spaceSizeMicroX2") });
-            ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<GridLength>("spaceSizeSmallX4") });
+            ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<double>("spaceSizeMicroX2") });
+            ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<double>("spaceSizeSmallX4") });
             ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1.2, GridUnitType.Star) });
             ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
             ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
             ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-            ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<GridLength>("spaceSizeMicroX0Point5") });
+            ticketContentGrid.RowDefinitions.Add(new RowDefinition { Height = GetStaticResource<double>("spaceSizeMicroX0Point5") });
 
             // Start and end points
             var routeStack = new StackLayout

@@ -7,6 +7,9 @@ namespace TorlaZa.Views
 {
     public partial class Page_2_2_4 : PageBase
     {
+        private ScrollView scrBase;
+        private View_2_2_OriginalTicket viewOriginalTicket;
+
         /// <summary>
         /// Builds the page in code; overlay and ticket sit after the scroll view so they draw above
         /// it.
@@ -333,5 +336,19 @@ namespace TorlaZa.Views
                 return (T)value;
             return (T)Application.Current.Resources[key];
         }
+
+        private class SeatsColumnTemplateLoader
+        {
+            internal Page_2_2_4 root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate() => root.CreateSeatTemplate().CreateContent();
+        }
+
+        private sealed class SeatsColumn1TemplateLoader : SeatsColumnTemplateLoader { }
+        private sealed class SeatsColumn2TemplateLoader : SeatsColumnTemplateLoader { }
+        private sealed class SeatsColumn3TemplateLoader : SeatsColumnTemplateLoader { }
+        private sealed class SeatsColumn4TemplateLoader : SeatsColumnTemplateLoader { }
+        private sealed class SeatsColumn5TemplateLoader : SeatsColumnTemplateLoader { }
     }
 }

@@ -4,7 +4,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+	#if false // one [XamlCompilation] per class: Page_2_2_4.xaml.cs
 	[XamlCompilation(XamlCompilationOptions.Compile)]
+	#endif
 	public partial class Page_2_2_4 : PageBase
     {
         private DataTemplate CreateSeatTemplate()

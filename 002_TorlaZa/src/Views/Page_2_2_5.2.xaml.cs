@@ -9,9 +9,13 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+    #if false // one [XamlCompilation] per class: Page_2_2_5.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    #endif
     public partial class Page_2_2_5 : PageBase
     {
+        private ScrollView scrBase;
+
         /// <summary>
         /// The total bar spans rows 1–2, drawn over the scroll view's bottom, which is why the
         /// content keeps large bottom margins.
@@ -26,9 +30,9 @@ namespace TorlaZa.Views
             nameScope.RegisterName("scrBase", scrollView);
             scrBase = scrollView;
 
-            rootGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("titleBarHeight") });
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("titleBarHeight") });
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-            rootGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeSmallX3") });
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeSmallX3") });
 
             var navigationBar = new NavigationBar();
             Grid.SetRow(navigationBar, 0);
@@ -52,7 +56,7 @@ namespace TorlaZa.Views
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill
             };
-            ticketGrid.SetBinding(Layout.PaddingProperty, ConvertedBinding("BasicSpace", "ConvertPadding", "25 15 25 10"));
+            ticketGrid.SetBinding(Xamarin.Forms.Layout.PaddingProperty, ConvertedBinding("BasicSpace", "ConvertPadding", "25 15 25 10"));
 
             var ticketTopRow = new RowDefinition();
             ticketTopRow.SetBinding(RowDefinition.HeightProperty, ConvertedBinding("BasicSpace", "ConvertSize", "110"));
@@ -92,13 +96,13 @@ namespace TorlaZa.Views
                     FindResource<double>("spaceSizeMedium"))
             };
             Grid.SetRowSpan(ticketInfoGrid, 2);
-            ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeMicroX2") });
-            ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeSmallX4") });
+            ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeMicroX2") });
+            ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeSmallX4") });
             ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1.2, GridUnitType.Star) });
             ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
             ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
             ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-            ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeMicroX0Point5") });
+            ticketInfoGrid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeMicroX0Point5") });
 
             // Route: start point, connector, end point
             var routeStack = new StackLayout

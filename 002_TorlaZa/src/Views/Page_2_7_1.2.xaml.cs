@@ -5,7 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+    #if false // one [XamlCompilation] per class: Page_2_7_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    #endif
     public partial class Page_2_7_1 : PageBase
     {
         async void Page_OnAppearing(object sender, EventArgs e)

@@ -16,7 +16,9 @@ using ZXing.Net.Mobile.Forms;
 
 namespace TorlaZa.Views
 {
+    #if false // one [XamlCompilation] per class: Page_2_7_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    #endif
     public partial class Page_2_7_1 : PageBase
     {
         // Indicator dot shown for each banner of the product banner carousel.

@@ -20,6 +20,8 @@ namespace TorlaZa.Views
     {
         private sealed partial class kr
         {
+            internal Page_2_7_1 root;
+
             /// <summary>
             /// Builds one product card per item; every binding path is relative to the item bound
             /// to the card, so the item must expose Image, Name, ViewTitle, ViewPrice and

@@ -7,7 +7,9 @@ using TorlaZa.ViewModels;
 namespace TorlaZa.Views
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
+	#if false // the XAML's own path is set by XamlG
 	[XamlFilePath("Views\\Order\\Page_2_7_1.xaml")]
+	#endif
 	public partial class Page_2_7_1 : PageBase
 	{
 		public Page_2_7_1()
@@ -15,6 +17,9 @@ namespace TorlaZa.Views
 			try
 			{
 				InitializeComponent();
+				cfaProductBannerList.ItemTemplate = CreateBannerItemTemplate();
+				stkBannerIndicator.ItemTemplate = CreateBannerIndicatorTemplate();
+				stkProductItems.ItemTemplate = new DataTemplate(new kr { root = this }.LoadDataTemplate);
 				// Runs on every appearance, not only the first.
 				Appearing +=  (s, e) => Animate();
 			}
@@ -23,7 +28,7 @@ namespace TorlaZa.Views
 
 		async void Animate()
 		{
-		    
+		    Page_OnAppearing(this, EventArgs.Empty);
 		}
 	    
 		void ProductTabs_Tapped(object sender, EventArgs e)

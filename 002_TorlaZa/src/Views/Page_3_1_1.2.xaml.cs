@@ -7,13 +7,21 @@ using Toolbox.Controls;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_1_1 : PageBase
     {
+        private Page_3_1_1 root;
+        private ScrollView scrBase;
+        private WarpStackLayout productList;
+
+#if false // the constructor is Page_3_1_1.xaml.cs's
         public Page_3_1_1()
         {
             InitializeComponent();
         }
+#endif
 
         private void InitializeComponent()
         {
@@ -207,6 +215,39 @@ namespace TorlaZa.Views
             button.SetBinding(VisualElement.IsVisibleProperty, new Binding(hiddenWhenPath, converter: Resource<IValueConverter>("booleanToReverse")));
             button.SetBinding(Button.CommandProperty, commandPath);
             return button;
+        }
+
+        /// <summary>
+        /// Banner image of Page_3_1_1.3.xaml.cs.
+        /// </summary>
+        private sealed class hu
+        {
+            internal object[] parentValues;
+            internal Page_3_1_1 root;
+
+            internal object LoadDataTemplate() => root.ProductItemTemplate.CreateContent();
+        }
+
+        /// <summary>
+        /// Product card of Page_3_1_1.4.xaml.cs.
+        /// </summary>
+        private sealed class hv
+        {
+            internal object[] parentValues;
+            internal Page_3_1_1 root;
+
+            internal object LoadDataTemplate() => root.productItemTemplate.CreateContent();
+        }
+
+        /// <summary>
+        /// Category tab of Page_3_1_1.5.xaml.cs.
+        /// </summary>
+        private sealed class hw
+        {
+            internal object[] parentValues;
+            internal Page_3_1_1 root;
+
+            internal object LoadDataTemplate() => root.CreateTopTabItemTemplate().CreateContent();
         }
 
         private static void RegisterName(Xamarin.Forms.Internals.INameScope nameScope, string name, Element element)

@@ -9,14 +9,18 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_1.xaml.cs
 	[XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
 	public partial class Page_3_1_1 : PageBase
 	{
+		private DataTemplate productItemTemplate;
+
 		/// <summary>
 		/// Every card is built in code rather than XAML; the template lambda runs once per
 		/// displayed item, so each card gets its own views and bindings.
 		/// </summary>
-		public Page_3_1_1 ()
+		private void InitializeProductTemplate ()
 		{
 			// Must run first: the template looks up "root" in Content, which only exists after the
 			// XAML has been loaded.
@@ -24,7 +28,7 @@ namespace TorlaZa.Views
 
 
             // Product Data Template.
-            this.listView.ItemTemplate = new DataTemplate(() =>
+            this.productItemTemplate = new DataTemplate(() =>
 			{
                 // Area - Frame.
                 var frame = new ExtFrame()
@@ -63,9 +67,9 @@ namespace TorlaZa.Views
                     RowSpacing = (double)Application.Current.Resources["spaceSizeMicroX0Point5"],
                     RowDefinitions =
                     {
-                        new RowDefinition { Height = (GridLength)Application.Current.Resources["spaceSizeMediumX8"] },
-                        new RowDefinition { Height = (GridLength)Application.Current.Resources["spaceSizeMediumX2"] },
-                        new RowDefinition { Height = (GridLength)Application.Current.Resources["spaceSizeMediumX3"] },
+                        new RowDefinition { Height = (double)Application.Current.Resources["spaceSizeMediumX8"] },
+                        new RowDefinition { Height = (double)Application.Current.Resources["spaceSizeMediumX2"] },
+                        new RowDefinition { Height = (double)Application.Current.Resources["spaceSizeMediumX3"] },
                         new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("1") },
                     }
                 };

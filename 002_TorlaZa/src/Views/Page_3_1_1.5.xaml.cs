@@ -8,7 +8,9 @@ using Toolbox.Controls;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_1_1 : PageBase
     {
         private DataTemplate CreateTopTabItemTemplate()
@@ -21,7 +23,7 @@ namespace TorlaZa.Views
                 // left, the icon row gets 60 and the caption row 30.
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(2, GridUnitType.Star) });
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindTemplateResource("spaceSizeMicroX0Point3") });
+                grid.RowDefinitions.Add(new RowDefinition { Height = (double)FindTemplateResource("spaceSizeMicroX0Point3") });
 
                 var column = new ColumnDefinition();
                 // The width binds to the item's BasicSpace, run through the converter.

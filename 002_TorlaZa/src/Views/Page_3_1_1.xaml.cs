@@ -13,7 +13,7 @@ namespace TorlaZa.Views
         {
             try
             {
-                InitializeComponent();
+                InitializeProductTemplate();
 
                 // The view model arrives after construction, so subscribe once it is bound.
                 this.BindingContextChanged += (sb, eb) =>

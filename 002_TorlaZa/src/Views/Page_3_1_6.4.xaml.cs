@@ -7,6 +7,8 @@ namespace TorlaZa.Views
     {
         private sealed partial class ib
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one list cell from scratch on each call; nothing is cached, so every cell
             /// gets its own controls and bindings against its row's binding context.
@@ -18,10 +20,9 @@ namespace TorlaZa.Views
                 var frame = new ExtFrame();
                 frame.CornerRadius = 10f;
                 frame.SetValue(Frame.OutlineColorProperty, Color.FromHex("#EEEEEE"));
-                // The theme's Thickness resources are looked up by key and cast; a key holding
-                // another type throws InvalidCastException here.
-                frame.Margin = (Thickness)FindResource("fontSizeMicroX0Point2");
-                frame.Padding = (Thickness)FindResource("fontSizeMicroX0Point5");
+                // The theme's size resources are doubles, each made a uniform Thickness here.
+                frame.Margin = new Thickness((double)FindResource("fontSizeMicroX0Point2"));
+                frame.Padding = new Thickness((double)FindResource("fontSizeMicroX0Point5"));
 
                 var content = new StackLayout();
 
@@ -30,7 +31,7 @@ namespace TorlaZa.Views
                 // picture the title moves to the footer label bound with stringToInvisible, so the
                 // two bindings must stay paired.
                 headerGrid.SetBinding(VisualElement.IsVisibleProperty, new Binding("product_image", converter: GetConverter("stringToVisible")));
-                headerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("fontSizeMediumX3") });
+                headerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength((double)FindResource("fontSizeMediumX3")) });
                 headerGrid.ColumnDefinitions.Add(new ColumnDefinition());
 
                 var productImage = new Image { Aspect = Aspect.AspectFit };

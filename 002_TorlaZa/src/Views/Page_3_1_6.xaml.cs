@@ -1,5 +1,6 @@
 using Prism.Navigation;
 using System;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
@@ -13,6 +14,8 @@ namespace TorlaZa.Views
             {
                 // Builds the layout from compiled XAML; named elements are null until this runs.
                 this.InitializeComponent();
+                // Each cart line is a card built in code.
+                lstProduct.ItemTemplate = new DataTemplate(new ib { parentValues = new object[] { this } }.LoadDataTemplate);
             }
             catch (Exception ex)
             {

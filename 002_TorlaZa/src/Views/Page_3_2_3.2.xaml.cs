@@ -27,6 +27,10 @@ namespace TorlaZa.Views
         private void InitializeComponent()
         {
             this.root = this;
+            // The product cards find the page by this name.
+            Xamarin.Forms.Internals.INameScope nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName("root", this);
 
             var layoutGrid = new Grid
             {

@@ -7,14 +7,18 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_2_3.2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_2_3 : PageBase
     {
+#if false // the constructor is Page_3_2_3.2.xaml.cs's
         public Page_3_2_3()
         {
             InitializeComponent();
             MyInitialize();
         }
+#endif
 
         /// <summary>
         /// Looks in the page's own resources first, so a key defined on the page overrides the
@@ -33,6 +37,8 @@ namespace TorlaZa.Views
         /// which is expected to be a single product item with image, title, ViewPrice,
         /// ViewPriceTitle, ViewPoint and BasicSpace.
         /// </summary>
+        private object LoadProductItemTemplate() => CreateProductItemView();
+
         private View CreateProductItemView()
         {
             var frame = new ExtFrame
@@ -61,11 +67,11 @@ namespace TorlaZa.Views
                 InputTransparent = true,
                 RowSpacing = FindResource<double>("spaceSizeMicroX0Point5")
             };
-            // Row heights come from shared GridLength resources: picture, then title, then price
+            // Row heights come from shared size resources: picture, then title, then price
             // and coins. Grid.SetRow below relies on this order of rows.
-            grid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeMediumX8") });
-            grid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeMediumX2") });
-            grid.RowDefinitions.Add(new RowDefinition { Height = FindResource<GridLength>("spaceSizeMediumX3") });
+            grid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeMediumX8") });
+            grid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeMediumX2") });
+            grid.RowDefinitions.Add(new RowDefinition { Height = FindResource<double>("spaceSizeMediumX3") });
 
             var image = new CachedImage
             {

@@ -24,7 +24,7 @@ namespace TorlaZa.Views
             orderList.TemplateGenerate += StackLayout_TemplateGenerate;
             orderList.TemplateCreated += StackLayout_TemplateCreated;
             orderList.Padding = GetThicknessResource("spaceSizeSmall");
-            var orderTemplate = new OrderItemTemplate { root = this };
+            var orderTemplate = new jb { root = this };
             orderList.SetValue(Toolbox.Controls.ExtStackLayout.ItemTemplateProperty, new DataTemplate(orderTemplate.LoadDataTemplate));
 
             var listContent = new StackLayout();
@@ -223,6 +223,7 @@ namespace TorlaZa.Views
         }
         #endregion
 
+#if false // the template handlers are Page_3_3_2.xaml.cs's
         #region [ 內容設定 ]
         /// <summary>
         /// 當 Stack Layout 被呼叫生成模板時觸發
@@ -288,5 +289,6 @@ namespace TorlaZa.Views
             }
         }
         #endregion
+#endif
     }
 }

@@ -5,6 +5,8 @@ namespace TorlaZa.Views {
     public partial class Page_3_3_2 : global::TorlaZa.Views.PageBase {
         
         private sealed partial class jb {
+            internal object[] parentValues;
+            internal Page_3_3_2 root;
 
             /// <summary>
             /// Builds one fresh card per call, so every list item gets its own view tree. All
@@ -18,7 +20,7 @@ namespace TorlaZa.Views {
                 global::Toolbox.Controls.ExtFrame frame = new global::Toolbox.Controls.ExtFrame {
                     CornerRadius = 10f,
                     Margin = new global::Xamarin.Forms.Thickness(0),
-                    Padding = (global::Xamarin.Forms.Thickness)FindResource("spaceSizeMicro"),
+                    Padding = (double)FindResource("spaceSizeMicro"),
                     OutlineColor = new global::Xamarin.Forms.Color(0.9333333373069763, 0.9333333373069763, 0.9333333373069763, 1),
                 };
 
@@ -105,10 +107,9 @@ namespace TorlaZa.Views {
                 summary.RowDefinitions.Add(priceRow);
 
                 summary.ColumnDefinitions.Add(new global::Xamarin.Forms.ColumnDefinition());
-                // The second column's width is read from the spaceSizeSmallX3 resource and cast to
-                // GridLength, so that resource must hold a GridLength value.
+                // The second column's width is the spaceSizeSmallX3 size resource.
                 summary.ColumnDefinitions.Add(new global::Xamarin.Forms.ColumnDefinition {
-                    Width = (global::Xamarin.Forms.GridLength)FindResource("spaceSizeSmallX3"),
+                    Width = (double)FindResource("spaceSizeSmallX3"),
                 });
 
                 global::Xamarin.Forms.StackLayout recordLine = new global::Xamarin.Forms.StackLayout {

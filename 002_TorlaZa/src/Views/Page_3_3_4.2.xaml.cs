@@ -23,7 +23,7 @@ namespace TorlaZa.Views
                 ColumnSpacing = 0d,
                 RowSpacing = 0d
             };
-            root.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("titleBarHeight") });
+            root.RowDefinitions.Add(new RowDefinition { Height = (double)FindResource("titleBarHeight") });
             root.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
 
             var scrollView = new ScrollView { Orientation = ScrollOrientation.Vertical };
@@ -32,7 +32,7 @@ namespace TorlaZa.Views
             var content = new StackLayout
             {
                 Spacing = (double)FindResource("spaceSizeMedium"),
-                Padding = (Thickness)FindResource("spaceSizeMicro")
+                Padding = (double)FindResource("spaceSizeMicro")
             };
 
             var titleLabel = new Label
@@ -51,12 +51,12 @@ namespace TorlaZa.Views
                 CornerRadius = 10f,
                 OutlineColor = new Color(0.9333333373069763, 0.9333333373069763, 0.9333333373069763, 1d),
                 Margin = new Thickness(0d),
-                Padding = (Thickness)FindResource("fontSizeMicroX0Point5")
+                Padding = (double)FindResource("fontSizeMicroX0Point5")
             };
 
             var orderGrid = new Grid
             {
-                Padding = (Thickness)FindResource("spaceSizeMicroX0Point5"),
+                Padding = (double)FindResource("spaceSizeMicroX0Point5"),
                 RowSpacing = 0d
             };
             for (int i = 0; i < 4; i++)
@@ -78,7 +78,7 @@ namespace TorlaZa.Views
             {
                 CornerRadius = 10f,
                 Margin = new Thickness(0d),
-                Padding = (Thickness)FindResource("spaceSizeMicro"),
+                Padding = (double)FindResource("spaceSizeMicro"),
                 OutlineColor = new Color(0.9333333373069763, 0.9333333373069763, 0.9333333373069763, 1d)
             };
 
@@ -188,6 +188,11 @@ namespace TorlaZa.Views
             };
             Grid.SetRow(divider, row);
             grid.Children.Add(divider);
+        }
+
+        private object LoadProductTemplate()
+        {
+            return new jd { parentValues = new object[] { this } }.LoadDataTemplate();
         }
 
         private Binding SizeBinding(string path, string parameter)

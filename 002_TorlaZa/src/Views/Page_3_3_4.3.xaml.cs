@@ -5,6 +5,7 @@ namespace TorlaZa.Views {
     public partial class Page_3_3_4 : TorlaZa.Views.PageBase {
 
         private sealed partial class jd {
+            internal object[] parentValues;
 
             /// <summary>
             /// Builds one list cell: a name row, three caption/value rows and a separator row, each

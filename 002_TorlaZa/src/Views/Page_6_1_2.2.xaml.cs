@@ -15,7 +15,7 @@ namespace TorlaZa.Views
             rootGrid.RowSpacing = 0;
             rootGrid.RowDefinitions.Add(new RowDefinition()
             {
-                Height = (GridLength)App.Current.Resources["titleBarHeight"] // 上導覽列高度
+                Height = (double)Application.Current.Resources["titleBarHeight"] // 上導覽列高度
             });
             rootGrid.RowDefinitions.Add(new RowDefinition()
             {
@@ -33,28 +33,17 @@ namespace TorlaZa.Views
 
             ticketListView.Header = new Label
             {
-                HeightRequest = (double)App.Current.Resources["titleBarHeight"],
+                HeightRequest = (double)Application.Current.Resources["titleBarHeight"],
             };
-            ticketListView.ItemTemplate = new DataTemplate(() =>
-            {
-                TicketCell cell = new TicketCell();
-                cell.SetBinding(
-                    TicketCell.TicketDataProperty,
-                    new Binding(
-                        ".",
-                        converter: new Utility.Support.Converters.ConvertCollectionIsAny(),
-                        converterParameter: true
-                    )
-                );
-                return cell;
-            });
+            // Each ticket cell (LoadDataTemplate) takes its ticket item as binding context.
+            ticketListView.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
             StackLayout listViewFooter = new StackLayout();
             listViewFooter.SetBinding(
                 VisualElement.IsVisibleProperty,
                 new Binding(
                     path: "TicketData",
-                    converter: (IValueConverter)App.Current.Resources["collectionIsAny"]
+                    converter: (IValueConverter)Application.Current.Resources["collectionIsAny"]
                 )
             );
             Label noticeText = new Label();
@@ -66,7 +55,7 @@ namespace TorlaZa.Views
                 Label.FontSizeProperty,
                 new Binding(
                     path: "BasicFont",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "14"
                 )
             );
@@ -80,11 +69,11 @@ namespace TorlaZa.Views
                 Button.FontSizeProperty,
                 new Binding(
                     path: "BasicFont",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "16"
                 )
             );
-            historyButton.TextColor = (Color)App.Current.Resources["colorMain"];
+            historyButton.TextColor = (Color)Application.Current.Resources["colorMain"];
             historyButton.BackgroundColor = Color.Transparent;
             historyButton.SetBinding(Button.CommandProperty, new Binding(path: "HistoryCommand"));
             listViewFooter.Children.Add(historyButton);
@@ -96,7 +85,7 @@ namespace TorlaZa.Views
                 VisualElement.WidthRequestProperty,
                 new Binding(
                     path: "BasicSpace",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "280"
                 )
             );
@@ -105,17 +94,17 @@ namespace TorlaZa.Views
                 Button.FontSizeProperty,
                 new Binding(
                     path: "BasicFont",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "16"
                 )
             );
             inputCodeButton.TextColor = Color.White;
-            inputCodeButton.BackgroundColor = (Color)App.Current.Resources["colorMain"];
+            inputCodeButton.BackgroundColor = (Color)Application.Current.Resources["colorMain"];
             inputCodeButton.SetBinding(Button.CommandProperty, new Binding(path: "SplitCommand"));
             listViewFooter.Children.Add(inputCodeButton);
 
             Label kindSpace = new Label();
-            kindSpace.HeightRequest = (double)App.Current.Resources["spaceSizeMedium"];
+            kindSpace.HeightRequest = (double)Application.Current.Resources["spaceSizeMedium"];
             listViewFooter.Children.Add(kindSpace);
 
             ticketListView.Footer = listViewFooter;
@@ -130,11 +119,11 @@ namespace TorlaZa.Views
             Grid.SetRow(shoppingCartButton, 0);
             shoppingCartButton.BackgroundColor = Color.Transparent;
             shoppingCartButton.SetBinding(Button.CommandProperty, new Binding("CartCommand"));
-            shoppingCartButton.FontSize = (double)(App.Current.Resources["fontSizeSmall"]);
+            shoppingCartButton.FontSize = (double)(Application.Current.Resources["fontSizeSmall"]);
             shoppingCartButton.Text = "購物車";
-            shoppingCartButton.TextColor = (Color)App.Current.Resources["colorMain"];
+            shoppingCartButton.TextColor = (Color)Application.Current.Resources["colorMain"];
             shoppingCartButton.HorizontalOptions = LayoutOptions.Start;
-            shoppingCartButton.WidthRequest = (double)App.Current.Resources["fontSizeSmallX6"];
+            shoppingCartButton.WidthRequest = (double)Application.Current.Resources["fontSizeSmallX6"];
             rootGrid.Children.Add(shoppingCartButton);
 
             ExtButton toggleViewBack = new ExtButton();
@@ -144,16 +133,16 @@ namespace TorlaZa.Views
             toggleViewBack.Image = "icon_header_close02";
             toggleViewBack.HorizontalOptions = LayoutOptions.End;
             toggleViewBack.VerticalOptions = LayoutOptions.Center;
-            toggleViewBack.HeightRequest = (double)App.Current.Resources["titleBarHeight"];
-            toggleViewBack.WidthRequest = (double)App.Current.Resources["titleBarHeight"];
+            toggleViewBack.HeightRequest = (double)Application.Current.Resources["titleBarHeight"];
+            toggleViewBack.WidthRequest = (double)Application.Current.Resources["titleBarHeight"];
             rootGrid.Children.Add(toggleViewBack);
 
             Grid buttonContainer = new Grid();
             Grid.SetRow(buttonContainer, 1);
             buttonContainer.HorizontalOptions = LayoutOptions.Center;
             buttonContainer.VerticalOptions = LayoutOptions.Start;
-            buttonContainer.RowSpacing = (double)App.Current.Resources["spaceSizeMicro"];
-            buttonContainer.Padding = (Thickness)App.Current.Resources["spaceSizeMediumX1Point5"];
+            buttonContainer.RowSpacing = (double)Application.Current.Resources["spaceSizeMicro"];
+            buttonContainer.Padding = (double)Application.Current.Resources["spaceSizeMediumX1Point5"];
             buttonContainer.SetBinding(
                 VisualElement.IsVisibleProperty,
                 new Binding(path: "IsDataEmpty")
@@ -165,7 +154,7 @@ namespace TorlaZa.Views
                     RowDefinition.HeightProperty,
                     new Binding(
                         path: "BasicSpace",
-                        converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                        converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                         converterParameter: rowSize
                     )
                 );
@@ -185,8 +174,8 @@ namespace TorlaZa.Views
             noticeGotyourTicket.HorizontalOptions = LayoutOptions.Center;
             noticeGotyourTicket.VerticalOptions = LayoutOptions.Fill;
             noticeGotyourTicket.Text = "目前您沒有票券";
-            noticeGotyourTicket.TextColor = (Color)App.Current.Resources["colorMain"];
-            noticeGotyourTicket.FontSize = (double)(App.Current.Resources["fontSizeMedium"]);
+            noticeGotyourTicket.TextColor = (Color)Application.Current.Resources["colorMain"];
+            noticeGotyourTicket.FontSize = (double)(Application.Current.Resources["fontSizeMedium"]);
             buttonContainer.Children.Add(noticeGotyourTicket);
 
             Button collectButton = new Button();
@@ -198,11 +187,11 @@ namespace TorlaZa.Views
                 Button.FontSizeProperty,
                 new Binding(
                     path: "BasicFont",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "16"
                 )
             );
-            collectButton.TextColor = (Color)App.Current.Resources["colorMain"];
+            collectButton.TextColor = (Color)Application.Current.Resources["colorMain"];
             collectButton.BackgroundColor = Color.Transparent;
             collectButton.SetBinding(Button.CommandProperty, new Binding(path: "HistoryCommand"));
             buttonContainer.Children.Add(collectButton);
@@ -215,7 +204,7 @@ namespace TorlaZa.Views
                 VisualElement.WidthRequestProperty,
                 new Binding(
                     path: "BasicSpace",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "280"
                 )
             );
@@ -224,12 +213,12 @@ namespace TorlaZa.Views
                 Button.FontSizeProperty,
                 new Binding(
                     path: "BasicFont",
-                    converter: (IValueConverter)App.Current.Resources["ConvertSize"],
+                    converter: (IValueConverter)Application.Current.Resources["ConvertSize"],
                     converterParameter: "16"
                 )
             );
             useTicketButton.TextColor = Color.White;
-            useTicketButton.BackgroundColor = (Color)App.Current.Resources["colorMain"];
+            useTicketButton.BackgroundColor = (Color)Application.Current.Resources["colorMain"];
             useTicketButton.SetBinding(Button.CommandProperty, new Binding(path: "SplitCommand"));
 
             buttonContainer.Children.Add(useTicketButton);

@@ -49,6 +49,14 @@ namespace TorlaZa.Views
             }
         }
 
+        /// <summary>
+        /// An application resource read as T; sizes are stored as double by App.SetupSize.
+        /// </summary>
+        private static T StaticResource<T>(string key)
+        {
+            return (T)Application.Current.Resources[key];
+        }
+
         private void Button_Clicked(object sender, EventArgs e)
         {
             View View = sender as View;
@@ -65,6 +73,19 @@ namespace TorlaZa.Views
                     }
                 }
             }
+        }
+    }
+
+    internal static class ApplyExtension
+    {
+        /// <summary>
+        /// Runs the action on the object and returns it, so a view can be set up inside an
+        /// object initializer.
+        /// </summary>
+        public static T Apply<T>(this T obj, Action<T> action)
+        {
+            action(obj);
+            return obj;
         }
     }
 }

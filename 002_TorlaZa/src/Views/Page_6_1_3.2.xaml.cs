@@ -12,11 +12,13 @@ namespace TorlaZa.Views
 			InitializeComponent();
             // Set the template after InitializeComponent, because cfaView is only created there.
             cfaView.ItemTemplate = CreateCardTemplate();
+            indicator.ItemTemplate = CreateIndicatorTemplate();
 
-            new MyAppServer_Page(App.ServerId, this, async () =>
-            {
+            // Written for another app's server page; this app has none.
+            //new MyAppServer_Page(App.ServerId, this, async () =>
+            //{
 
-            });
+            //});
 
             LoadEvents();
 
@@ -38,7 +40,9 @@ namespace TorlaZa.Views
 
         public void LoadEvents()
         {
-            prevBtn.OnTapped = () => Navigation.PopAsync();
+            // The NavigationBar's back runs the view model's BackCommand, which also restores the
+            // screen brightness.
+            //prevBtn.OnTapped = () => Navigation.PopAsync();
         }
 
         private DataTemplate CreateCardTemplate()

@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
+	//[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Page_6_1_3 : PageBase
 	{
 		private DataTemplate CreateIndicatorTemplate()

@@ -5,7 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+    #if false // one [XamlCompilation] per class: View_2_5_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+    #endif
     public partial class View_2_5_1 : ContentView
     {
         private ScrollView scrBase;
@@ -14,10 +16,12 @@ namespace TorlaZa.Views
         private Button btnDonationCode;
         private Label lblInputPadding;
 
+        #if false // repeat of the constructor in View_2_5_1.xaml.cs
         public View_2_5_1()
         {
             InitializeComponent();
         }
+        #endif
 
         private void InitializeComponent()
         {
@@ -26,7 +30,7 @@ namespace TorlaZa.Views
 
             var grdContent = new Grid();
             grdContent.SetBinding(Grid.RowSpacingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "20"));
-            grdContent.SetBinding(Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
+            grdContent.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
 
             var rowOptions = new RowDefinition();
             rowOptions.SetBinding(RowDefinition.HeightProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "147"));
@@ -39,7 +43,7 @@ namespace TorlaZa.Views
             grdContent.Children.Add(new Template_2_1_2_TicketOrderBackGround());
 
             var grdDonationType = new Grid();
-            grdDonationType.SetBinding(Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "20"));
+            grdDonationType.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "20"));
             grdDonationType.SetBinding(Grid.ColumnSpacingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "10"));
             grdDonationType.SetBinding(Grid.RowSpacingProperty, new Binding("BasicSpace", converter: convertSize, converterParameter: "15"));
 
@@ -72,7 +76,7 @@ namespace TorlaZa.Views
 
             var grdDonationCodeInput = new Grid
             {
-                Padding = GetResource<Thickness>("spaceSizeMicro")
+                Padding = GetResource<double>("spaceSizeMicro")
             };
 
             txtDonationCode = new ExtEntry();
@@ -190,6 +194,7 @@ namespace TorlaZa.Views
             return (T)Application.Current.Resources[key];
         }
 
+        #if false // repeats the handlers of View_2_5_1.xaml.cs
         private void TxtDonationCode_TextChanged(object sender, TextChangedEventArgs e)
         {
             // The code button stays disabled until at least three characters are entered, matching
@@ -207,5 +212,6 @@ namespace TorlaZa.Views
         private void BtnDonationCode_Clicked(object sender, EventArgs e)
         {
         }
+        #endif
     }
 }

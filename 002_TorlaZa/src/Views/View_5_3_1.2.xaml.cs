@@ -18,8 +18,14 @@ namespace TorlaZa.Views
 		/// the scrolling content and the empty placeholder, which overlap and are switched by their
 		/// IsVisible bindings.
 		/// </summary>
+		private View_5_3_1 root;
+
 		private void InitializeComponent ()
 		{
+			// The ticket templates bind their commands through the name "root".
+			var nameScope = Xamarin.Forms.Internals.NameScope.GetNameScope (this) ?? new Xamarin.Forms.Internals.NameScope ();
+			Xamarin.Forms.Internals.NameScope.SetNameScope (this, nameScope);
+			nameScope.RegisterName ("root", this);
 			root = this;
 
 			var mainGrid = new Grid { RowSpacing = 0 };
@@ -235,6 +241,26 @@ namespace TorlaZa.Views
 			label.GestureRecognizers.Add (tap);
 
 			return label;
+		}
+
+		private object LoadTicketTemplate ()
+		{
+			return CreateTransactionCell ();
+		}
+
+		private object LoadTicketSplitterTemplate ()
+		{
+			return CreateSeparatorTemplate ().CreateContent ();
+		}
+
+		private object LoadTicketHistoryTemplate ()
+		{
+			return new gw { parentValues = new object[] { this } }.LoadDataTemplate ();
+		}
+
+		private object LoadTicketTabTemplate ()
+		{
+			return CreateTicketTabTemplate ().CreateContent ();
 		}
 
 		/// <summary>

@@ -21,9 +21,9 @@ namespace TorlaZa.Views {
 			var grid = new Grid ();
 
 			// Rows 0 and 2 take the page's spacing size, and row 1 grows to fit the description.
-			grid.RowDefinitions.Add (new RowDefinition { Height = (GridLength)FindStaticResource ("spaceSizeMedium") });
+			grid.RowDefinitions.Add (new RowDefinition { Height = new GridLength ((double)FindStaticResource ("spaceSizeMedium")) });
 			grid.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
-			grid.RowDefinitions.Add (new RowDefinition { Height = (GridLength)FindStaticResource ("spaceSizeMedium") });
+			grid.RowDefinitions.Add (new RowDefinition { Height = new GridLength ((double)FindStaticResource ("spaceSizeMedium")) });
 
 			var compName = new Label {
 				FontSize = (double)FindStaticResource ("fontSizeSmall"),

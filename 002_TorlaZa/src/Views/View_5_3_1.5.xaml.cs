@@ -3,7 +3,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class View_5_3_1 : ContentView
     {
         private static DataTemplate CreateSeparatorTemplate()

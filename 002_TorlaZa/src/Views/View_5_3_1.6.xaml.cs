@@ -9,6 +9,8 @@ namespace TorlaZa.Views
     {
         private sealed partial class gw
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 // A new cell tree is built on every call, so no views are shared between rows.
@@ -75,7 +77,7 @@ namespace TorlaZa.Views
                 // on. Adding or removing a key here means renumbering those calls.
                 foreach (var rowKey in new[] { "spaceSizeMicroX2", "spaceSizeSmallX4", "spaceSizeSmallX2", "spaceSizeMicroX2", "spaceSizeMicroX2", "spaceSizeMicroX2", "spaceSizeMicroX2" })
                 {
-                    content.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource(rowKey) });
+                    content.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)FindResource(rowKey)) });
                 }
 
                 var tapGestureRecognizer = new TapGestureRecognizer();
@@ -242,7 +244,7 @@ namespace TorlaZa.Views
             {
                 foreach (var parent in parentValues)
                 {
-                    if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                    if (parent is VisualElement provider && provider.Resources.TryGetValue(key, out var value))
                         return value;
                 }
 

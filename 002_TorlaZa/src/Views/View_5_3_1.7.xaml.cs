@@ -1,19 +1,18 @@
 using TorlaZa.Models;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 
 namespace TorlaZa.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class View_5_3_1 : ContentView
     {
-        public View_5_3_1()
-        {
-            InitializeComponent();
-        }
+        // The constructor is in View_5_3_1.2.xaml.cs.
+        //public View_5_3_1()
+        //{
+        //    InitializeComponent();
+        //}
 
         /// <summary>
         /// Local resources take precedence over application-wide ones with the same key.

@@ -57,7 +57,7 @@ namespace TorlaZa.Views {
 			// content.
 			orderList.SetBinding(VisualElement.IsVisibleProperty, new Binding("ViewOrderList", converter: (IValueConverter)Resource("collectionIsAny")));
 			var orderTemplate = new DataTemplate();
-			((IDataTemplate)orderTemplate).LoadTemplate = new ViewOrderItemTemplate {
+			((IDataTemplate)orderTemplate).LoadTemplate = new OrderCellTemplate {
 				parentValues = new object[] { orderTemplate, orderList, contentStack, contentScroll, layoutGrid, this },
 				root = this
 			}.LoadDataTemplate;

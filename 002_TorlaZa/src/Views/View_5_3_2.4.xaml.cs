@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
 
-	[XamlCompilation(XamlCompilationOptions.Compile)]
+	//[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class View_5_3_2 : ContentView
 	{
 		private sealed partial class OrderCellTemplate
@@ -23,7 +23,7 @@ namespace TorlaZa.Views
 				ExtFrame Container = new ExtFrame {
 					CornerRadius = 10f,
 					Margin = new Thickness(0),
-					Padding = FindResource<Thickness>("spaceSizeMicro"),
+					Padding = new Thickness(FindResource<double>("spaceSizeMicro")),
 					OutlineColor = new Color(0.9333333373069763, 0.9333333373069763, 0.9333333373069763, 1)
 				};
 				StackLayout content = new StackLayout();
@@ -65,7 +65,7 @@ namespace TorlaZa.Views
 				ticketGrid.RowDefinitions.Add(BoundRow(sizeConverter, "25"));
 				ticketGrid.ColumnDefinitions.Add(new ColumnDefinition());
 				ticketGrid.ColumnDefinitions.Add(new ColumnDefinition {
-					Width = FindResource<GridLength>("spaceSizeSmallX3")
+					Width = new GridLength(FindResource<double>("spaceSizeSmallX3"))
 				});
 
 				StackLayout ticketRow = CreateInfoRow(sizeConverter, 0);

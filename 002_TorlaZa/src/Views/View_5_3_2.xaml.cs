@@ -16,6 +16,8 @@ namespace TorlaZa.Views
 
         public bool IsCollectionControlBusy { set; get; }
 
+        private View_5_3_2 root;
+
 
         public View_5_3_2()
         {
@@ -98,6 +100,26 @@ namespace TorlaZa.Views
             catch (Exception ex)
             {
 
+            }
+        }
+
+        private sealed partial class OrderCellTemplate
+        {
+            internal object[] parentValues;
+            internal View_5_3_2 root;
+        }
+
+        /// <summary>
+        /// Loads one order-status tab (see CreateTabItemTemplate).
+        /// </summary>
+        private sealed class ProductTabItemTemplate
+        {
+            internal object[] parentValues;
+            internal View_5_3_2 root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateTabItemTemplate().CreateContent();
             }
         }
     }

@@ -32,16 +32,16 @@ namespace TorlaZa.Views
                 // Five rows: place name, description, icon with receipt number, date with points,
                 // and a one-unit divider at the bottom.
                 gridObj.RowDefinitions.Add (new RowDefinition () {
-                    Height = (GridLength)Application.Current.Resources ["spaceSizeMedium"],
+                    Height = (double)Application.Current.Resources ["spaceSizeMedium"],
                 });
                 gridObj.RowDefinitions.Add (new RowDefinition () {
-                    Height = (GridLength)Application.Current.Resources ["spaceSizeMedium"],
+                    Height = (double)Application.Current.Resources ["spaceSizeMedium"],
                 });
                 gridObj.RowDefinitions.Add (new RowDefinition () {
                     Height = (GridLength)new GridLengthTypeConverter ().ConvertFromInvariantString ("Auto"),
                 });
                 gridObj.RowDefinitions.Add (new RowDefinition () {
-                    Height = (GridLength)Application.Current.Resources ["spaceSizeMedium"],
+                    Height = (double)Application.Current.Resources ["spaceSizeMedium"],
                 });
                 // A fixed height of 1 makes the silver label in this row draw as a thin separator
                 // line.
@@ -54,7 +54,7 @@ namespace TorlaZa.Views
                     FontSize = (double) Application.Current.Resources ["fontSizeSmall"],
                 };
                 viewNameLabelObj.SetBinding (Label.TextProperty, 
-                                                new Binding ("ViewCompName"));
+                                                new Binding ("compName"));
                 viewNameLabelObj.SetValue (Label.TextColorProperty, Color.Gray);
                 viewNameLabelObj.SetValue (Grid.RowProperty, 0);
                 viewNameLabelObj.SetValue (View.VerticalOptionsProperty, LayoutOptions.Center);
@@ -65,10 +65,10 @@ namespace TorlaZa.Views
                 Label transDescLabelObj = new Label () {
                     FontSize = (double)Application.Current.Resources ["fontSizeSmall"],
                 };
-                // FormattedText is bound here, so TransDesc is set through FormattedTextProperty
+                // FormattedText is bound here, so transDesc is set through FormattedTextProperty
                 // rather than plain Text.
                 transDescLabelObj.SetBinding (Label.FormattedTextProperty, 
-                    new Binding ("TransDesc"));
+                    new Binding ("transDesc"));
                 transDescLabelObj.SetValue (Label.HorizontalTextAlignmentProperty, new TextAlignmentConverter ().ConvertFromInvariantString ("Start"));
 
                 gridObj.Children.Add (transDescLabelObj);
@@ -85,7 +85,7 @@ namespace TorlaZa.Views
                 Label transactionRecordNoLabelObj = new Label() {
                     FontSize = (double)Application.Current.Resources["fontSizeSmall"],
                 };
-                transactionRecordNoLabelObj.SetBinding (Label.TextProperty, new Binding ("PayRecNo"));
+                transactionRecordNoLabelObj.SetBinding (Label.TextProperty, new Binding ("payRecNo"));
                 transactionRecordNoLabelObj.SetValue (Label.TextColorProperty, Color.Silver);
                 transactionRecordNoLabelObj.SetValue (Label.HorizontalOptionsProperty, LayoutOptions.Start);
                 transactionRecordNoLabelObj.SetValue (Grid.RowProperty, 2);
@@ -102,7 +102,7 @@ namespace TorlaZa.Views
                 Label datetimeLabelObj = new Label() {
                     FontSize = (double)Application.Current.Resources ["fontSizeSmall"],
                 };
-                datetimeLabelObj.SetBinding (Label.TextProperty, new Binding ("TransDateTime"));
+                datetimeLabelObj.SetBinding (Label.TextProperty, new Binding ("transDateTime"));
                 datetimeLabelObj.SetValue (Label.TextColorProperty, Color.Silver);
                 datetimeLabelObj.SetValue (Label.HorizontalTextAlignmentProperty, new TextAlignmentConverter ().ConvertFromInvariantString ("Start"));
                 datetimeLabelObj.SetValue (Grid.RowProperty, 3);

@@ -10,13 +10,16 @@ using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\Member\\View_5_3_3.xaml")]
+    //[XamlFilePath("Views\\Member\\View_5_3_3.xaml")]
     public partial class View_5_3_3 : ContentView
     {
         public View_5_3_3()
         {
             // Any layout build failure is swallowed, leaving the view empty rather than crashing.
             try { InitializeComponent(); } catch (Exception e) { }
+            // The coin records are drawn by LoadDataTemplate (View_5_3_3.4.xaml.cs).
+            if (pointList != null)
+                pointList.ItemTemplate = LoadDataTemplate();
         }
     }
 }

@@ -16,11 +16,12 @@ namespace TorlaZa.Views
         private Button btnAddress;
         private Label lblInputPadding;
 
-        public View_5_5_1()
-        {
-            InitializeComponent();
+        // The constructor is in View_5_5_1.xaml.cs.
+        //public View_5_5_1()
+        //{
+        //    InitializeComponent();
             
-        }
+        //}
 
         private void InitializeComponent()
         {

@@ -56,7 +56,7 @@ namespace TorlaZa.Views {
                 Spacing = 0
             };
             pager.Children.Add(CreatePageLabel("上一頁",
-                new Binding("ProductPageIndex", converter: (IValueConverter)resources["convertIntToRadioButtonVisible"], converterParameter: "0"),
+                new Binding("ProductIsStart", converter: (IValueConverter)resources["booleanToReverse"]),
                 resources));
             pager.Children.Add(CreatePageLabel("下一頁",
                 new Binding("ProductResult.isEnd", converter: (IValueConverter)resources["booleanToReverse"]),
@@ -75,14 +75,14 @@ namespace TorlaZa.Views {
                 TextColor = Color.White,
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.Center,
-                Margin = (Thickness)resources["spaceSizeMicro"]
+                Margin = new Thickness((double)resources["spaceSizeMicro"])
             };
             label.SetBinding(VisualElement.HeightRequestProperty,
                 new Binding("BasicSpace", converter: (IValueConverter)resources["ConvertSize"], converterParameter: "40"));
             label.SetBinding(VisualElement.WidthRequestProperty,
                 new Binding("BasicSpace", converter: (IValueConverter)resources["ConvertSize"], converterParameter: "120"));
-            // Previous is shown only when ProductPageIndex is not 0 per the converter parameter;
-            // next is hidden once ProductResult.isEnd is true, via the reversing converter.
+            // Previous is hidden on the first page (ProductIsStart); next is hidden once
+            // ProductResult.isEnd is true, via the reversing converter.
             label.SetBinding(VisualElement.IsVisibleProperty, visibleBinding);
 
             TapGestureRecognizer tap = new TapGestureRecognizer();

@@ -4,13 +4,14 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class View_7_1_2 : ContentView
     {
-        public View_7_1_2()
-        {
-            InitializeComponent();
-        }
+        // The constructor is in View_7_1_2.xaml.cs.
+        //public View_7_1_2()
+        //{
+        //    InitializeComponent();
+        //}
 
         private object LoadProductTemplate()
         {

@@ -1,4 +1,5 @@
 using TorlaZa.ViewModels;
+using Toolbox.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -7,6 +8,10 @@ namespace TorlaZa.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class View_7_1_2 : ContentView
     {
+        private View_7_1_2 root;
+        private ScrollView scrBase;
+        private WarpStackLayout productList;
+
         public View_7_1_2()
         {
             InitializeComponent();
@@ -32,6 +37,20 @@ namespace TorlaZa.Views
                     };
                 }
             };
+        }
+
+        /// <summary>
+        /// Loads one product card for productList (see LoadProductTemplate).
+        /// </summary>
+        private sealed class lp
+        {
+            internal object[] parentValues;
+            internal View_7_1_2 root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.LoadProductTemplate();
+            }
         }
     }
 }

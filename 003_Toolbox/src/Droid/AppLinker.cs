@@ -5,6 +5,8 @@ using Android.Widget;
 using Toolbox.Droid;
 using Toolbox.Interface;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AppLinker))]
+
 namespace Toolbox.Droid
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using TorlaZa.Droid.PushNotification;
 using TorlaZa.Models;
-using Toolbox.Helper;
 using Toolbox.Interface;
 using Plugin.CurrentActivity;
 
@@ -12,6 +11,8 @@ using Android.Provider;
 using Toolbox.Droid;
 using Java.IO;
 using System.Globalization;
+
+[assembly: Dependency(typeof(Toolbox.Droid.Device))]
 
 namespace Toolbox.Droid
 {

@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Toolbox.Droid;
 using Toolbox.Interface;
 
+[assembly: Dependency(typeof(DeviceCalendar))]
+
 namespace Toolbox.Droid
 {
     /// <summary>

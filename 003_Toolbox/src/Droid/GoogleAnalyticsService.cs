@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using Toolbox.Droid;
 using Toolbox.Interface;
 
+[assembly: Xamarin.Forms.Dependency(typeof(GoogleAnalyticsService))]
+
 namespace Toolbox.Droid
 {
     public class GoogleAnalyticsService : IGoogleAnalyticsService

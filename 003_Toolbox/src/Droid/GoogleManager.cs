@@ -15,6 +15,8 @@ using Toolbox.Interface;
 
 using GoogleApiClient = Android.Gms.Common.Apis.GoogleApiClient;
 
+[assembly: Dependency(typeof(GoogleManager))]
+
 namespace Toolbox.Droid
 {
     /// <summary>

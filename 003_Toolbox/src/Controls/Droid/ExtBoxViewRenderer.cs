@@ -6,6 +6,8 @@ using Toolbox.Controls.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Toolbox.Controls.ExtBoxView), typeof(ExtBoxViewRenderer))]
+
 namespace Toolbox.Controls.Droid
 {
     internal class ExtBoxViewRenderer : BoxRenderer

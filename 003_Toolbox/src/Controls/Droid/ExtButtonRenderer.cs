@@ -9,6 +9,8 @@ using Toolbox.Controls.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Toolbox.Controls.ExtButton), typeof(ExtButtonRenderer))]
+
 namespace Toolbox.Controls.Droid
 {
     public class ExtButtonRenderer : ButtonRenderer

@@ -8,6 +8,8 @@ using Toolbox.Controls.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(DatePicker), typeof(ExtDatePickerRenderer))]
+
 namespace Toolbox.Controls.Droid
 {
     public class ExtDatePickerRenderer : DatePickerRenderer

@@ -10,6 +10,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static Android.Content.Res.Resources;
 
+[assembly: ExportRenderer(typeof(Editor), typeof(ExtEditorRenderer))]
+
 namespace Toolbox.Controls.Droid
 {
     internal class ExtEditorRenderer : EditorRenderer

@@ -9,6 +9,8 @@ using Toolbox.Controls.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Toolbox.Controls.ExtEntry), typeof(ExtEntryRenderer))]
+
 namespace Toolbox.Controls.Droid
 {
     public class ExtEntryRenderer : EntryRenderer

@@ -11,6 +11,8 @@ using Toolbox.Controls.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.TimePicker), typeof(ExtTimePickerRenderer))]
+
 namespace Toolbox.Controls.Droid
 {
     public class ExtTimePickerRenderer : TimePickerRenderer

@@ -124,7 +124,7 @@ namespace TorlaZa.Droid
                                     Type = pathSegments[0],
                                     OrderId = pathSegments[1],
                                     Amount = pathSegments[2],
-                                    TransactionId = query
+                                    TransactionId = query ?? ""
                                 };
                                 LoadApplication(new App(new AndroidInitializer(), diction));
                             }
@@ -200,6 +200,10 @@ namespace TorlaZa.Droid
                             LoadApplication(new App(new AndroidInitializer(), CheckRedirectPath));
                             break;
                     }
+                    // A known host whose link is too short, or an umaji link that is neither order
+                    // nor refund, loaded nothing above: it starts the app as an unknown host does.
+                    if (Xamarin.Forms.Application.Current == null)
+                        LoadApplication(new App(new AndroidInitializer(), CheckRedirectPath));
                 }
                 else
                 {
@@ -319,16 +323,9 @@ namespace TorlaZa.Droid
                 }
                 else
                 {
-                    // SendBackPressed reports whether a popup is showing. In that case only the
-                    // top popup is closed.
-                    if (Popup.SendBackPressed(base.OnBackPressed))
-                    {
-                        PopupNavigation.Instance.PopAsync();
-                    }
-                    else
-                    {
-                        base.OnBackPressed();
-                    }
+                    // SendBackPressed closes only the top popup when one is showing; otherwise it
+                    // runs base.OnBackPressed, which goes back one page.
+                    Popup.SendBackPressed(base.OnBackPressed);
                 }
             }
         }
@@ -371,7 +368,7 @@ namespace TorlaZa.Droid
                                         Type = pathSegments[0],
                                         OrderId = pathSegments[1],
                                         Amount = pathSegments[2],
-                                        TransactionId = query
+                                        TransactionId = query ?? ""
                                     };
                                     Xamarin.Forms.MessagingCenter.Send(this as object, "Applink", (BaseBindableClass)diction);
                                 }
