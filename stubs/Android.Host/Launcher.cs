@@ -32,6 +32,7 @@ namespace Android.Host
     public sealed class Launcher : IDisposable
     {
         const string CategoryLauncher = "android.intent.category.LAUNCHER";
+        const string HomeScreen = "the home screen";
         static readonly BindablePropertyKey IsFocusedPropertyKey =
             (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
 
@@ -50,6 +51,8 @@ namespace Android.Host
         string inFront;
         bool stopped, finished;
         long inFlight;
+        int framePending;
+        readonly List<Page> appeared = new List<Page>();
 
         public Launcher(Func<Activity> createActivity)
         {
@@ -149,7 +152,11 @@ namespace Android.Host
                     GoogleSignIn.NextAccount = rest;
                     return;
                 case "pause":
-                    OnMain(Pause);
+                    OnMain(() =>
+                    {
+                        inFront = HomeScreen;
+                        Pause();
+                    });
                     return;
                 case "resume":
                     OnMain(Resume);
@@ -165,7 +172,7 @@ namespace Android.Host
                     return;
             }
             if (inFront != null)
-                throw new InvalidOperationException($"the app is in the background behind {inFront}: back or resume returns to it");
+                throw new InvalidOperationException($"the app is in the background, behind {inFront}: resume returns to it");
             switch (verb)
             {
                 case "tap":
@@ -274,6 +281,8 @@ namespace Android.Host
         // Back goes to what is on top: another app, a dialog, else the activity.
         void Back()
         {
+            if (inFront == HomeScreen)
+                throw new InvalidOperationException("the home screen is in front: resume returns to the app");
             if (inFront != null)
             {
                 Resume();
@@ -317,7 +326,9 @@ namespace Android.Host
                 line += $" {key}={intent.Extras.Get(key)}";
             Notice(line);
             // Answering activities (the account chooser) are dialogs over the app; others take the screen.
-            if (intent.Action?.StartsWith("com.google.android.gms") != true)
+            if (intent.Categories.Contains(Intent.CategoryHome))
+                ToBackground(HomeScreen);
+            else if (intent.Action?.StartsWith("com.google.android.gms") != true)
                 ToBackground(line);
         }
 
@@ -568,12 +579,15 @@ namespace Android.Host
             if (activity?.IsFinishing == true && !finished)
             {
                 finished = true;
-                ToBackground("the home screen (the activity finished)");
+                Notice("the activity finished");
+                ToBackground(HomeScreen);
             }
             var deadline = Environment.TickCount64 + 10000;
             long quietSince = -1;
             while (Environment.TickCount64 < deadline)
             {
+                if (Interlocked.Exchange(ref framePending, 1) == 0)
+                    main.Post(Frame);
                 var idle = main.WaitIdle(50) && Interlocked.Read(ref inFlight) <= 0;
                 if (!idle)
                     quietSince = -1;
@@ -604,6 +618,34 @@ namespace Android.Host
             ((IWebViewController)web).SendNavigating(navigating);
             if (!navigating.Cancel)
                 ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url, WebNavigationResult.Success));
+        }
+
+        // A frame, as Android's Choreographer runs one: the pages whose views came onto the window
+        // appear and those that left it disappear, as their renderers tell Forms on a device.
+        void Frame()
+        {
+            Interlocked.Exchange(ref framePending, 0);
+            var app = Application.Current;
+            var shown = new List<Page>();
+            for (var page = app?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? app?.MainPage; page != null; page = Screen.Inner(page))
+                shown.Add(page);
+            try
+            {
+                foreach (var page in appeared.Except(shown).Reverse().ToList())
+                {
+                    appeared.Remove(page);
+                    page.SendDisappearing();
+                }
+                foreach (var page in shown.Where(page => !appeared.Contains(page)))
+                {
+                    appeared.Add(page);
+                    page.SendAppearing();
+                }
+            }
+            catch (Exception e)
+            {
+                OnUncaught(e);
+            }
         }
 
         string Draw(string error)
@@ -661,8 +703,17 @@ namespace Android.Host
         static string Buttons(params string[] buttons) =>
             string.Concat((buttons ?? new string[0]).Where(b => !string.IsNullOrEmpty(b)).Select(b => " [" + b + "]"));
 
+        // What this run left on the device's static screen goes with it.
         public void Dispose()
         {
+            OnMain(() =>
+            {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    PopupNavigation.Instance.PopAllAsync(false);
+                foreach (var dialog in Dialog.Showing.ToList())
+                    dialog.Dismiss();
+            });
+            main.WaitIdle(1000);
             requests.Dispose();
             main.UncaughtException -= OnUncaught;
             Context.ActivityStarted -= OnActivityStarted;

@@ -53,15 +53,18 @@ namespace Android.Host
 
         public override string ToString() => text.ToString();
 
-        // The page the user looks at inside containers.
-        public static Page Current(Page page) => page switch
+        // The page a container shows, or null.
+        public static Page Inner(Page page) => page switch
         {
-            NavigationPage navigation => Current(navigation.CurrentPage),
-            TabbedPage tabs => Current(tabs.CurrentPage),
-            MasterDetailPage master => Current(master.IsPresented ? master.Master : master.Detail),
-            CarouselPage carousel => Current(carousel.CurrentPage),
-            _ => page
+            NavigationPage navigation => navigation.CurrentPage,
+            TabbedPage tabs => tabs.CurrentPage,
+            MasterDetailPage master => master.IsPresented ? master.Master : master.Detail,
+            CarouselPage carousel => carousel.CurrentPage,
+            _ => null
         };
+
+        // The page the user looks at inside containers.
+        public static Page Current(Page page) => Inner(page) is Page inner ? Current(inner) : page;
 
         public static string Title(Page root)
         {
@@ -200,7 +203,7 @@ namespace Android.Host
                     DrawItems(items);
                     return;
                 case CardsView cards:
-                    Number(cards, $"Cards {cards.SelectedIndex + 1}/{cards.ItemsSource?.Cast<object>().Count() ?? 0}");
+                    Number(cards, $"Cards index {cards.SelectedIndex} of {cards.ItemsSource?.Cast<object>().Count() ?? 0}");
                     break;
             }
             var children = ((IElementController)element).LogicalChildren.ToList();
@@ -221,18 +224,18 @@ namespace Android.Host
                 {
                     var group = ((ITemplatedItemsList<Cell>)all).GetGroup(g);
                     if (group.HeaderContent != null)
-                        DrawCell(null, group.HeaderContent);
+                        DrawCell(null, group.HeaderContent, "Group");
                     for (var i = 0; i < group.Count; i++)
-                        DrawCell(new ListItem(list, g, i, group[i]), group[i]);
+                        DrawCell(new ListItem(list, g, i, group[i]), group[i], "Item");
                 }
             else
                 for (var i = 0; i < all.Count; i++)
-                    DrawCell(new ListItem(list, 0, i, all[i]), all[i]);
+                    DrawCell(new ListItem(list, 0, i, all[i]), all[i], "Item");
             if (list.FooterElement != null)
                 Visit(list.FooterElement);
         }
 
-        void DrawCell(object target, Cell cell)
+        void DrawCell(object target, Cell cell, string kind)
         {
             if (!cell.IsEnabled)
                 target = null;
@@ -242,16 +245,16 @@ namespace Android.Host
                     if (target == null)
                         Visit(viewCell.View);
                     else if (viewCell.View.IsVisible)
-                        Item(target, "Item", new[] { viewCell.View });
+                        Item(target, kind, new[] { viewCell.View });
                     break;
                 case TextCell textCell:
-                    Line(target, "Item " + Q(string.IsNullOrEmpty(textCell.Detail) ? textCell.Text : textCell.Text + " | " + textCell.Detail));
+                    Line(target, kind + " " + Q(string.IsNullOrEmpty(textCell.Detail) ? textCell.Text : textCell.Text + " | " + textCell.Detail));
                     break;
                 case SwitchCell switchCell:
-                    Line(target, $"Item {Q(switchCell.Text)} {(switchCell.On ? "on" : "off")}");
+                    Line(target, $"{kind} {Q(switchCell.Text)} {(switchCell.On ? "on" : "off")}");
                     break;
                 case EntryCell entryCell:
-                    Line(target, $"Item {Q(entryCell.Label)} {Q(entryCell.Text)}");
+                    Line(target, $"{kind} {Q(entryCell.Label)} {Q(entryCell.Text)}");
                     break;
             }
         }
@@ -267,7 +270,7 @@ namespace Android.Host
             }
             if (items is CarouselView carousel)
             {
-                Number(carousel, $"Carousel {carousel.Position + 1}/{source.Count}");
+                Number(carousel, $"Carousel index {carousel.Position} of {source.Count}");
                 source = carousel.Position >= 0 && carousel.Position < source.Count ? new List<object> { source[carousel.Position] } : new List<object>();
             }
             var structured = items as StructuredItemsView;

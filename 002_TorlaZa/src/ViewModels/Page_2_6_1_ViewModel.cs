@@ -191,6 +191,13 @@ namespace TorlaZa.ViewModels
                                 // requesting a link here. A ticket order also carries OrderData.
                                 switch (Mode)
                                 {
+                                    // An existing sale carries no order object: Page_2_6_3 pays it by its number.
+                                    case PaymentMode.TicketPayment when !string.IsNullOrEmpty(this.SaleRecNo):
+                                        prarmesCreditCard.Add("TicketSaleRecNo", this.SaleRecNo);
+                                        break;
+                                    case PaymentMode.ShopPayment when !string.IsNullOrEmpty(this.SaleRecNo):
+                                        prarmesCreditCard.Add("ShopSaleRecNo", this.SaleRecNo);
+                                        break;
                                     case PaymentMode.TicketPayment:
                                         TicketPayment.payType = "1";
                                         prarmesCreditCard.Add("TicketPayment", TicketPayment);

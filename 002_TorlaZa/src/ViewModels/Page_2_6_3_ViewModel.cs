@@ -302,6 +302,7 @@ namespace TorlaZa.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    IsFuctionEnable = true;
                     DataCentre.Instance.ToastMessage(ex.ToString(), false);
                 }
             });

@@ -268,7 +268,7 @@ namespace TorlaZa.ViewModels
                             // checked first, so a missing location is reported before the
                             // quantity.
                             case "4"://租賃
-                                if (string.IsNullOrEmpty(viewModel.PickupLocation) || string.IsNullOrEmpty(viewModel.ReturnLocation))
+                                if (string.IsNullOrEmpty(viewModel.PickupLocation) || string.IsNullOrEmpty(viewModel.ReturnLocation) || viewModel.PickupLocation == "請選擇" || viewModel.ReturnLocation == "請選擇")
                                 {
                                     await PageDialogService.DisplayAlertAsync("", "請輸入租賃資訊", "確認");
                                     return;

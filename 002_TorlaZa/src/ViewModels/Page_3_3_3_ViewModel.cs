@@ -109,7 +109,7 @@ namespace TorlaZa.ViewModels
                         var currentPage = Xamarin.Forms.Application.Current.MainPage;
                         if (currentPage is NavigationPage naviPage)
                         {
-                            Rg.Plugins.Popup.Pages.PopupPage vPopup = new Popup_6_2_2("取消訂單成功", "");
+                            Rg.Plugins.Popup.Pages.PopupPage vPopup = new Popup_6_2_2(ReturnButtonText + "成功", "");
                             ((Popup_6_2_2)vPopup).Confirmed += (s, e) =>
                             {
                                 if (s is Rg.Plugins.Popup.Pages.PopupPage tmpPage)
@@ -167,13 +167,15 @@ namespace TorlaZa.ViewModels
             try
             {
                 // Status sets: the return button shows for "0", "2" and "3", the refund detail for
-                // "5" and "6". The certificate list is empty, so a successful load always hides
-                // the certificate button.
+                // "5" and "6", and the certificate for every order not cancelled or returned.
                 var lstRefund = new System.Collections.Generic.List<string>
                 {
                     "0", "2", "3"
                 };
-                var lstCertificate = new System.Collections.Generic.List<string>();
+                var lstCertificate = new System.Collections.Generic.List<string>
+                {
+                    "0", "2", "3", "4"
+                };
                 var lstRefundDetail = new System.Collections.Generic.List<string>
                 {
                     "5", "6"

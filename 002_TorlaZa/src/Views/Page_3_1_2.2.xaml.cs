@@ -4,12 +4,16 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_2.xaml.cs
 	[XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
 	public partial class Page_3_1_2 : PageBase
 	{
+#if false // the constructor is Page_3_1_2.xaml.cs's
 		public Page_3_1_2 () {
 			InitializeComponent ();
 		}
+#endif
 
 		private DataTemplate CreateBannerImageTemplate () {
 			return new DataTemplate (() => {

@@ -62,6 +62,7 @@ namespace TorlaZa.Views
             };
         }
 
+#if false // FindConverter is Page_3_1_2.2.xaml.cs's
         /// <summary>
         /// Looks in the page's own resources first, so a page-level converter overrides an
         /// application-level one with the same key. Returns null when the key is missing or the
@@ -77,5 +78,6 @@ namespace TorlaZa.Views
                 return value as IValueConverter;
             return null;
         }
+#endif
     }
 }

@@ -3,8 +3,11 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_1_2 : PageBase {
+#if false // the constructor and FindConverter are Page_3_1_2.xaml.cs's and Page_3_1_2.2.xaml.cs's; PageBase has no UpdateIndicators
         public Page_3_1_2 () {
             this.InitializeComponent ();
         }
@@ -23,6 +26,7 @@ namespace TorlaZa.Views
             }
             return (IValueConverter)Application.Current.Resources[key];
         }
+#endif
 
         /// <summary>
         /// Each cell is a three-row grid: title, body, then a one-unit separator row.

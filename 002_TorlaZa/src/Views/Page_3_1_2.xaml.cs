@@ -13,6 +13,10 @@ namespace TorlaZa.Views
             try
             {
                 InitializeComponent();
+                // The banner, the product introduction and the spec rows are built in code.
+                cfaBannerList.ItemTemplate = CreateBannerImageTemplate();
+                lstProductInfo.ItemTemplate = CreateOfferItemTemplate();
+                lstSpec.ItemTemplate = CreateItemTemplate();
             }
             catch (Exception)
             {

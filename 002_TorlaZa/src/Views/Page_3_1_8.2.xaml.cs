@@ -6,9 +6,12 @@ using System.Threading.Tasks;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_8.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_1_8 : PageBase
     {
+#if false // the constructor is Page_3_1_8.xaml.cs's; this one's cast of the view model to object[] throws
         public Page_3_1_8()
         {
             InitializeComponent();
@@ -18,8 +21,9 @@ namespace TorlaZa.Views
                 var parentValues = (object[])root.BindingContext;
             };
         }
+#endif
 
-        private async void triggeredBtn_Triggered(object sender, TriggerEvent e)
+        private async void triggeredBtn_Triggered(object sender, EventArgs e)
         {
             try
             {

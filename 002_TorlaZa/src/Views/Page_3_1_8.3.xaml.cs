@@ -14,9 +14,12 @@ using Toolbox.Controls;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_8.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_1_8 : PageBase
     {
+#if false // written for another page base (base("功能"), AppearingPage, IsThrough, RES_Payment_Payment); the constructor is Page_3_1_8.xaml.cs's
         public ICommand Command { get; set; }
         PanCardView.CardsView _View;
 
@@ -38,6 +41,7 @@ namespace TorlaZa.Views
             // Cleared on every appearance, after the base call has run.
             IsThrough = false;
         }
+#endif
 
         T GetResource<T>(string key)
         {
@@ -51,7 +55,7 @@ namespace TorlaZa.Views
 
         /// <summary>
         /// Builds a single offer card. The card binds to Image, Title, Note, Quantity, ViewPoint,
-        /// ViewPrice, PointVisible and ViewPointVisible on each item, and a missing property leaves
+        /// ViewPrice and ViewPointVisible on each item, and a missing property leaves
         /// that field blank without throwing.
         /// </summary>
         ViewCell LoadItemTemplate()
@@ -75,9 +79,8 @@ namespace TorlaZa.Views
             title.SetBinding(Label.TextProperty, "Title");
 
             var header = new Grid();
-            // The image column width comes from a resource cast to GridLength, so that key must
-            // hold a GridLength and not a double, or the cast throws when the template is built.
-            header.ColumnDefinitions.Add(new ColumnDefinition { Width = GetResource<GridLength>("fontSizeMediumX3") });
+            // The image column width is the fontSizeMediumX3 size resource.
+            header.ColumnDefinitions.Add(new ColumnDefinition { Width = GetResource<double>("fontSizeMediumX3") });
             header.ColumnDefinitions.Add(new ColumnDefinition());
             header.Children.Add(image);
             header.Children.Add(title);
@@ -174,9 +177,7 @@ namespace TorlaZa.Views
                 WidthRequest = GetResource<double>("spaceSizeSmall"),
                 HorizontalOptions = LayoutOptions.EndAndExpand
             };
-            // Keyed to ViewPointVisible while the points label uses PointVisible, so the icon and
-            // the number can show or hide separately; the points price appears only when both
-            // flags are true.
+            // The icon and the number both follow ViewPointVisible.
             pointIcon.SetBinding(VisualElement.IsVisibleProperty, "ViewPointVisible");
 
             var pointValue = new Label
@@ -189,7 +190,7 @@ namespace TorlaZa.Views
             };
             // Only the text of the points label is hidden here; the price icon and price value
             // have no visibility binding and always show.
-            pointValue.SetBinding(VisualElement.IsVisibleProperty, "PointVisible");
+            pointValue.SetBinding(VisualElement.IsVisibleProperty, "ViewPointVisible");
             pointValue.SetBinding(Label.TextProperty, "ViewPoint");
 
             var priceIcon = new Image
@@ -233,14 +234,13 @@ namespace TorlaZa.Views
             content.Children.Add(priceLine);
             content.Children.Add(priceRow);
 
-            // The margin and padding use size resources cast to Thickness, so those keys must hold
-            // Thickness values.
+            // The margin and padding are size resources, each made a uniform Thickness.
             var frame = new ExtFrame
             {
                 CornerRadius = 10f,
                 OutlineColor = Color.FromHex("#EEEEEE"),
-                Margin = GetResource<Thickness>("fontSizeMicroX0Point2"),
-                Padding = GetResource<Thickness>("fontSizeMicroX0Point5"),
+                Margin = GetResource<double>("fontSizeMicroX0Point2"),
+                Padding = GetResource<double>("fontSizeMicroX0Point5"),
                 Content = content
             };
 

@@ -17,7 +17,7 @@ namespace TorlaZa.Views
         private object LoadProductTabTemplate()
         {
             var container = new Grid();
-            container.SetValue(Layout.PaddingProperty, FindStaticResource("spaceSizeMicroX0Point2"));
+            container.SetValue(Xamarin.Forms.Layout.PaddingProperty, FindStaticResource("spaceSizeMicroX0Point2"));
 
             var frame = new ExtFrame
             {

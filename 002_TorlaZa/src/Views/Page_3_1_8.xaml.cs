@@ -17,6 +17,10 @@ namespace TorlaZa.Views
             try
             {
                 InitializeComponent();
+                // The bought items and the suggested products are built in code.
+                viewHeadShop.Content = LoadItemTemplate().View;
+                lstCart.ItemTemplate = new DataTemplate(LoadItemTemplate);
+                lstProduct.ItemTemplate = new DataTemplate(LoadProductTabTemplate);
                 // This fires on every appearance, not just the first, so the animation replays.
                 Appearing += (s, e) =>
                 {
@@ -30,6 +34,7 @@ namespace TorlaZa.Views
 
         async void Animate()
         {
+            triggeredBtn_Triggered(this, EventArgs.Empty);
         }
 
         void ProductTabs_Tapped(System.Object sender, System.EventArgs e)

@@ -9,6 +9,8 @@ namespace TorlaZa.Views
 
         private sealed partial class iv
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds the row as a ViewCell on a three-row, two-column grid: a 1-unit separator
             /// row, a row whose height is the spaceSizeLarge resource holding the name and badge,
@@ -27,10 +29,10 @@ namespace TorlaZa.Views
                 // The separator row is fixed at 1 so that the separator label, which has no text,
                 // shows only as a thin line of its background color.
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1) });
-                grid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)FindResource("spaceSizeLarge") });
+                grid.RowDefinitions.Add(new RowDefinition { Height = (double)FindResource("spaceSizeLarge") });
                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 grid.ColumnDefinitions.Add(new ColumnDefinition());
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)FindResource("spaceSizeSmallX3") });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = (double)FindResource("spaceSizeSmallX3") });
 
                 var separator = new Label
                 {

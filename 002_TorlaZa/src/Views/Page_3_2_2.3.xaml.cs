@@ -5,7 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_2_2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_2_2 : PageBase
     {
         private DataTemplate CreateProductItemTemplate()

@@ -8,9 +8,12 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_2_2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_2_2 : PageBase
 	{
+#if false // the constructor is Page_3_2_2.xaml.cs's; PageBase has no slide menu or tab bar flags
 		#region Constructor
 		public Page_3_2_2 ()
 		{
@@ -22,6 +25,7 @@ namespace TorlaZa.Views
             _isUsingTapBar = true;
         }
 		#endregion
+#endif
 
 		#region Item template
 		/// <summary>
@@ -36,17 +40,17 @@ namespace TorlaZa.Views
 			{
 				CornerRadius = 10f,
 				OutlineColor = Color.FromHex("#EEEEEE"),
-				Margin = GetResource<Thickness>("fontSizeMicroX0Point2"),
-				Padding = GetResource<Thickness>("fontSizeMicroX0Point5")
+				Margin = GetResource<double>("fontSizeMicroX0Point2"),
+				Padding = GetResource<double>("fontSizeMicroX0Point5")
 			};
 
 			var content = new StackLayout();
 
 			// Header: image, title and delete icon
 			var header = new Grid();
-			header.ColumnDefinitions.Add(new ColumnDefinition { Width = GetResource<GridLength>("spaceSizeMediumX3") });
+			header.ColumnDefinitions.Add(new ColumnDefinition { Width = GetResource<double>("spaceSizeMediumX3") });
 			header.ColumnDefinitions.Add(new ColumnDefinition());
-			header.ColumnDefinitions.Add(new ColumnDefinition { Width = GetResource<GridLength>("spaceSizeMedium") });
+			header.ColumnDefinitions.Add(new ColumnDefinition { Width = GetResource<double>("spaceSizeMedium") });
 
 			var productImage = new Image { Aspect = Aspect.AspectFit };
 			Grid.SetColumn(productImage, 0);

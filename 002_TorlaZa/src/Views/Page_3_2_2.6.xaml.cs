@@ -5,6 +5,9 @@ namespace TorlaZa.Views
     public partial class Page_3_2_2 : PageBase
     {
       private sealed partial class iz {
+        internal object[] parentValues;
+        internal Page_3_2_2 root;
+
         internal object LoadDataTemplate()
         {
             var frame = new Frame

@@ -6,6 +6,9 @@ namespace TorlaZa.Views {
 
     public partial class Page_3_2_2 : TorlaZa.Views.PageBase {
         private sealed partial class ix {
+            internal object[] parentValues;
+            internal Page_3_2_2 root;
+
             /// <summary>
             /// Builds one list cell by hand; each call returns a fresh view tree, so cells share no
             /// controls.
@@ -80,8 +83,14 @@ namespace TorlaZa.Views {
                 // to the frame's recognizer.
                 var contentGrid = new Grid { InputTransparent = true };
                 SetResource(contentGrid, Grid.RowSpacingProperty, "spaceSizeMicroX0Point5");
-                // Row 0 is left empty above the name; its height matches the frame width resource,
-                // so it reserves a square area at the top of the tile.
+                // Row 0 holds the product picture; its height matches the frame width resource, so
+                // it is a square area at the top of the tile.
+                var image = new CachedImage {
+                    Aspect = Aspect.Fill,
+                    InputTransparent = true
+                };
+                image.SetBinding(CachedImage.SourceProperty, new Binding("Image"));
+                contentGrid.Children.Add(image);
                 contentGrid.RowDefinitions.Add(CreateRow("spaceSizeMediumX8"));
                 contentGrid.RowDefinitions.Add(CreateRow("spaceSizeMediumX2"));
                 contentGrid.RowDefinitions.Add(CreateRow("spaceSizeMediumX3"));
@@ -103,7 +112,7 @@ namespace TorlaZa.Views {
                 frame.GestureRecognizers.Add(tap);
 
                 var outerGrid = new Grid();
-                SetResource(outerGrid, Layout.PaddingProperty, "spaceSizeMicroX0Point2");
+                SetResource(outerGrid, Xamarin.Forms.Layout.PaddingProperty, "spaceSizeMicroX0Point2");
                 outerGrid.Children.Add(frame);
 
                 return new ViewCell { View = outerGrid };
@@ -148,13 +157,13 @@ namespace TorlaZa.Views {
             }
 
             /// <summary>
-            /// Looks the key up in each entry of parentValues in order, using the first provider
-            /// whose resources exist and contain the key; only when none has it does it fall back
+            /// Looks the key up in each entry of parentValues in order, using the first element
+            /// whose resources contain the key; only when none has it does it fall back
             /// to the application dictionary, whose indexer throws if the key is absent there too.
             /// </summary>
             private object FindResource(string key) {
                 foreach (object parent in parentValues) {
-                    if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out object value))
+                    if (parent is VisualElement element && element.Resources != null && element.Resources.TryGetValue(key, out object value))
                         return value;
                 }
                 return Application.Current.Resources[key];

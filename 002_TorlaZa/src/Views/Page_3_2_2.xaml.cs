@@ -18,6 +18,17 @@ namespace TorlaZa.Views
             try
             {
                 InitializeComponent();
+                // The store tabs, the cart lines, the subtotal rows and the suggested products are
+                // built in code.
+                var parentValues = new object[] { this };
+                lstTabs.ItemTemplate = new DataTemplate(new iz { parentValues = parentValues, root = this }.LoadDataTemplate);
+                lstDetail.ItemTemplate = new DataTemplate(CreateItemCell);
+                lstSubtotal.ItemTemplate = new SubTotalTemplateSelector
+                {
+                    SubtotalCompanyTemplate = new DataTemplate(new iv { parentValues = parentValues }.LoadDataTemplate),
+                    SubtotalDetailTemplate = CreateProductItemTemplate()
+                };
+                lstProductTabs.ItemTemplate = new DataTemplate(new ix { parentValues = parentValues, root = this }.LoadDataTemplate);
             }
             catch (Exception)
             {

@@ -6,6 +6,8 @@ using Xamarin.Forms;
 namespace TorlaZa.Views {
 	public partial class Page_3_3_3 : PageBase {
 		private sealed partial class ProductCellTemplate {
+			internal object[] parentValues;
+
 			/// <summary>
 			/// Builds a fresh view tree each call, so every cell gets its own controls; all keys it
 			/// asks for must exist or it throws.
@@ -15,13 +17,13 @@ namespace TorlaZa.Views {
 				var frame = new ExtFrame {
 					CornerRadius = 10F,
 					OutlineColor = new Color (0.9333333373069763, 0.9333333373069763, 0.9333333373069763, 1D),
-					Margin = Resource<Thickness> ("fontSizeMicroX0Point2"),
-					Padding = Resource<Thickness> ("fontSizeMicroX0Point5")
+					Margin = Resource<double> ("fontSizeMicroX0Point2"),
+					Padding = Resource<double> ("fontSizeMicroX0Point5")
 				};
 				var content = new StackLayout ();
 
 				var header = new Grid ();
-				header.ColumnDefinitions.Add (new ColumnDefinition { Width = Resource<GridLength> ("spaceSizeMediumX3") });
+				header.ColumnDefinitions.Add (new ColumnDefinition { Width = Resource<double> ("spaceSizeMediumX3") });
 				header.ColumnDefinitions.Add (new ColumnDefinition ());
 				var productImage = new Image { Aspect = Aspect.AspectFit };
 				Grid.SetColumn (productImage, 0);

@@ -14,6 +14,8 @@ namespace TorlaZa.Views
             try
             {
                 InitializeComponent();
+                // Each product of the order is a card built in code.
+                lstProduct.ItemTemplate = new DataTemplate(new ProductCellTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             }
             catch (Exception)
             {

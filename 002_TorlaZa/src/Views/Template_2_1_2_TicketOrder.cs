@@ -314,10 +314,10 @@ namespace TorlaZa.Views
                         DataCentre.Instance.GetStaticResourceSize("spaceSizeSmallX0Point2"),
                         DataCentre.Instance.GetStaticResourceSize("spaceSizeMicroX0Point4")),
                         Content = new Toolbox.Controls.ExtButton { BackgroundColor=Color.Black,Opacity=0.4,BorderRadius=8,CornerRadius=8}
-                    },0, grid.ColumnDefinitions.Count+1,0,grid.RowDefinitions.Count+1);
+                    },0, grid.ColumnDefinitions.Count+1,0,grid.RowDefinitions.Count);
 
                     grid.Children.Add(new Label { HorizontalOptions = LayoutOptions.Center, Text = "已完售", FontSize = DataCentre.Instance.GetStaticResourceSize("fontSizeLarge")*1.5,TextColor=Color.White,FontAttributes=FontAttributes.Bold,BackgroundColor=Color.Transparent,VerticalOptions=LayoutOptions.Center,Rotation=-15 }
-                        ,0, grid.ColumnDefinitions.Count+1,0,grid.RowDefinitions.Count+1);
+                        ,0, grid.ColumnDefinitions.Count+1,0,grid.RowDefinitions.Count);
                 }
                 else {
                     // Only trips that are not sold out get a tap handler. Subscribers receive null
