@@ -9,6 +9,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -43,7 +44,8 @@ namespace Android.Host
         readonly List<string> notices = new List<string>();
         readonly List<object> dialogs = new List<object>();
         readonly List<string> crashes = new List<string>();
-        readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, string> loaded = new System.Runtime.CompilerServices.ConditionalWeakTable<WebView, string>();
+        readonly ConditionalWeakTable<WebView, string> loaded = new ConditionalWeakTable<WebView, string>();
+        readonly List<Page> appeared = new List<Page>();
         TextWriter log = TextWriter.Null;
         ApiServer api;
         Activity activity;
@@ -52,7 +54,6 @@ namespace Android.Host
         bool stopped, finished;
         long inFlight;
         int framePending;
-        readonly List<Page> appeared = new List<Page>();
 
         public Launcher(Func<Activity> createActivity)
         {
@@ -334,7 +335,7 @@ namespace Android.Host
 
         void OnEssentialsRequested(string kind, string title, string value)
         {
-            var line = $"{char.ToUpperInvariant(kind[0])}{kind.Substring(1)}{(title != null ? " " + Screen.Q(title) : "")}{(value != null ? " " + value : "")}";
+            var line = $"{char.ToUpperInvariant(kind[0])}{kind.Substring(1)}{(title != null ? " " + Screen.Q(title) : "")}{(value != null ? " " + (kind == "share" ? Screen.Q(value) : value) : "")}";
             Notice(line);
             if (kind != "share")
                 ToBackground(line);
@@ -573,8 +574,8 @@ namespace Android.Host
         // ---- the screen
 
         // Waits until the main thread has nothing to do and no request is out, for 300 ms on end
-        // (at most 10 s), then draws the screen there.
-        string Settled(string error)
+        // (at most 10 s), then draws the screen there; WebViews newly shown load first.
+        string Settled(string error, int round = 0)
         {
             if (activity?.IsFinishing == true && !finished)
             {
@@ -606,7 +607,7 @@ namespace Android.Host
                 foreach (var web in loading)
                     Load(web);
             });
-            return loading.Count == 0 ? text : Settled(error);
+            return loading.Count == 0 || round == 3 ? text : Settled(error, round + 1);
         }
 
         // A WebView shown with a URL loads it, as its renderer does: Navigating, then Navigated.

@@ -40,7 +40,7 @@ namespace Android.Host
         readonly List<WebView> webViews = new List<WebView>();
         readonly List<Exception> errors = new List<Exception>();
         List<string> said;
-        int depth;
+        int depth, inert;
 
         public IReadOnlyList<object> Targets => targets;
 
@@ -127,7 +127,7 @@ namespace Android.Host
                 Realize(visual);
             }
             var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-            var target = tap == null ? null : new Tap((View)element, tap);
+            var target = tap == null || Inert(element) ? null : new Tap((View)element, tap);
             switch (element)
             {
                 case Label label:
@@ -141,7 +141,8 @@ namespace Android.Host
                             Number(new Tap(label, spanTap), $"Span {Q(span.Text)}");
                     return;
                 case Button button:
-                    Number(button, $"Button {Q(button.Text)}{Off(button)}");
+                    if (!Inert(button) || !string.IsNullOrEmpty(button.Text) || button.ImageSource != null)
+                        Number(button, $"Button {Q(button.Text)}{(button.ImageSource != null ? " image " + Source(button.ImageSource) : "")}{Overlay(button)}{Off(button)}");
                     return;
                 case ImageButton imageButton:
                     Number(imageButton, $"ImageButton {Source(imageButton.Source)}{Off(imageButton)}");
@@ -207,11 +208,14 @@ namespace Android.Host
                     break;
             }
             var children = ((IElementController)element).LogicalChildren.ToList();
+            var cascade = (element as Layout)?.CascadeInputTransparent != false && (element as VisualElement)?.InputTransparent == true;
+            inert += cascade ? 1 : 0;
             if (target != null)
                 Item(target, element.GetType().Name + Off((VisualElement)element), children);
             else
                 foreach (var child in children)
                     Visit(child);
+            inert -= cascade ? 1 : 0;
         }
 
         void DrawList(ListView list)
@@ -339,11 +343,19 @@ namespace Android.Host
                 Emit(line);
         }
 
+        // What takes no touch (InputTransparent, itself or by its layout) is shown without a number.
         void Number(object target, string line)
         {
+            if (target is Element element && Inert(element))
+            {
+                Emit(line);
+                return;
+            }
             targets.Add(target);
             Write($"[{targets.Count}] {line}");
         }
+
+        bool Inert(Element element) => inert > 0 || (element as VisualElement)?.InputTransparent == true;
 
         void Emit(string line)
         {
@@ -367,6 +379,21 @@ namespace Android.Host
                 errors.Add(e);
             }
         }
+
+        // A blank button reads as what shares its grid cell and takes no touch: labels, and layouts
+        // laid over it InputTransparent.
+        static string Overlay(Button button)
+        {
+            if (!string.IsNullOrEmpty(button.Text) || !(button.Parent is Grid grid))
+                return "";
+            var texts = grid.Children.Where(view => view != button && view.IsVisible && (view is Label || view.InputTransparent)
+                && Grid.GetRow(view) == Grid.GetRow(button) && Grid.GetColumn(view) == Grid.GetColumn(button)).SelectMany(Texts).Select(Q).ToList();
+            return texts.Count == 0 ? "" : " with " + string.Join(" ", texts);
+        }
+
+        static IEnumerable<string> Texts(Element element) => element is VisualElement { IsVisible: false } ? Enumerable.Empty<string>()
+            : element is Label label ? new[] { label.Text }.Where(text => !string.IsNullOrEmpty(text))
+            : ((IElementController)element).LogicalChildren.SelectMany(Texts);
 
         static string Off(VisualElement element) => element.IsEnabled ? "" : " disabled";
 
