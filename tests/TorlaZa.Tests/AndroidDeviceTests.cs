@@ -6,15 +6,15 @@ using Xunit;
 
 namespace TorlaZa.Tests
 {
+    [Collection("App")]
     public class AndroidDeviceTests
     {
         // The stand-in device: 1080 x 2340 px at density 2.75 with a 66 px status bar.
         [Fact]
         public void DeviceIsRegisteredAndMeasuresTheScreenAndFontScale()
         {
-            var activity = new Activity();
-            Xamarin.Forms.Forms.Init(activity, null);
-
+            using var app = new AppSession();
+            var activity = (Activity)Xamarin.Forms.Forms.Context;
             var device = DependencyService.Get<IDevice>();
 
             Assert.IsType<Toolbox.Droid.Device>(device);
