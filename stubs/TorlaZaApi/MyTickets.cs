@@ -132,7 +132,7 @@ namespace TorlaZaApi
             if (t.Sale.Depart <= DateTime.Now)
                 throw new ApiError("E062", "此班次已發車，無法分享");
             t.Status = "S";
-            t.ShareCode = Code(8, "ABCDEFGHJKLMNPQRSTUVWXYZ23456789");
+            t.ShareCode = Code(8);
             t.ShareViewers.Clear();
             return new ITB_O_0504R { shareTktCode = t.ShareCode, shareTktUrl = $"tbswdt://ticket/{t.ShareCode}" };
         }

@@ -176,13 +176,13 @@ namespace TorlaZa.ViewModels
                                                   TicketSN = s.saleRecNo,
                                                   StartPointInfo = s.isDay ? (FormattedString)"" : new FormattedString()
                                                   {
-                                                      Spans = { new Span(){ Text = s.schTime.GetDateTime().ToString("HH:mm"),
+                                                      Spans = { new Span(){ Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                               FontSize =BasicFont * 27,TextColor=Color.Black,FontAttributes=FontAttributes.Bold},
                                                             new Span(){ Text="出發\u3000\u3000" ,
                                                               FontSize =BasicFont * 14,TextColor=Color.Black,FontAttributes=FontAttributes.Bold} }
                                                   },
-                                                  StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                                  StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                                  StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                                  StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                   BegStnNote = s.begStnNote,
                                                   SeatsInfo = s.seatNo,
                                                   FilterUSB = s.usb,
@@ -245,13 +245,13 @@ namespace TorlaZa.ViewModels
                                               TicketSN = s.saleRecNo,
                                               StartPointInfo = s.isDay ? (FormattedString)"" : new FormattedString()
                                               {
-                                                  Spans = { new Span(){ Text = s.schTime.GetDateTime().ToString("HH:mm"),
+                                                  Spans = { new Span(){ Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                               FontSize =BasicFont * 27,TextColor=Color.Black,FontAttributes=FontAttributes.Bold},
                                                             new Span(){ Text="出發\u3000\u3000" ,
                                                               FontSize =BasicFont * 14,TextColor=Color.Black,FontAttributes=FontAttributes.Bold} }
                                               },
-                                              StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                              StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                              StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                              StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                               BegStnNote = s.begStnNote,
                                               SeatsInfo = s.seatNo,
                                               FilterUSB = s.usb,
@@ -383,13 +383,13 @@ namespace TorlaZa.ViewModels
                                 TicketSN = s.saleRecNo,
                                 StartPointInfo = s.isDay ? (FormattedString)"" : new FormattedString()
                                 {
-                                    Spans = { new Span(){ Text = s.schTime.GetDateTime().ToString("HH:mm"),
+                                    Spans = { new Span(){ Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                               FontSize =BasicFont * 27,TextColor=Color.Black,FontAttributes=FontAttributes.Bold},
                                                             new Span(){ Text="出發\u3000\u3000" ,
                                                               FontSize =BasicFont * 14,TextColor=Color.Black,FontAttributes=FontAttributes.Bold} }
                                 },
-                                StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                 BegStnNote = s.begStnNote,
                                 SeatsInfo = s.seatNo,
                                 FilterUSB = s.usb,

@@ -286,6 +286,9 @@ namespace TorlaZa.ViewModels
                         Subtotal = $"{result.tktPrice} 元 ({result.tktKindName})";
                         CompanyName = result.compName;
                         CompanyLogo = result.compLogo;
+                        FilterWIFI = result.wifi;
+                        FilterUSB = result.usb;
+                        FilterWC = result.wc;
 
 
                         DetailVisible = true;
