@@ -36,7 +36,7 @@ namespace TorlaZaApi
                 return "此車票分享中，請先取消分享";
             if (t.Status != "N")
                 return "此車票已使用、退票或失效";
-            if (t.Sale.Depart <= DateTime.Now.AddMinutes(_set.closeMinutes))
+            if (TicketStatus(t) != "O" && t.Sale.Depart <= DateTime.Now.AddMinutes(_set.closeMinutes))
                 return $"發車前{_set.closeMinutes}分鐘內無法辦理退票";
             return "";
         }
@@ -46,12 +46,14 @@ namespace TorlaZaApi
             var refusal = RefundRefusal(t, m);
             if (refusal != "")
                 return refusal.Replace("退票", "換票");
+            if (TicketStatus(t) == "O")
+                return "此車票已過期，無法換票";
             return t.IsChange ? "此車票已換票過，無法再次換票" : "";
         }
 
-        /// <summary>A paid ticket's status for the history: unused past its departure counts as expired (D).</summary>
+        /// <summary>A paid ticket's status for the history: unused past its departure counts as expired, O (the buyer's own, still to be refunded) or D.</summary>
         static string TicketStatus(Ticket t) =>
-            (t.Status == "N" || t.Status == "G" || t.Status == "S") && t.Sale.Depart.AddMinutes(30) < DateTime.Now ? "D" : t.Status;
+            (t.Status == "N" || t.Status == "G" || t.Status == "S") && t.Sale.Depart.AddMinutes(30) < DateTime.Now ? (t.Status == "N" ? "O" : "D") : t.Status;
 
         ITB_O_0501R T0501(Req r)
         {
@@ -86,7 +88,7 @@ namespace TorlaZaApi
         {
             var m = Auth(r);
             var (from, to) = Window(r);
-            var wanted = r["tktStatus"] == "" ? "ERD" : r["tktStatus"] == "O" ? "D" : r["tktStatus"];
+            var wanted = r["tktStatus"] == "" ? "ERDO" : r["tktStatus"] == "D" ? "DO" : r["tktStatus"];
             var response = new ITB_O_0502R();
             foreach (var s in _sales.Where(s => s.Status == "Y" && s.Depart >= from && s.Depart <= to).OrderByDescending(s => s.Depart))
             {
@@ -104,7 +106,7 @@ namespace TorlaZaApi
                     tktDtlList = mine.Select(t => new ITB_O_0502R_tktDtl
                     {
                         tktNo = t.TktNo, seatNo = t.SeatNo, TktKindName = t.KindName, TktPrice = t.Price.ToString(), ProcessFee = t.ProcessFee.ToString(),
-                        refProcessFee = t.Status == "R" ? t.RefundFee.ToString() : RefundFee(t).ToString(), subsidy = t.Subsidy.ToString(), tktStatus = TicketStatus(t), qrCode = "",
+                        refProcessFee = t.Status == "R" ? t.RefundFee.ToString() : RefundFee(t).ToString(), subsidy = t.Subsidy.ToString(), tktStatus = TicketStatus(t), qrCode = TicketStatus(t) == "O" ? QrCode(t) : "",
                         certificatePayTime = Fmt(s.PaidAt), certificateRefundTime = t.Status == "R" ? Fmt(t.RefundedAt) : ""
                     }).ToList()
                 });
@@ -173,6 +175,7 @@ namespace TorlaZaApi
                 t.Holder = m.Id;
                 t.Status = "G";
                 t.ShareCode = "";
+                response.message = "領票成功，車票已加入我的票券";
                 Notify(ById(t.Sharer), "車票已被領取", $"您分享的車票 {t.TktNo}（座位 {t.SeatNo}）已由 {m.Name} 領取。");
             }
             return response;

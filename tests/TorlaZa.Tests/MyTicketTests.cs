@@ -7,6 +7,8 @@ using PRISALIN.Support;
 using TorlaZa.Models;
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
+using System.Reflection;
+using TorlaZaApi;
 using Xunit;
 
 namespace TorlaZa.Tests
@@ -37,6 +39,18 @@ namespace TorlaZa.Tests
             return sale.saleRecNo;
         }
 
+        /// <summary>Moves a sale's departure to a day ago, as time passing would.</summary>
+        static void Depart(AppSession app, string saleRecNo)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            var backend = typeof(ApiServer).GetField("_backend", any).GetValue(app.Api);
+            var sales = (System.Collections.IEnumerable)backend.GetType().GetField("_sales", any).GetValue(backend);
+            var sale = sales.Cast<object>().First(s => (string)s.GetType().GetField("SaleRecNo").GetValue(s) == saleRecNo);
+            var trip = sale.GetType().GetField("Trip").GetValue(sale);
+            var route = trip.GetType().GetField("Route").GetValue(trip);
+            sale.GetType().GetField("Trip").SetValue(sale, Activator.CreateInstance(trip.GetType(), route, DateTime.Today.AddDays(-1).AddHours(8)));
+        }
+
         /// <summary>Another member buys a ticket and shares it: the pickup code.</summary>
         static string SharedByAnother(AppSession app)
         {
@@ -57,6 +71,8 @@ namespace TorlaZa.Tests
             return app.Run("screen");
         }
 
+        static string Expired(AppSession app) { Depart(app, Buy(app, 1, 3)); return ""; }
+
         [Fact]
         public void Scratch()
         {
@@ -67,7 +83,7 @@ namespace TorlaZa.Tests
             Buy(app, 2);
             var log = new List<string> { app.Screen };
             foreach (var c in File.ReadAllLines("/tmp/fcmds.txt"))
-                log.Add(c.StartsWith("T ") ? app.Tap(c.Substring(2)) : c.StartsWith("N ") ? Open(app, c.Substring(2)) : c == "B0" ? Buy(app, 1, 0) : c == "S" ? app.Run("link tbswdt://ticket/" + SharedByAnother(app)) : app.Run(c));
+                log.Add(c.StartsWith("T ") ? app.Tap(c.Substring(2)) : c.StartsWith("N ") ? Open(app, c.Substring(2)) : c == "B0" ? Buy(app, 1, 0) : c == "X" ? Expired(app) : c == "S" ? app.Run("link tbswdt://ticket/" + SharedByAnother(app)) : app.Run(c));
             File.WriteAllText("/tmp/fscreens.txt", string.Join("\n", log));
         }
     }
