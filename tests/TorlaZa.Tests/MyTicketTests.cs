@@ -39,8 +39,8 @@ namespace TorlaZa.Tests
             return sale.saleRecNo;
         }
 
-        /// <summary>Moves a sale's departure to a day ago, as time passing would.</summary>
-        static void Depart(AppSession app, string saleRecNo)
+        /// <summary>Moves a sale to another start of its route, as time passing would.</summary>
+        static void Depart(AppSession app, string saleRecNo, DateTime start)
         {
             const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
             var backend = typeof(ApiServer).GetField("_backend", any).GetValue(app.Api);
@@ -48,7 +48,7 @@ namespace TorlaZa.Tests
             var sale = sales.Cast<object>().First(s => (string)s.GetType().GetField("SaleRecNo").GetValue(s) == saleRecNo);
             var trip = sale.GetType().GetField("Trip").GetValue(sale);
             var route = trip.GetType().GetField("Route").GetValue(trip);
-            sale.GetType().GetField("Trip").SetValue(sale, Activator.CreateInstance(trip.GetType(), route, DateTime.Today.AddDays(-1).AddHours(8)));
+            sale.GetType().GetField("Trip").SetValue(sale, Activator.CreateInstance(trip.GetType(), route, start));
         }
 
         /// <summary>Another member buys a ticket and shares it: the pickup code.</summary>
@@ -71,20 +71,145 @@ namespace TorlaZa.Tests
             return app.Run("screen");
         }
 
-        static string Expired(AppSession app) { Depart(app, Buy(app, 1, 3)); return ""; }
-
         [Fact]
-        public void Scratch()
+        public void MyTicketsListTheBoughtTicketsWithTheirDeparture()
         {
-            var err = new StreamWriter("/tmp/ferr.txt") { AutoFlush = true };
-            Console.SetError(err);
             using var app = new AppSession();
             SignIn(app);
             Buy(app, 2);
-            var log = new List<string> { app.Screen };
-            foreach (var c in File.ReadAllLines("/tmp/fcmds.txt"))
-                log.Add(c.StartsWith("T ") ? app.Tap(c.Substring(2)) : c.StartsWith("N ") ? Open(app, c.Substring(2)) : c == "B0" ? Buy(app, 1, 0) : c == "X" ? Expired(app) : c == "S" ? app.Run("link tbswdt://ticket/" + SharedByAnother(app)) : app.Run(c));
-            File.WriteAllText("/tmp/fscreens.txt", string.Join("\n", log));
+            var ticket = Open(app, "Page_6_1_2").Split('\n').First(l => l.Contains("北辰客運"));
+            Assert.Contains("06:00出發", ticket);
+            Assert.Contains(DateTime.Today.AddDays(2).ToString("yyyy/MM/dd"), ticket);
+            Assert.Contains("| 2、3 |", ticket);
+            Assert.Contains("520元 (全票x2)", ticket);
+        }
+
+        [Fact]
+        public void ATicketShowsItsQrCodeAndSeatMap()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            var sale = Buy(app);
+            Open(app, "Page_6_1_2");
+            Assert.Contains($"Barcode QR_CODE \"TZ|{sale}01|", app.Tap("北辰客運"));
+            Assert.StartsWith("== Page_6_1_4", app.Tap("座位表"));
+            Assert.Contains("SeatViewObj \"27\"", app.Screen);
+        }
+
+        [Fact]
+        public void SharingGivesAPickupCodeAndTakingBackEndsIt()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Buy(app);
+            Open(app, "Page_6_1_2");
+            app.Tap("北辰客運");
+            var code = System.Text.RegularExpressions.Regex.Match(app.Tap("分享"), @"領票代碼：(\d{8})").Groups[1].Value;
+            Assert.Contains("分票中", app.Screen);
+            app.Run("wait 3100");
+            Assert.Contains("是否確認收回車票", app.Tap("收回"));
+            Assert.StartsWith("== Page_6_1_2", app.Run("answer 確認"));
+            // The code no longer picks the ticket up.
+            app.Tap("領取分票");
+            app.Type("輸入領票代號", code);
+            Assert.Contains("領票代碼無效或已被領取", app.Tap("確認"));
+        }
+
+        [Fact]
+        public void BoardingOpensAnHourBeforeDeparture()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Buy(app);
+            var soon = Buy(app, 1, 3);
+            Depart(app, soon, DateTime.Now.AddMinutes(20));
+            Open(app, "Page_6_1_2");
+            app.Tap("北辰客運");
+            app.Tap("自助登車");
+            Assert.Contains("驗票成功，座位 2", app.Tap("確認"));
+            Assert.StartsWith("== Page_6_1_2", app.Tap("繼續"));
+            app.Tap("北辰客運");
+            app.Tap("自助登車");
+            Assert.Contains("發車前60分鐘起開放驗票", app.Tap("確認"));
+        }
+
+        [Fact]
+        public void RefundWithAnInvoiceDonationReturnsTheTicket()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Buy(app, 2);
+            Open(app, "Page_6_1_2");
+            app.Tap("北辰客運");
+            Assert.Contains("退票將收取手續費 26 元，退款金額 234 元", app.Tap("退票"));
+            Assert.Contains("退費總金額 234 元", app.Run("answer 確認"));
+            app.Tap("確認退票");
+            app.Tap("發票捐贈");
+            app.Tap("創世");
+            Assert.Contains("退票成功", app.Tap("確認"));
+            Assert.Contains("| 3 | Image icon_bus_money | 260元 (全票x1)", app.Tap("確認"));
+        }
+
+        [Fact]
+        public void HistoryListsUsedTicketsWithTheirBoardingCertificate()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            var sale = Buy(app);
+            Depart(app, sale, DateTime.Now.AddMinutes(20));
+            Open(app, "Page_6_1_2");
+            app.Tap("北辰客運");
+            app.Tap("自助登車");
+            app.Tap("確認");
+            app.Tap("繼續");
+            app.Tap("歷史紀錄");
+            Assert.Contains(sale, app.Run($"pick {app.Number("DatePicker")} {DateTime.Today.AddDays(1):yyyy-MM-dd}"));
+            Assert.Contains("已使用", app.Tap("北辰客運"));
+            Assert.Contains($"certificate.do?tktNo={sale}01&type=boarding", app.Tap("寄送搭乘證明"));
+        }
+
+        [Fact]
+        public void AnExpiredTicketIsRefundedFromTheHistory()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            var sale = Buy(app);
+            Depart(app, sale, DateTime.Today.AddDays(-1).AddHours(8));
+            Open(app, "Page_6_4_2");
+            Assert.Contains("過期", app.Tap("北辰客運"));
+            Assert.Contains($"Barcode QR_CODE \"TZ|{sale}01|", app.Tap("過期處理"));
+            Assert.Contains("臺北市/臺北轉運站 → 臺中市/臺中轉運站", app.Tap("退票"));
+            app.Tap("確認退票");
+            app.Tap("發票捐贈");
+            app.Tap("創世");
+            Assert.Contains("退票成功", app.Tap("確認"));
+            app.Tap("確認");
+            Open(app, "Page_6_4_2");
+            Assert.Contains("已退票", app.Tap("北辰客運"));
+        }
+
+        [Fact]
+        public void ASharedTicketIsPickedUpFromItsLink()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            var screen = app.Run("link tbswdt://ticket/" + SharedByAnother(app));
+            Assert.StartsWith("== Page_6_5_1", screen);
+            Assert.Contains("2 號位", screen);
+            Assert.DoesNotContain("icon_bus_toilet_on", screen);
+            Assert.Contains("領票成功", app.Tap("確認車票"));
+            Assert.Contains("| 2 | Image icon_bus_money | 260元 (全票x1)", app.Run("back"));
+        }
+
+        [Fact]
+        public void AWrongPickupCodeIsRefused()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Open(app, "Page_6_5_1");
+            app.Type("輸入領票代號", "12345678");
+            Assert.Contains("領票代碼無效或已被領取", app.Tap("確認"));
+            Assert.DoesNotContain("確認車票", app.Screen);
         }
     }
 }
