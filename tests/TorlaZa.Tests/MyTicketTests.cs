@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.OS;
 using PRISALIN.Support;
 using TorlaZa.Models;
 using TorlaZa.ViewModels;
-using Xamarin.Forms;
-using System.Reflection;
 using TorlaZaApi;
+using Xamarin.Forms;
 using Xunit;
 
 namespace TorlaZa.Tests
@@ -17,12 +17,12 @@ namespace TorlaZa.Tests
     public class MyTicketTests
     {
         /// <summary>Signs the demo member in through the login page.</summary>
-        static void SignIn(AppSession app, string phone = "0912345678", string pwd = "Abc12345")
+        static void SignIn(AppSession app)
         {
             app.Tap("略過");
             app.Tap("會員登入");
-            app.Type("請輸入行動電話", phone);
-            app.Type("請輸入密碼", pwd);
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", "Abc12345");
             app.Tap("登入");
         }
 
@@ -104,7 +104,7 @@ namespace TorlaZa.Tests
             Buy(app);
             Open(app, "Page_6_1_2");
             app.Tap("北辰客運");
-            var code = System.Text.RegularExpressions.Regex.Match(app.Tap("分享"), @"領票代碼：(\d{8})").Groups[1].Value;
+            var code = Regex.Match(app.Tap("分享"), @"領票代碼：(\d{8})").Groups[1].Value;
             Assert.Contains("分票中", app.Screen);
             app.Run("wait 3100");
             Assert.Contains("是否確認收回車票", app.Tap("收回"));
