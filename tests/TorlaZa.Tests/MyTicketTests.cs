@@ -27,7 +27,7 @@ namespace TorlaZa.Tests
         }
 
         /// <summary>Buys full-fare tickets through the requests the buying pages send, then marks the sale paid.</summary>
-        static string Buy(AppSession app, int count = 1, int days = 2)
+        static string Buy(AppSession app, int count = 1, int days = 2, bool paid = true)
         {
             var api = ApiCentre.Instance;
             var trip = api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北市&臺北轉運站", endStnName = "臺中市&臺中轉運站", timeDT = DateTime.Today.AddDays(days) }).Result.list.First(t => t.assignSeat);
@@ -35,7 +35,7 @@ namespace TorlaZa.Tests
             var order = new ITB_O_0307 { compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "3", redeem = "0" };
             order.tktList = held.list.Select(s => new ITB_O_0307_RequestTktList { tktKindId = s.tktKindId, seatNo = s.seatNo }).ToList();
             var sale = api.Request0307(order).Result;
-            Assert.True(app.Api.MarkPaid(sale.saleRecNo), sale.result + sale.message);
+            Assert.True(!paid || app.Api.MarkPaid(sale.saleRecNo), sale.result + sale.message);
             return sale.saleRecNo;
         }
 
@@ -82,6 +82,20 @@ namespace TorlaZa.Tests
             Assert.Contains(DateTime.Today.AddDays(2).ToString("yyyy/MM/dd"), ticket);
             Assert.Contains("| 2、3 |", ticket);
             Assert.Contains("520元 (全票x2)", ticket);
+        }
+
+        [Fact]
+        public void AnUnpaidTicketStaysBlockedUntilItsPaymentArrives()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            var sale = Buy(app, paid: false);
+            Assert.Contains("付款尚未成功", Open(app, "Page_6_1_2"));
+            Assert.Contains("尚未收到付款確認，請稍後再試", app.Tap("確認付款狀態"));
+            app.Run("answer 確認");
+            app.Api.MarkPaid(sale);
+            Assert.DoesNotContain("付款尚未成功", Open(app, "Page_6_1_2"));
+            Assert.StartsWith("== Page_6_1_3", app.Tap("北辰客運"));
         }
 
         [Fact]
