@@ -12,7 +12,7 @@ namespace TorlaZaApi
 {
     sealed class Member
     {
-        public string Id, Phone, Pwd, Email = "", Name = "", Sex = "", Birthday = "", Photo = "";
+        public string Id, Phone, Pwd, PendingPwd, Email = "", Name = "", Sex = "", Birthday = "", Photo = "";
         public string City = "", District = "", Address = "", IdKind = "0", IdNum = "", NoticeStatus = "1";
         public string Token = "";
         public bool Verified, TempPwd;

@@ -40,12 +40,18 @@ namespace TorlaZaApi
             CheckPhone(phone);
             CheckPassword(r["pwd"], r["pwdCk"]);
             var member = ByPhone(phone);
-            if (member != null && member.Verified)
+            if (member != null && member.Verified && member.Pwd != null)
                 throw new ApiError("S042", "此手機號碼已註冊，請直接登入");
+            Journal($"0101 {phone} recmd {r["recmdName"]} / {r["recmdNote"]}");
+            if (member != null && member.Verified)
+            {
+                // A member who signed up through a third party sets a password once the phone passes SMS verification (0106).
+                member.PendingPwd = r["pwd"];
+                return new ITB_O_0101R { message = "請完成手機驗證以設定密碼" };
+            }
             member ??= NewMember(phone, r["pwd"], r["email"]);
             member.Pwd = r["pwd"];
             member.Email = r["email"];
-            Journal($"0101 {phone} recmd {r["recmdName"]} / {r["recmdNote"]}");
             return new ITB_O_0101R { memberToken = Login(member), message = "註冊成功，請完成手機驗證" };
         }
 
@@ -56,6 +62,8 @@ namespace TorlaZaApi
                 throw new ApiError("S001", "此手機號碼尚未註冊");
             if (!member.Verified)
                 throw new ApiError("S002", "手機號碼尚未完成驗證");
+            if (member.Pwd == null)
+                throw new ApiError("S042", "此手機號碼以第三方帳號註冊，請完成會員註冊以設定密碼");
             if (member.Pwd != r["pwd"])
                 throw new ApiError("S004", "帳號或密碼錯誤");
             if (member.TempPwd)
@@ -79,7 +87,7 @@ namespace TorlaZaApi
                 member.PendingOpenId = (r["openType"], r["openId"]);
                 return new ITB_O_0103R { message = "請完成手機驗證以綁定帳號" };
             }
-            member ??= NewMember(phone, NewToken().Substring(0, 12), r["email"]);
+            member ??= NewMember(phone, null, r["email"]);
             if (member.Email == "")
                 member.Email = r["email"];
             member.Photo = r["photo"];
@@ -123,6 +131,11 @@ namespace TorlaZaApi
             {
                 member.OpenIds[member.PendingOpenId.Type] = member.PendingOpenId.Id;
                 member.PendingOpenId = default;
+            }
+            if (member.PendingPwd != null)
+            {
+                member.Pwd = member.PendingPwd;
+                member.PendingPwd = null;
             }
             if (!member.Verified)
             {

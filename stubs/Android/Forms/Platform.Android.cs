@@ -178,7 +178,8 @@ namespace Xamarin.Forms.Platform.Android
 
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
-            var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context) ?? new DefaultRenderer(context);
+            var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context)
+                ?? (element is ScrollView ? new ScrollViewRenderer(context) : new DefaultRenderer(context));
             renderer.SetElement(element);
             return renderer;
         }
@@ -313,6 +314,36 @@ namespace Xamarin.Forms.Platform.Android
     sealed class DefaultRenderer : VisualElementRenderer<VisualElement>
     {
         public DefaultRenderer(Context context) : base(context) { }
+    }
+
+    // A scroll request lands at once: the position is set and the scroll reported finished.
+    sealed class ScrollViewRenderer : VisualElementRenderer<ScrollView>
+    {
+        public ScrollViewRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ScrollView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.OldElement != null)
+                e.OldElement.ScrollToRequested -= OnScrollToRequested;
+            e.NewElement.ScrollToRequested += OnScrollToRequested;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+                Element.ScrollToRequested -= OnScrollToRequested;
+            base.Dispose(disposing);
+        }
+
+        void OnScrollToRequested(object sender, ScrollToRequestedEventArgs e)
+        {
+            var controller = (IScrollViewController)Element;
+            var point = e.Mode == ScrollToMode.Element ? controller.GetScrollPositionForElement((VisualElement)e.Element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+            var content = Element.ContentSize;
+            controller.SetScrolledPosition(Math.Max(0, Math.Min(point.X, content.Width - Element.Width)), Math.Max(0, Math.Min(point.Y, content.Height - Element.Height)));
+            controller.SendScrollFinished();
+        }
     }
 
     public class ButtonRenderer : ViewRenderer<Button, AButton>
