@@ -22,7 +22,7 @@ namespace TorlaZa.Tests
         {
             app.Type("請輸入行動電話", phone);
             app.Type("請輸入密碼", pwd);
-            return app.Tap("登入");
+            return app.Tap("with \"");
         }
 
         static string Verify(AppSession app, string phone)
@@ -40,7 +40,7 @@ namespace TorlaZa.Tests
             app.Type("確認密碼", confirm);
             app.Run("tap " + (app.Number("請輸入Email") + 1));
             app.Type("請輸入Email", email);
-            app.Tap("從哪得知這個APP");
+            app.Run("tap " + (app.Number("請輸入推薦碼") - 1));
             app.Run("answer 親友推薦");
             app.Tap("with \"註冊\"");
         }
@@ -73,6 +73,139 @@ namespace TorlaZa.Tests
             app.Tap("會員登入");
             Assert.StartsWith("== Page_1_1_1", Login(app, "0955666777", "Qwe12345"));
             Assert.Contains("轉運幣", app.Tap("會員\""));
+        }
+
+        [Fact]
+        public void LoginResultCodesLeadToTheirPages()
+        {
+            using var app = new AppSession();
+            ToLoginForm(app);
+            Assert.Contains("帳號或密碼錯誤", Login(app, "0912345678", "Wrong123"));
+            Assert.StartsWith("== Page_0_1_2", app.Screen);
+            // S001: an unknown phone goes to registration.
+            Assert.StartsWith("== Page_0_3_1", Login(app, "0933000111", "Abc12345"));
+            Register(app, "0933000111", "Abc12345", "Abc12345", "amy@example.com");
+            app.Tap("icon_header_back");
+            app.Tap("icon_header_back");
+            // S002: an unverified phone goes to its SMS code, the one sent at registration.
+            Assert.StartsWith("== Page_0_1_8", Login(app, "0933000111", "Abc12345"));
+            Verify(app, "0933000111");
+            Assert.StartsWith("== Page_1_1_1", app.Tap("確認"));
+        }
+
+        [Fact]
+        public void AGoogleAccountCompletesWithAPhoneAndThenSignsInStraightAway()
+        {
+            using var app = new AppSession();
+            app.Tap("略過");
+            // Cancelled: no account given.
+            Assert.StartsWith("== Page_0_1_1", app.Tap("Google"));
+            app.Run("signin amy@gmail.com");
+            Assert.Contains("此帳號尚未綁定手機", app.Tap("Google"));
+            Assert.Contains("Entry \"amy@gmail.com\"", app.Screen);
+            app.Type("請輸入行動電話", "0922333444");
+            Assert.Contains("請選擇從哪得知這個APP", app.Tap("送出"));
+            app.Run("answer 確認");
+            app.Tap("從哪得知這個APP");
+            app.Run("answer 網路搜尋");
+            Assert.StartsWith("== Page_0_1_8", app.Tap("送出"));
+            Assert.Contains("驗證碼錯誤", app.Type("請輸入簡訊認證碼", "000000") + app.Tap("驗證"));
+            Verify(app, "0922333444");
+            Assert.StartsWith("== Page_1_1_1", app.Tap("確認"));
+
+            Logout(app);
+            app.Run("signin amy@gmail.com");
+            Assert.StartsWith("== Page_1_1_1", app.Tap("Google"));
+            Logout(app);
+            // S042: the account has no password yet; registering the phone sets one.
+            app.Tap("會員登入");
+            Assert.StartsWith("== Page_0_3_1", Login(app, "0922333444", "Abc12345"));
+            Assert.Contains("Entry \"0922333444\"", app.Screen);
+        }
+
+        [Fact]
+        public void AForgottenPasswordIsReplacedByATemporaryOneThatMustBeReset()
+        {
+            using var app = new AppSession();
+            ToLoginForm(app);
+            app.Tap("忘記密碼");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入Email", "other@example.com");
+            Assert.Contains("手機號碼與電子信箱不符", app.Tap("送出"));
+            app.Type("請輸入Email", "demo@example.com");
+            Assert.Contains("臨時密碼已發送", app.Tap("送出"));
+            Assert.Contains("重設密碼", app.Tap("前往登入"));
+            // S003: the temporary password leads to the reset form.
+            Assert.StartsWith("== Page_0_2_3", Login(app, "0912345678", app.Api.LastSmsCode("0912345678")));
+            app.Type("請輸入8~12碼", "Xyz98765");
+            app.Type("確認密碼", "Xyz98766");
+            Assert.Contains("Alert", app.Tap("送出"));
+            app.Run("answer 確認");
+            app.Type("確認密碼", "Xyz98765");
+            Assert.Contains("重設密碼成功", app.Tap("送出"));
+            Assert.StartsWith("== Page_0_1_1", app.Tap("確認"));
+            app.Tap("會員登入");
+            Assert.StartsWith("== Page_1_1_1", Login(app, "0912345678", "Xyz98765"));
+        }
+
+        [Fact]
+        public void RegistrationChecksItsFieldsAndRefusesARegisteredPhone()
+        {
+            using var app = new AppSession();
+            app.Tap("略過");
+            app.Tap("註冊");
+            Register(app, "0955666777", "Qwe12345", "Qwe12344", "joe@example.com");
+            Assert.Contains("Alert \"密碼錯誤\" \"確認密碼不正確\"", app.Screen);
+            app.Run("answer 確認");
+            Register(app, "0955666777", "qwerty12", "qwerty12", "joe@example.com");
+            Assert.Contains("Alert \"密碼錯誤\" \"請輸入8~12碼", app.Screen);
+            app.Run("answer 確認");
+            Register(app, "0912345678", "Qwe12345", "Qwe12345", "joe@example.com");
+            Assert.Contains("此手機號碼已註冊", app.Screen);
+        }
+
+        [Fact]
+        public void TheTermsMenuOpensTheRulesAndEachCarriersContract()
+        {
+            using var app = new AppSession();
+            app.Tap("略過");
+            app.Tap("註冊");
+            Assert.StartsWith("== Page_0_3_3", app.Tap("會員條款"));
+            Assert.Contains("/useRule.do", app.Tap("APP使用規章"));
+            app.Tap("icon_header_back");
+            Assert.Contains("/ticketInstruction.do", app.Tap("網路購票須知"));
+            app.Tap("icon_header_back");
+            Assert.Contains("/privacy.do", app.Tap("隱私權條款"));
+            app.Tap("icon_header_back");
+            Assert.Contains("南星客運", app.Tap("業者運送契約"));
+            Assert.Contains("/contract.do?compId=C02", app.Tap("南星客運"));
+            Assert.Contains("東海客運", app.Tap("icon_header_back"));
+            Assert.StartsWith("== Page_0_3_3", app.Tap("icon_header_back"));
+        }
+
+        [Fact]
+        public void TheRebindNoticeLeadsToATemporaryPasswordForThePhone()
+        {
+            using var app = new AppSession();
+            app.Tap("略過");
+            Navigate("Page_0_2_2", new NavigationParameters { { "Phone", "0912345678" }, { "Email", "demo@example.com" } });
+            Assert.Contains("關閉 Facebook 與 Google", app.Run("screen"));
+            Assert.Contains("帳號綁定", app.Tap("下一步"));
+            Assert.Contains("Entry \"0912345678\"", app.Screen);
+            Assert.Contains("臨時密碼已發送", app.Tap("送出"));
+        }
+
+        [Fact]
+        public void AndroidHasNoAppleCredentialCheckOnStart()
+        {
+            using var app = new AppSession();
+            ToLoginForm(app);
+            Login(app, "0912345678", "Abc12345");
+            SecureStorage.SetAsync("AppleUserIdKey", "001234.apple").Wait();
+            Preferences.Set("LoggedIn", true);
+            Assert.StartsWith("== Page_1_1_1", app.Restart());
+            Assert.Equal("001234.apple", SecureStorage.GetAsync("AppleUserIdKey").Result);
+            Assert.True(Preferences.Get("LoggedIn", false));
         }
     }
 }
