@@ -64,6 +64,7 @@ namespace Android.Host
                     listener.EnableMeasurementEvents(instrument);
             };
             requests.SetMeasurementEventCallback<long>((instrument, change, tags, state) => Interlocked.Add(ref inFlight, change));
+            SignInPages.Install();
         }
 
         public Activity Activity => activity;
@@ -150,7 +151,12 @@ namespace Android.Host
                     CrossMedia.NextPhoto = Path.GetFullPath(rest);
                     return;
                 case "signin":
-                    GoogleSignIn.NextAccount = rest;
+                    // A sign-in page in the shown WebView signs the account in; else the next Google chooser gives it.
+                    var page = screen?.WebViews.FirstOrDefault(web => web.Source is UrlWebViewSource url && SignInPages.Redirect(url.Url, rest) != null);
+                    if (page != null)
+                        OnMain(() => Navigate(page, SignInPages.Redirect(((UrlWebViewSource)page.Source).Url, rest)));
+                    else
+                        GoogleSignIn.NextAccount = rest;
                     return;
                 case "pause":
                     OnMain(() =>

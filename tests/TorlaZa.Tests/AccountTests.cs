@@ -195,6 +195,37 @@ namespace TorlaZa.Tests
             Assert.Contains("臨時密碼已發送", app.Tap("送出"));
         }
 
+        // The landing's LINE and Facebook commands: no shown button runs them on Android.
+        static string Run(AppSession app, string command)
+        {
+            var landing = (Page_0_1_1_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext;
+            var run = (System.Windows.Input.ICommand)typeof(Page_0_1_1_ViewModel).GetProperty(command).GetValue(landing);
+            Looper.MainLooper.Invoke(async () => run.Execute(null)).Wait();
+            return app.Run("screen");
+        }
+
+        [Fact]
+        public void LineAndFacebookSignInThroughTheirWebPages()
+        {
+            using var app = new AppSession();
+            app.Tap("略過");
+            Assert.Contains("WebView https://access.line.me/oauth2/v2.1/authorize?", Run(app, "LineLoginCommand"));
+            Assert.StartsWith("== Page_0_1_7", app.Run("signin lin"));
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入Email", "demo@example.com");
+            app.Tap("從哪得知這個APP");
+            app.Run("answer 其他");
+            app.Tap("送出");
+            Verify(app, "0912345678");
+            Assert.StartsWith("== Page_1_1_1", app.Tap("確認"));
+            Logout(app);
+            Run(app, "LineLoginCommand");
+            Assert.StartsWith("== Page_1_1_1", app.Run("signin lin"));
+            Logout(app);
+            Assert.Contains("WebView https://www.facebook.com/dialog/oauth?", Run(app, "FacebookCommand"));
+            Assert.Contains("Entry \"fb@example.com\"", app.Run("signin fb@example.com"));
+        }
+
         [Fact]
         public void AndroidHasNoAppleCredentialCheckOnStart()
         {
