@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using Android.OS;
 using Prism.Navigation;
 using TorlaZa.ViewModels;
@@ -56,6 +55,15 @@ namespace TorlaZa.Tests
         {
             var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
             Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync(uri, parameters)).Wait();
+        }
+
+        // The landing's LINE and Facebook commands: no shown button runs them on Android.
+        static string Run(AppSession app, string command)
+        {
+            var landing = (Page_0_1_1_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext;
+            var run = (System.Windows.Input.ICommand)typeof(Page_0_1_1_ViewModel).GetProperty(command).GetValue(landing);
+            Looper.MainLooper.Invoke(async () => run.Execute(null)).Wait();
+            return app.Run("screen");
         }
 
         [Fact]
@@ -193,15 +201,6 @@ namespace TorlaZa.Tests
             Assert.Contains("帳號綁定", app.Tap("下一步"));
             Assert.Contains("Entry \"0912345678\"", app.Screen);
             Assert.Contains("臨時密碼已發送", app.Tap("送出"));
-        }
-
-        // The landing's LINE and Facebook commands: no shown button runs them on Android.
-        static string Run(AppSession app, string command)
-        {
-            var landing = (Page_0_1_1_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext;
-            var run = (System.Windows.Input.ICommand)typeof(Page_0_1_1_ViewModel).GetProperty(command).GetValue(landing);
-            Looper.MainLooper.Invoke(async () => run.Execute(null)).Wait();
-            return app.Run("screen");
         }
 
         [Fact]
