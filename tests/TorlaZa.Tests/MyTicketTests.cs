@@ -108,6 +108,10 @@ namespace TorlaZa.Tests
             Assert.Contains($"Barcode QR_CODE \"TZ|{sale}01|", app.Tap("北辰客運"));
             Assert.StartsWith("== Page_6_1_4", app.Tap("座位表"));
             Assert.Contains("SeatViewObj \"27\"", app.Screen);
+            // The member's seat is the one marked on the map.
+            var map = (Page_6_1_4_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext;
+            var seats = map.SeatsColumn_1.Concat(map.SeatsColumn_2).Concat(map.SeatsColumn_3).Concat(map.SeatsColumn_4).Concat(map.SeatsColumn_5);
+            Assert.Equal(new[] { "2" }, seats.Where(s => s.IsSelected).Select(s => s.seatNo));
         }
 
         [Fact]
