@@ -47,6 +47,12 @@ namespace Rg.Plugins.Popup.Pages
                 PopupNavigation.Instance.RemovePageAsync(this);
         }
 
+        // Back closes the popup unless a page overrides this; Page's own answer would pop a modal.
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+
         protected virtual bool OnBackgroundClicked()
         {
             return CloseWhenBackgroundIsClicked;
