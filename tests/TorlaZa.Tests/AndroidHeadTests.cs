@@ -127,6 +127,20 @@ namespace TorlaZa.Tests
             Assert.StartsWith("== Page_WebView  (Page_1_1_1 > Page_1_3_1 > Page_WebView)", web);
         }
 
+        // Every navigation home makes another home view model: only the newest routes the tap.
+        [Fact]
+        public void APushActsOnceHoweverOftenHomeWasOpened()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            app.Run("push {\"type\":\"1\"}");
+            app.Run("push {\"type\":\"1\"}");
+            var navigations = 0;
+            Looper.MainLooper.Invoke(async () => Application.Current.PropertyChanged += (s, e) => navigations += e.PropertyName == "MainPage" ? 1 : 0).Wait();
+            Assert.StartsWith("== Page_2_1_1  (Page_1_1_1 > Page_2_1_1)", app.Run("push {\"type\":\"3\"}"));
+            Assert.Equal(1, navigations);
+        }
+
         [Fact]
         public void PushForMembersOnlyAsksAGuestToSignIn()
         {

@@ -45,6 +45,7 @@ namespace TorlaZa.ViewModels
         string _AD_FullPage = "";
         bool _AD_WidthPageVisible = false;
         string _AD_WidthPage = "";
+        static object _notifyActionSubscriber;
         public Page_1_1_1_ViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
         {
             NavigationService = navigationService;
@@ -136,6 +137,11 @@ namespace TorlaZa.ViewModels
             };
             // This does the same routing as the toast action above, for notification taps relayed
             // through MessagingCenter. The subscription is registered under this view model.
+            // Only the newest home page answers: each navigation home makes another view model, and
+            // the earlier ones would route the same tap again.
+            if (_notifyActionSubscriber != null)
+                MessagingCenter.Unsubscribe<object, FCMCloudMessage>(_notifyActionSubscriber, "AndroidNotifyAction");
+            _notifyActionSubscriber = this;
             MessagingCenter.Subscribe<object, FCMCloudMessage>(this, "AndroidNotifyAction", async (sender, data) =>
             {
                 switch (data.type)

@@ -1,5 +1,6 @@
 // Stand-in for Java.Lang and Java.IO (Mono.Android): there is no Java VM here, so objects carry no
-// Java peer and this device runs no programs of its own (no su either).
+// Java peer, and the device runs only the programs found in its system folders (system/bin,
+// system/xbin under its data folder): none, su included, unless someone puts them there.
 using System.IO;
 using System.Text;
 
@@ -58,8 +59,32 @@ namespace Java.Lang
 
         public static Runtime GetRuntime() => runtime;
 
-        public Process Exec(string command) =>
+        public Process Exec(string command)
+        {
+            foreach (var folder in new[] { "system/bin", "system/xbin" })
+            {
+                var file = Path.Combine(Android.Content.Context.DataFolder, folder, command);
+                if (File.Exists(file))
+                    return new Started(System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(file)
+                    {
+                        UseShellExecute = false,
+                        RedirectStandardInput = true,
+                        RedirectStandardOutput = true
+                    }));
+            }
             throw new Java.IO.IOException($"Cannot run program \"{command}\": error=2, No such file or directory");
+        }
+
+        sealed class Started : Process
+        {
+            readonly System.Diagnostics.Process process;
+
+            public Started(System.Diagnostics.Process process) => this.process = process;
+
+            public override Stream OutputStream => process.StandardInput.BaseStream;
+
+            public override Stream InputStream => process.StandardOutput.BaseStream;
+        }
     }
 }
 
