@@ -137,8 +137,9 @@ namespace TorlaZa.Tests
             app.Tap("會員登入");
             Assert.IsType<ExtEntryRenderer>(Platform.GetRenderer(Shown<ExtEntry>()));
             Assert.IsType<ExtButtonRenderer>(Platform.GetRenderer(Shown<ExtButton>()));
-            app.Run("back");
-            app.Tap("下次再登入");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", "Abc12345");
+            app.Tap("登入");
             app.Tap("客運購票");
             Assert.IsType<ExtDatePickerRenderer>(Platform.GetRenderer(Shown<DatePicker>()));
         }
