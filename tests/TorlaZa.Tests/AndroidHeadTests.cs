@@ -51,6 +51,36 @@ namespace TorlaZa.Tests
             Assert.DoesNotContain("登入會員", screen);
         }
 
+        [Fact]
+        public void ATokenTheServerNoLongerKnowsSendsTheMemberToTheLoginLanding()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            using var other = new TorlaZaApi.ApiServer();
+            System.Environment.SetEnvironmentVariable("TORLAZA_API", other.Start());
+            var screen = app.Restart();
+            Assert.StartsWith("== Page_0_1_1", screen);
+            Assert.Contains("用戶資訊失效", screen);
+        }
+
+        [Fact]
+        public void ANewerVersionOnTheServerSendsTheUserToTheStoreFirst()
+        {
+            using var app = new AppSession(a =>
+            {
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var backend = typeof(TorlaZaApi.ApiServer).GetField("_backend", flags).GetValue(a.Api);
+                var settings = backend.GetType().GetField("_set", flags).GetValue(backend);
+                settings.GetType().GetField("appVersion").SetValue(settings, "1.1");
+            });
+            Assert.Contains("-- Alert \"版本過期\"", app.Tap("略過"));
+            Assert.Contains("啟動GooglePlay下載", app.Run("answer 確認"));
+            Assert.Contains("behind: Activity android.intent.action.VIEW market://details?id=ANDROID_PACKAGE_ID", app.Run("wait 2500"));
+            app.Run("resume");
+            // Start-up goes on five seconds after the alert.
+            Assert.StartsWith("== Page_0_1_1", app.Run("wait 3000"));
+        }
+
         // 1080 px at density 2.75 is 392.7 wide: spaces follow the width, fonts the width over the font scale.
         [Fact]
         public void SetupSizeWritesSpacesFromTheWidthAndFontsFromTheFontScale()
