@@ -71,8 +71,8 @@ namespace TorlaZa.ViewModels
             {
                 try
                 {
-                    // IsEnd is written by the ticket summary, order and points fetches, so it
-                    // reflects whichever of them loaded last.
+                    // IsEnd is written by the order and points fetches, so it reflects whichever of
+                    // them loaded last.
                     if (this.IsEnd == false)
                     {
                         this.CurrentPage++;
@@ -492,7 +492,7 @@ namespace TorlaZa.ViewModels
                     this.TicketPageIndex = pageIndex;
                     this.TickedList = Res.list.ToObservableCollection();
                     this.IsTickedListEmpty = !this.TickedList.Any();
-                    this.IsEnd = Res.isEnd;
+                    this.TicketIsEnd = Res.isEnd;
                 }
                 else
                 {

@@ -277,7 +277,7 @@ namespace TorlaZa.ViewModels
                     // ParseStationAreaList reads back. Example: "臺北市&臺北轉運站". It uses
                     // BeginStationData and EndStationData, not the "Area/Station" text in
                     // StartPoint and Destnation.
-                    var DataObject = await ApiCentre.Instance.Request0115(busProvider, "", $"{BeginStationData.AreaName}&{BeginStationData.StationName}", $"{EndStationData.AreaName}&{EndStationData.StationName}", "", "", "");
+                    var DataObject = await ApiCentre.Instance.Request0115(busProvider, Time ?? "", $"{BeginStationData.AreaName}&{BeginStationData.StationName}", $"{EndStationData.AreaName}&{EndStationData.StationName}", Repeat ?? "", Remind ?? "");
                     // On an exception the catch hides the loading indicator instead.
                     HideLoading();
                     
@@ -697,14 +697,17 @@ namespace TorlaZa.ViewModels
         {
             base.OnNavigatedTo(parameters);
 
-            // Start and destination are read only on a fresh navigation. TicketData is read only
-            // for other navigation modes.
-            if (parameters.GetNavigationMode() == NavigationMode.New) //新的路線
+            // Start and destination are read on a fresh navigation and on the way back from the
+            // map picker (Page_2_0_1), which also returns a point left unpicked with no name.
+            // TicketData is read only for other navigation modes.
+            if (parameters.GetNavigationMode() == NavigationMode.Back)
+                IsNavigationBusy = false;
+            if (parameters.GetNavigationMode() == NavigationMode.New || parameters.GetNavigationMode() == NavigationMode.Back) //新的路線
             {
                 if (parameters.ContainsKey("StartingPointData"))
                 {
                     var StartingPoint = parameters["StartingPointData"] as PotitionData;
-                    if (StartingPoint != null)
+                    if (!string.IsNullOrEmpty(StartingPoint?.PositionName))
                     {
                         StartPoint = StartingPoint.PositionName;
 
@@ -720,7 +723,7 @@ namespace TorlaZa.ViewModels
                 if (parameters.ContainsKey("DestinationData"))
                 {
                     var Destinarion = parameters["DestinationData"] as PotitionData;
-                    if (Destinarion != null)
+                    if (!string.IsNullOrEmpty(Destinarion?.PositionName))
                     {
                         Destnation = Destinarion.PositionName;
 

@@ -1,0 +1,221 @@
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Android.OS;
+using Rg.Plugins.Popup.Services;
+using TorlaZa.ViewModels;
+using TorlaZa.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace TorlaZa.Tests
+{
+    [Collection("App")]
+    public class MemberTests
+    {
+        // The demo member signs in and opens the member area from the bottom bar.
+        static AppSession Member(string password = "Abc12345")
+        {
+            var app = new AppSession();
+            app.Tap("略過");
+            app.Tap("會員登入");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", password);
+            app.Run("tap 2");
+            Assert.StartsWith("== Page_5_1_1", app.Tap("icon_bottomnavi_member"));
+            return app;
+        }
+
+        // A page that nothing in the app opens, shown over the current page by its registered name.
+        static string Open(AppSession app, string name)
+        {
+            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
+            Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync(name)).Wait();
+            return app.Run("screen");
+        }
+
+        [Fact]
+        public void MemberHomeScansACouponCodeAndLogsOut()
+        {
+            using var app = Member();
+            Assert.Contains("王小明", app.Screen);
+            Assert.Contains("300", app.Screen);
+            Assert.StartsWith("== ZXingScannerPage", app.Tap("掃碼領優惠"));
+            Assert.Contains("掃碼成功，獲得轉運幣50點", app.Run("scan TZ-POINT-50"));
+            app.Run("answer 確認");
+            app.Tap("掃碼領優惠");
+            Assert.Contains("無效的QR Code", app.Run("scan NOT-A-CODE"));
+            app.Run("answer 確認");
+
+            Assert.Contains("已登出會員", app.Tap("登出"));
+            Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
+            Assert.StartsWith("== Page_0_1_1", app.Restart());
+        }
+
+        [Fact]
+        public void LevelPopupShowsBothLevelsAndCloses()
+        {
+            using var app = Member();
+            Looper.MainLooper.Invoke(() => PopupNavigation.Instance.PushAsync(new Popup_5_1_4())).Wait();
+            var screen = app.Run("screen");
+            Assert.Contains("一般會員", screen);
+            Assert.Contains("VIP會員", screen);
+            Assert.DoesNotContain("VIP會員", app.Tap("icon_header_close"));
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
+        public void NewPhotoGoesThroughTheEditorToTheMemberHome()
+        {
+            var png = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(png, System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            using var app = Member();
+            app.Run("photo " + png);
+            app.Tap("icon_member_no_pic");
+            Assert.StartsWith("== Page_ImageEditor", app.Run("answer 相簿"));
+            Assert.Contains("Image (StreamImageSource)", app.Tap("確認"));
+            Assert.StartsWith("== Page_5_1_1", app.Screen);
+        }
+
+        [Fact]
+        public void MessagesShowBulletinsAndTheNotificationSwitchIsSaved()
+        {
+            using var app = Member();
+            app.Tap("訊息中心");
+            Assert.Contains("目前沒有最新訊息", app.Screen);
+            Assert.Contains("春節疏運公告", app.Tap("業者公告"));
+            Assert.Contains("Switch on", app.Tap("功能設定"));
+            Assert.Contains("Switch off", app.Tap("Switch"));
+            app.Run("back");
+            app.Tap("訊息中心");
+            Assert.Contains("Switch off", app.Tap("功能設定"));
+        }
+
+        [Fact]
+        public void PurchaseRecordsShowCoinsAndTheTicketPopupOpens()
+        {
+            using var app = Member();
+            Assert.Contains("目前您沒有購買車票紀錄", app.Tap("消費記錄"));
+            Assert.Contains("沒有符合目前條件的購物紀錄", app.Tap("商品"));
+            var coins = app.Tap("轉運幣");
+            Assert.Contains("開卡禮", coins);
+            Assert.Contains("300", coins);
+            Assert.StartsWith("== Popup_5_3_1", Open(app, "Popup_5_3_1"));
+        }
+
+        [Fact]
+        public void FavouriteRouteTakesThePointsPickedOnTheMap()
+        {
+            using var app = Member();
+            app.Tap("會員資料");
+            app.Tap("最愛路線");
+            Assert.Contains("目前您沒有最愛路線", app.Screen);
+            Assert.StartsWith("== Page_5_4_3", app.Tap("新增"));
+            Assert.StartsWith("== Page_2_0_1", app.Tap("icon_header_filter_map"));
+            app.Run("wait 5500");
+            app.Run("tap 2");
+            app.Tap("確認");
+            app.Tap("市府轉運站");
+            app.Run("tap 4");
+            app.Tap("確認");
+            app.Tap("臺中轉運站");
+            Assert.StartsWith("== Page_5_4_3", app.Run("tap 1"));
+            Assert.Contains("市府轉運站", app.Screen);
+            Assert.Contains("臺中轉運站", app.Screen);
+            var list = app.Tap("確認");
+            Assert.StartsWith("== Page_5_5_1", list);
+            Assert.Contains("市府轉運站", list);
+        }
+
+        [Fact]
+        public void ProfileIsSavedAndACardIsBoundThroughTheIssuersPage()
+        {
+            using var app = Member();
+            app.Tap("會員資料");
+            app.Type("王小明", "王大明");
+            app.Tap("男");
+            app.Run("answer 女");
+            Assert.Contains("會員資料已更新", app.Tap("確認修改"));
+            Assert.Contains("王大明", app.Run("back"));
+
+            app.Tap("會員資料");
+            Assert.Contains("您尚未綁定信用卡", app.Tap("常用信用卡"));
+            var url = Regex.Match(app.Tap("btn_small_plus"), @"WebView (\S+Card/Index\?m=\S+)").Groups[1].Value;
+            var success = url.Replace("Card/Index", "Card/Success") + "&no=4111111111111111&name=Visa";
+            Assert.Contains("已綁定", new HttpClient().GetStringAsync(success).Result);
+            var cards = app.Run("web " + success);
+            Assert.StartsWith("== Page_5_5_1", cards);
+            Assert.Contains("1111", cards);
+        }
+
+        [Fact]
+        public void PasswordChangeChecksTheRuleThenLetsTheNewOneSignIn()
+        {
+            using var app = Member();
+            app.Tap("會員資料");
+            app.Tap("修改密碼");
+            app.Type("請輸入舊密碼", "Abc12345");
+            app.Type("請輸入8~12碼", "abc");
+            app.Type("再次確認新密碼", "abc");
+            Assert.Contains("請輸入8~12碼，須包含英文大小寫及數字", app.Tap("送出"));
+            app.Run("answer 確認");
+            app.Type("請輸入8~12碼", "Xyz98765");
+            app.Type("再次確認新密碼", "Xyz98764");
+            Assert.Contains("確認密碼不正確", app.Tap("送出"));
+            app.Run("answer 確認");
+            app.Type("再次確認新密碼", "Xyz98765");
+            Assert.Contains("密碼修改成功", app.Tap("送出"));
+        }
+
+        [Fact]
+        public void DeleteAccountNeedsEveryStatementThenTheMemberIsGone()
+        {
+            using var app = Member();
+            app.Tap("會員資料");
+            Assert.StartsWith("== Page_5_8_1", app.Tap("申請刪除會員"));
+            Assert.Contains("尚有未勾選確認之項目", app.Tap("申請刪除會員"));
+            app.Run("answer 確認");
+            foreach (var statement in new[] { "無法復原", "無法登入", "一併失效", "已完成使用或退票", "操作不便" })
+                app.Tap(statement);
+            Assert.Contains("帳號刪除後無法復原", app.Tap("申請刪除會員"));
+            Assert.Contains("已刪除會員", app.Run("answer 確認"));
+            Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
+            app.Tap("會員登入");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", "Abc12345");
+            Assert.Contains("此手機號碼尚未註冊", app.Run("tap 2"));
+        }
+
+        [Fact]
+        public void CustomerServiceCallsAndTheProblemReportIsSent()
+        {
+            using var app = Member();
+            app.Tap("問題回報");
+            Assert.Contains("tel:(02)5550-0100", app.Tap("(02)5550-0100"));
+            app.Run("resume");
+            Assert.StartsWith("== Page_5_7_6", app.Tap("App問題回報"));
+            Assert.Contains("0912345678", app.Screen);
+            Assert.Contains("請完整輸入問題資訊", app.Tap("送出"));
+            app.Run("tap " + (app.Number("請選擇您的問題類別") + 1));
+            app.Run("answer APP操作");
+            app.Type("請描述您的問題", "付款後畫面停住");
+            Assert.Contains("您寶貴的建議已經發出", app.Tap("送出"));
+            Assert.StartsWith("== Page_5_6_1", app.Run("answer 確認"));
+        }
+
+        [Fact]
+        public void OthersMenuGuidesFaqAndBenefitsOpen()
+        {
+            using var app = Member();
+            Assert.StartsWith("== Page_5_7_1", Open(app, "Page_5_7_1"));
+            Assert.StartsWith("== Page_5_7_2", app.Tap("使用導覽"));
+            var guide = app.Tap("購票流程");
+            Assert.StartsWith("== Page_5_7_2_Guide", guide);
+            Assert.Contains("guide/img_", guide);
+            app.Run("back");
+            app.Run("back");
+            Assert.StartsWith("== Page_5_7_3", app.Tap("常見問題"));
+            Assert.Contains("發車前30分鐘以前", app.Run("tap 4"));
+            Assert.StartsWith("== Page_5_7_4", Open(app, "Page_5_7_4"));
+        }
+    }
+}
