@@ -1,7 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Android.OS;
 using Rg.Plugins.Popup.Services;
+using TorlaZa.Models;
 using TorlaZa.ViewModels;
 using TorlaZa.Views;
 using Xamarin.Forms;
@@ -31,6 +34,25 @@ namespace TorlaZa.Tests
             var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
             Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync(name)).Wait();
             return app.Run("screen");
+        }
+
+        // Ticket sales of one seat each, made with the app's own requests as the signed-in member
+        // and confirmed by the payment provider.
+        static void Buy(AppSession app, int sales)
+        {
+            Looper.MainLooper.Invoke(async () =>
+            {
+                var api = PRISALIN.Support.ApiCentre.Instance;
+                var trip = (await api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北轉運站", endStnName = "新竹轉運站", timeDT = DateTime.Today.AddDays(1) })).list[0];
+                var kind = (await api.Request0304(trip.begStnId, trip.endStnId, trip.schTime, trip.compId, trip.schNo, trip.carType)).tktPriceList[0].tktKindId;
+                for (int i = 0; i < sales; i++)
+                {
+                    var seats = await api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = kind, num = "1" } }, trip.carType);
+                    var sale = await api.Request0307(new ITB_O_0307 { compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "3", redeem = "0",
+                        tktList = { new ITB_O_0307_RequestTktList { tktKindId = kind, seatNo = seats.list[0].seatNo } } });
+                    Assert.True(app.Api.MarkPaid(sale.saleRecNo));
+                }
+            }).Wait();
         }
 
         [Fact]
@@ -116,6 +138,18 @@ namespace TorlaZa.Tests
             Assert.Contains("開卡禮", coins);
             Assert.Contains("300", coins);
             Assert.StartsWith("== Popup_5_3_1", Open(app, "Popup_5_3_1"));
+        }
+
+        [Fact]
+        public void TicketRecordsPageOnTheServersEndFlag()
+        {
+            using var app = Member();
+            Buy(app, 11);
+            var first = app.Tap("消費記錄");
+            Assert.Equal(10, Regex.Matches(first, "購票 臺北轉運站→新竹轉運站").Count);
+            var second = app.Tap("下一頁");
+            Assert.Single(Regex.Matches(second, "購票 臺北轉運站→新竹轉運站"));
+            Assert.DoesNotContain("下一頁", second);
         }
 
         [Fact]
