@@ -184,6 +184,10 @@ namespace TorlaZa.Tests
             app.Type("王小明", "王大明");
             app.Tap("男");
             app.Run("answer 女");
+            app.Run("type " + (app.Number("身分證字號") + 1) + " A123");
+            Assert.Contains("身分證必須為10碼", app.Tap("確認修改"));
+            app.Run("answer 確認");
+            app.Run("type " + (app.Number("身分證字號") + 1) + " A123456789");
             Assert.Contains("會員資料已更新", app.Tap("確認修改"));
             Assert.Contains("王大明", app.Run("back"));
 
