@@ -199,6 +199,9 @@ namespace TorlaZa.Tests
             var cards = app.Run("web " + success);
             Assert.StartsWith("== Page_5_5_1", cards);
             Assert.Contains("1111", cards);
+            // A credit-card payment page (Page_2_6_3) built earlier in this process still watches
+            // DataCentre.PageWebNavigation and answers "/Success?" 3 s later: let it act here.
+            app.Run("wait 3500");
         }
 
         [Fact]
