@@ -74,6 +74,17 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void GuestIsSentToSignInForMemberOnlyEntries()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            Assert.Contains("登入 / 註冊會員", app.Tap("icon_bottomnavi_member"));
+            Assert.StartsWith("== Page_5_7_2", app.Tap("使用導覽"));
+            app.Run("back");
+            Assert.StartsWith("== Page_0_1_1", app.Tap("消費記錄"));
+        }
+
+        [Fact]
         public void LevelPopupShowsBothLevelsAndCloses()
         {
             using var app = Member();
