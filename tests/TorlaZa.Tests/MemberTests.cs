@@ -216,7 +216,7 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public void PasswordChangeChecksTheRuleThenLetsTheNewOneSignIn()
+        public void PasswordChangeChecksTheRuleAndTheConfirmationThenSucceeds()
         {
             using var app = Member();
             app.Tap("會員資料");
