@@ -444,14 +444,14 @@ namespace TorlaZa.ViewModels
                                                     {
                                                         new Span()
                                                         {
-                                                            Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                                            Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                                             FontSize = BasicFont * 18,
                                                             TextColor = Color.Black,
                                                             FontAttributes = FontAttributes.Bold
                                                         },
                                                         new Span()
                                                         {
-                                                            Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                                            Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                             FontSize = BasicFont * 20,
                                                             TextColor = Color.Black,
                                                             FontAttributes = FontAttributes.Bold
@@ -465,8 +465,8 @@ namespace TorlaZa.ViewModels
                                                         },
                                                     }
                                                 },
-                                                StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                                StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                                StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                                StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                 BegStnNote = s.begStnNote,
                                                 SeatsInfo = s.seatNo,
                                                 FilterUSB = s.usb,
@@ -527,14 +527,14 @@ namespace TorlaZa.ViewModels
                                             {
                                                 new Span()
                                                 {
-                                                    Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                                    Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                                     FontSize = BasicFont * 18,
                                                     TextColor = Color.Black,
                                                     FontAttributes = FontAttributes.Bold
                                                 },
                                                 new Span()
                                                 {
-                                                    Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                                    Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                     FontSize = BasicFont * 20,
                                                     TextColor = Color.Black,
                                                     FontAttributes = FontAttributes.Bold
@@ -548,8 +548,8 @@ namespace TorlaZa.ViewModels
                                                 },
                                             }
                                         },
-                                        StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                        StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                        StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                        StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                         BegStnNote = s.begStnNote,
                                         SeatsInfo = s.seatNo,
                                         FilterUSB = s.usb,
@@ -1061,14 +1061,14 @@ namespace TorlaZa.ViewModels
                                                 // The trailing space separates the date span from
                                                 // the time span. Day tickets (isDay) leave the time
                                                 // span empty.
-                                                Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                                Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                                 FontSize = BasicFont * 18,
                                                 TextColor = Color.Black,
                                                 FontAttributes = FontAttributes.Bold
                                             },
                                             new Span()
                                             {
-                                                Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                                Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                 FontSize = BasicFont * 20,
                                                 TextColor = Color.Black,
                                                 FontAttributes = FontAttributes.Bold
@@ -1082,8 +1082,8 @@ namespace TorlaZa.ViewModels
                                             },
                                         }
                                 },
-                                StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                 BegStnNote = s.begStnNote,
                                 SeatsInfo = s.seatNo,
                                 FilterUSB = s.usb,
@@ -1222,14 +1222,14 @@ namespace TorlaZa.ViewModels
                                 {
                                     new Span()
                                     {
-                                        Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                        Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                         FontSize = BasicFont * 18,
                                         TextColor = Color.Black,
                                         FontAttributes = FontAttributes.Bold
                                     },
                                     new Span()
                                     {
-                                        Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                        Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                         FontSize = BasicFont * 20,
                                         TextColor = Color.Black,
                                         FontAttributes = FontAttributes.Bold
@@ -1243,8 +1243,8 @@ namespace TorlaZa.ViewModels
                                     },
                                 }
                             },
-                            StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                            StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                            StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                            StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                             BegStnNote = s.begStnNote,
                             SeatsInfo = s.seatNo,
                             FilterUSB = s.usb,
