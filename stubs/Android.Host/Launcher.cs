@@ -656,6 +656,10 @@ namespace Android.Host
             var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
             var root = app?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? app?.MainPage;
             screen.Draw((Page)popup ?? root);
+            // A dialog holding a page of the app (the loading page) shows that page over the screen.
+            foreach (var dialog in Dialog.Showing.Where(d => d.IsShowing))
+                if (dialog.ContentView is Xamarin.Forms.Platform.Android.IVisualElementRenderer { Element: Page shown } && !(shown is ContentPage { Content: Image }))
+                    screen.Draw(shown);
 
             var text = new StringBuilder();
             text.AppendLine(root == null ? "== (no page)" : Screen.Title(root));

@@ -84,7 +84,7 @@ namespace TorlaZa.Tests
             var saleRecNo = Book();
 
             var home = app.Tap("首頁");
-            Assert.Contains("北辰客運", home);
+            Assert.Contains("Frame \"Image logo_c01.png | 北辰客運 | 臺北市/臺北轉運站 | Image icon_btn_to | 臺中市/臺中轉運站\"", home);
             Assert.Contains("臺北市/臺北轉運站 → 臺中市/臺中轉運站", home);
             Assert.Contains(DateTime.Today.AddDays(1).ToString("yyyy/MM/dd") + " 08:00出發", home);
             Assert.Contains("付款尚未成功", home);
@@ -94,8 +94,11 @@ namespace TorlaZa.Tests
             Assert.Contains("付款尚未成功", app.Screen);
             Assert.True(app.Api.MarkPaid(saleRecNo));
             app.Restart();
-            home = app.Screen;
-            Assert.DoesNotContain("付款尚未成功", home);
+            Assert.DoesNotContain("付款尚未成功", app.Screen);
+            var search = app.Tap("臺北市/臺北轉運站 | Image icon_btn_to");
+            Assert.StartsWith("== Page_2_1_1", search);
+            Assert.Contains("臺中轉運站", search);
+            app.Tap("icon_header_back");
             Assert.StartsWith("== Page_6_1_3", app.Tap("臺北市/臺北轉運站 → 臺中市/臺中轉運站"));
         }
 
@@ -139,6 +142,103 @@ namespace TorlaZa.Tests
             // The back key is kept by the page; its own back button leaves.
             Assert.StartsWith("== Page_WebView", app.Run("back"));
             Assert.StartsWith("== Page_1_1_1", app.Tap("icon_header_back"));
+        }
+            [Fact]
+        public void ShopWrapperShowsTheShopAndCoversOrderPagesWhileTheyLoad()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            Open(app, "Page_FunbuyWebView", new NavigationParameters { { "Source", "https://www.funbuy24.com/shop" }, { "Title", "好物商城" } });
+            Assert.StartsWith("== Page_FunbuyWebView", app.Screen);
+            Assert.Contains("WebView https://www.funbuy24.com/shop", app.Screen);
+            Assert.DoesNotContain("funbuy24_loading.gif", app.Screen);
+
+            // An order page raises the cover; the page's arrival takes it down.
+            var order = app.Run("web https://www.funbuy24.com/order?a=1&n=tsg&t=9");
+            Assert.Contains("WebView https://www.funbuy24.com/order?a=1&n=tsg&t=9", order);
+            Assert.DoesNotContain("funbuy24_loading.gif", order);
+            Assert.StartsWith("== Page_1_1_1", app.Tap("icon_header_back"));
+        }
+
+        [Fact]
+        public void LoadingOverlayShowsItsMessageAndOffersToGiveUpAfterAWhile()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            Looper.MainLooper.Invoke(async () => DataCentre.Instance.ShowLoading("取得業者公司資訊...")).Wait();
+            var loading = app.Run("wait 600");
+            Assert.Contains("取得業者公司資訊...", loading);
+            Assert.DoesNotContain("稍後再試", loading);
+            Assert.Contains("稍後再試", app.Run("wait 16000"));
+            Assert.DoesNotContain("取得業者公司資訊...", app.Tap("稍後再試"));
+            Assert.False(DataCentre.Instance.IsLoading);
+        }
+
+        [Fact]
+        public void BackgroundBlockShowsTheOpeningArtwork()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            Looper.MainLooper.Invoke(() => Application.Current.MainPage.Navigation.PushAsync(new TorlaZa.Views.Page_BackgroundBlock())).Wait();
+            var cover = app.Run("screen");
+            Assert.StartsWith("== Page_BackgroundBlock", cover);
+            Assert.Contains("opening_bg", cover);
+        }
+
+        [Fact]
+        public void TerminalHubListsPartnersAndTransferLinks()
+        {
+            using var app = new AppSession();
+            Member(app);
+            app.Tap("會員");
+            var partners = app.Tap("合作夥伴");
+            Assert.StartsWith("== Page_4_1_1", partners);
+            Assert.Contains("南星客運", partners);
+            Assert.Contains("logo_c03.png", partners);
+
+            app.Tap("icon_header_back");
+            var transfers = app.Tap("行程報名");
+            Assert.Contains("臺鐵", transfers);
+            var web = app.Tap("臺北捷運");
+            Assert.StartsWith("== Page_WebView", web);
+            Assert.Contains("臺北捷運", web);
+            Assert.Contains("/transfer.do?id=mrt", web);
+        }
+
+        [Fact]
+        public void OperatorProfileOpensItsWebsitePhoneAndBooking()
+        {
+            using var app = new AppSession();
+            Member(app);
+            app.Tap("會員");
+            app.Tap("合作夥伴");
+            var profile = app.Run("tap 2");
+            Assert.StartsWith("== Page_4_1_2", profile);
+            Assert.Contains("北辰客運經營臺北往返桃園", profile);
+
+            // The website and phone tiles are the two grids under the text.
+            Assert.Contains("您即將前往瀏覽北辰客運的網頁", app.Run("tap 4"));
+            Assert.Contains("android.intent.action.VIEW http", app.Run("answer 確認"));
+            Assert.Contains("/company.do?id=C01", app.Screen);
+            app.Run("resume");
+            Assert.Contains("透過電話0800-010-001 聯絡北辰客運", app.Run("tap 6"));
+            Assert.DoesNotContain("tel:", app.Run("answer 取消"));
+
+            var fares = app.Tap("購票須知");
+            Assert.Contains("全票 90 元", fares);
+            Assert.StartsWith("== Page_2_1_1", app.Tap("立即訂票"));
+        }
+
+        [Fact]
+        public void FloorInfoShowsTheFloorOpenedByName()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            // Nothing places View_4_2_1, the floor list that opens this page.
+            Open(app, "Page_4_2_2", new NavigationParameters { { "FloorIndex", new ITB_O_0205R_Data { id = "F1", title = "1F" } } });
+            Assert.StartsWith("== Page_4_2_2", app.Screen);
+            Assert.Contains("1F 大廳", app.Screen);
+            Assert.Contains("購票櫃檯營業時間 05:00-24:00。", app.Screen);
         }
     }
 }
