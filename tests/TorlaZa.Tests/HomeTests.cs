@@ -103,6 +103,21 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void TheMembersOnlyAdSendsAGuestToLoginAndAMemberToCoupons()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            Assert.Contains("此功能為會員專屬服務，請登入會員", app.Tap("ad_full_1.png"));
+            Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
+
+            app.Tap("臺北轉運站會員登入");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", "Abc12345");
+            app.Tap("\"\" with \"登入\"");
+            Assert.StartsWith("== Page_7_1_1", app.Tap("ad_full_1.png"));
+        }
+
+        [Fact]
         public void ActivityDetailListsOperatorsAndOpensARouteSearch()
         {
             using var app = new AppSession();
@@ -139,7 +154,7 @@ namespace TorlaZa.Tests
             Assert.Contains("WebView http://127.0.0.1/pay/Success?sale=1", web);
             Assert.Contains("處理中", web);
 
-            // The back key is kept by the page; its own back button leaves.
+            // The back key is kept by the page; its own back button leaves, after a confirmation when one is given.
             Assert.StartsWith("== Page_WebView", app.Run("back"));
             Assert.StartsWith("== Page_1_1_1", app.Tap("icon_header_back"));
         }
