@@ -168,7 +168,7 @@ namespace TorlaZa.Tests
             Assert.Contains("WebView https://www.funbuy24.com/shop", app.Screen);
             Assert.DoesNotContain("funbuy24_loading.gif", app.Screen);
 
-            // An order page raises the cover; the page's arrival takes it down.
+            // An order page's loading cover comes down once the page has arrived.
             var order = app.Run("web https://www.funbuy24.com/order?a=1&n=tsg&t=9");
             Assert.Contains("WebView https://www.funbuy24.com/order?a=1&n=tsg&t=9", order);
             Assert.DoesNotContain("funbuy24_loading.gif", order);
