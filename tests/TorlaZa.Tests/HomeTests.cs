@@ -148,17 +148,22 @@ namespace TorlaZa.Tests
             var reported = new List<string>();
             EventHandler listen = (s, e) => reported.Add(((TextChangedEventArgs)e).NewTextValue);
             DataCentre.Instance.PageWebNavigation += listen;
-            web = app.Run("web http://127.0.0.1/pay/Success?sale=1");
+            web = app.Run("web http://127.0.0.1/news.do?id=2");
             DataCentre.Instance.PageWebNavigation -= listen;
-            Assert.Equal(new[] { "http://127.0.0.1/pay/Success?sale=1" }, reported);
-            Assert.Contains("WebView http://127.0.0.1/pay/Success?sale=1", web);
-            Assert.Contains("處理中", web);
+            Assert.Equal(new[] { "http://127.0.0.1/news.do?id=2" }, reported);
+            Assert.Contains("WebView http://127.0.0.1/news.do?id=2", web);
 
             // The back key is kept by the page; its own back button leaves, after a confirmation when one is given.
             Assert.StartsWith("== Page_WebView", app.Run("back"));
             Assert.StartsWith("== Page_1_1_1", app.Tap("icon_header_back"));
+            Open(app, "Page_WebView", new NavigationParameters { { "Source", "http://127.0.0.1/pay" }, { "CloseConfirmMsg", "中斷目前操作並返回上一步?" } });
+            Assert.Contains("中斷目前操作並返回上一步?", app.Tap("icon_header_back"));
+            Assert.StartsWith("== Page_WebView", app.Run("answer 取消"));
+            app.Tap("icon_header_back");
+            Assert.StartsWith("== Page_1_1_1", app.Run("answer 確認"));
         }
-            [Fact]
+
+        [Fact]
         public void ShopWrapperShowsTheShopAndCoversOrderPagesWhileTheyLoad()
         {
             using var app = new AppSession();
@@ -182,7 +187,7 @@ namespace TorlaZa.Tests
             app.Guest();
             Looper.MainLooper.Invoke(async () => DataCentre.Instance.ShowLoading("取得業者公司資訊...")).Wait();
             var loading = app.Run("wait 600");
-            Assert.Contains("取得業者公司資訊...", loading);
+            Assert.True(loading.Contains("取得業者公司資訊..."), loading);
             Assert.DoesNotContain("稍後再試", loading);
             Assert.Contains("稍後再試", app.Run("wait 16000"));
             Assert.DoesNotContain("取得業者公司資訊...", app.Tap("稍後再試"));
