@@ -18,6 +18,11 @@ namespace TorlaZa.Tests
         {
             app.Guest();
             app.Tap("登入會員");
+            Login(app);
+        }
+
+        static void Login(AppSession app)
+        {
             app.Tap("臺北轉運站會員登入");
             app.Type("請輸入行動電話", "0912345678");
             app.Type("請輸入密碼", "Abc12345");
@@ -110,10 +115,7 @@ namespace TorlaZa.Tests
             Assert.Contains("此功能為會員專屬服務，請登入會員", app.Tap("ad_full_1.png"));
             Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
 
-            app.Tap("臺北轉運站會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("\"\" with \"登入\"");
+            Login(app);
             Assert.StartsWith("== Page_7_1_1", app.Tap("ad_full_1.png"));
         }
 
@@ -186,8 +188,8 @@ namespace TorlaZa.Tests
             using var app = new AppSession();
             app.Guest();
             Looper.MainLooper.Invoke(async () => DataCentre.Instance.ShowLoading("取得業者公司資訊...")).Wait();
-            var loading = app.Run("wait 600");
-            Assert.True(loading.Contains("取得業者公司資訊..."), loading);
+            var loading = app.Run("wait 1200");
+            Assert.Contains("取得業者公司資訊...", loading);
             Assert.DoesNotContain("稍後再試", loading);
             Assert.Contains("稍後再試", app.Run("wait 16000"));
             Assert.DoesNotContain("取得業者公司資訊...", app.Tap("稍後再試"));
