@@ -365,6 +365,7 @@ namespace TorlaZa.ViewModels
                     // The index and the result change only on success, so a failed load keeps the
                     // current page.
                     ProductPageIndex = pageIndex;
+                    ProductIsEnd = result.isEnd;
                     ProductResult = result;
                 }
                 else

@@ -130,6 +130,9 @@ namespace TorlaZa.ViewModels
             {
                 try
                 {
+                    // The type starts over with the tabs; set without the change handler, which
+                    // would load the list a second time.
+                    _CurrentTab = "1";
                     Tabs = new ObservableCollection<TabObject>
                     {
                         new TabObject { Index = 0, Title = "優惠兌換", Config = "1", IsSelected = true },
