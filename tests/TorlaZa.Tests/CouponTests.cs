@@ -1,0 +1,137 @@
+using System.Reflection;
+using System.Threading;
+using Android.OS;
+using SkiaSharp;
+using Xamarin.Forms;
+using Xunit;
+using ZXing.Net.Mobile.Forms;
+
+namespace TorlaZa.Tests
+{
+    [Collection("App")]
+    public class CouponTests
+    {
+        // The demo member signed in, on the member centre, with the coupons to claim open.
+        static AppSession Coupons()
+        {
+            var app = new AppSession();
+            app.Tap("略過");
+            app.Tap("會員登入");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", "Abc12345");
+            app.Tap("登入");
+            app.Tap("| 會員");
+            Assert.StartsWith("== Page_7_1_1", app.Tap("領取優惠"));
+            return app;
+        }
+
+        static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        [Fact]
+        public void ClaimingACouponMarksItClaimed()
+        {
+            using var app = Coupons();
+            Assert.StartsWith("== Page_7_1_2", app.Tap("北辰客運購票折30元"));
+            Assert.Contains("已領取「北辰客運購票折30元」", app.Tap("立即領取"));
+            Assert.StartsWith("== Page_7_1_1", app.Run("answer 確認"));
+            Assert.Contains("北辰客運購票折30元 | 活動期間", app.Screen);
+            Assert.Contains("| 已領取\"", app.Screen.Split('\n')[1]);
+
+            // The VIP coupon offers no claim to a plain member.
+            Assert.DoesNotContain("立即領取", app.Tap("VIP南下九折券"));
+        }
+
+        [Fact]
+        public void AScannedQrCodeGrantsItsCouponOnce()
+        {
+            using var app = Coupons();
+            app.Tap("icon_scan");
+            Assert.Contains("無效的QR Code", app.Run("scan NOPE"));
+            app.Run("answer 確認");
+            app.Tap("icon_scan");
+            Assert.Contains("獲得太陽餅兌換券", app.Run("scan TZ-CPN-CP03"));
+            app.Run("answer 確認");
+
+            app.Tap("icon_scan");
+            Assert.Contains("您已掃描過此QR Code", app.Run("scan TZ-CPN-CP03"));
+        }
+
+        [Fact]
+        public void CoinProductsPageOnAndBack()
+        {
+            using var app = Coupons();
+            var backend = Field(app.Api, "_backend");
+            Field(backend, "_set").GetType().GetField("pageSize").SetValue(Field(backend, "_set"), 1);
+            foreach (var product in (System.Collections.IEnumerable)Field(Field(backend, "_seed"), "products"))
+                if ((string)Field(product, "id") == "G004")
+                    product.GetType().GetField("pay_category").SetValue(product, "2");
+
+            Assert.Contains("動物園門票", app.Tap("點數加購"));
+            Assert.DoesNotContain("上一頁", app.Screen);
+            Assert.Contains("纜車來回票", app.Tap("下一頁"));
+            Assert.DoesNotContain("下一頁", app.Screen);
+            Assert.Contains("動物園門票", app.Tap("上一頁"));
+            Assert.StartsWith("== Page_3_1_2", app.Tap("動物園門票"));
+        }
+
+        [Fact]
+        public void TheWalletListsCouponsByTypeStatusAndDate()
+        {
+            using var app = Coupons();
+            app.Tap("北辰客運購票折30元");
+            app.Tap("立即領取");
+            app.Run("answer 確認");
+            app.Tap("icon_scan");
+            app.Run("scan TZ-CPN-CP03");
+            app.Run("answer 確認");
+
+            Assert.StartsWith("== Page_7_2_1", app.Tap("icon_ticket"));
+            Assert.Contains("北辰客運購票折30元", app.Screen);
+            Assert.DoesNotContain("太陽餅兌換券", app.Screen);
+            Assert.Contains("太陽餅兌換券", app.Tap("商品自取"));
+            Assert.Contains("已退貨", app.Screen);
+            Assert.Contains("目前查無資料", app.Tap("已兌換"));
+
+            // Back from a coupon the wallet starts over on the offers.
+            app.Tap("可使用");
+            app.Tap("太陽餅兌換券");
+            Assert.Contains("北辰客運購票折30元", app.Run("back"));
+            Assert.Contains("\"優惠兌換 | ●\"", app.Screen);
+
+            // Only the half year before the picked date is listed.
+            Assert.Contains("目前查無資料", app.Run($"pick {app.Number("DatePicker")} 2020-01-01"));
+        }
+
+        [Fact]
+        public void UsingACouponShowsItsBarcodeAndMarksItUsed()
+        {
+            using var app = Coupons();
+            app.Tap("北辰客運購票折30元");
+            app.Tap("立即領取");
+            app.Run("answer 確認");
+            app.Tap("icon_ticket");
+            Assert.StartsWith("== Page_7_2_2", app.Tap("北辰客運購票折30元"));
+
+            // The barcode drawn reads back as the coupon's code.
+            string code = null;
+            Looper.MainLooper.Invoke(async () =>
+            {
+                var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
+                var barcode = (ZXingBarcodeImageView)page.FindByName<ContentView>("contentBarcode").Content;
+                using var png = await ((StreamImageSource)barcode.Source).Stream(CancellationToken.None);
+                using var bitmap = SKBitmap.Decode(png);
+                code = new ZXing.BarcodeReaderGeneric().Decode(new ZXing.RGBLuminanceSource(bitmap.Bytes, bitmap.Width, bitmap.Height, ZXing.RGBLuminanceSource.BitmapFormat.BGRA32))?.Text;
+            }).Wait();
+            Assert.Matches("^TZ\\d{10}$", code);
+            Assert.Contains($"Barcode CODE_128 \"{code}\"", app.Screen);
+
+            // Declining the warning keeps the coupon.
+            app.Tap("確認兌換");
+            Assert.StartsWith("== Page_7_2_2", app.Run("answer 取消"));
+            app.Tap("確認兌換");
+            Assert.Contains("兌換成功", app.Run("answer 確認"));
+            Assert.Contains("目前查無資料", app.Run("answer 確認"));
+            Assert.Contains("北辰客運購票折30元", app.Tap("已兌換"));
+        }
+    }
+}
