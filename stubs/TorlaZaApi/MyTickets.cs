@@ -75,7 +75,7 @@ namespace TorlaZaApi
                     {
                         qrCode = t.Status == "N" || t.Status == "G" ? QrCode(t) : "", tktNo = t.TktNo, seatNo = t.SeatNo, TktKindName = t.KindName, TktPrice = t.Price.ToString(),
                         ProcessFee = t.ProcessFee.ToString(), subsidy = t.Subsidy.ToString(), refProcessFee = RefundFee(t).ToString(), tktStatus = s.Status == "D" ? "D" : t.Status,
-                        isChange = t.IsChange, selfBoarding = s.Trip.Route.assignSeat ? "" : "P", isSelfBoarding = t.Status == "N" || t.Status == "G"
+                        isChange = ChangeRefusal(t, m) == "", selfBoarding = s.Trip.Route.assignSeat ? "" : "P", isSelfBoarding = t.Status == "N" || t.Status == "G"
                     }).ToList()
                 });
             }

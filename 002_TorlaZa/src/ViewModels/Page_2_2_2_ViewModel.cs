@@ -445,6 +445,7 @@ namespace TorlaZa.ViewModels
                 HideLoading();
                 if (result.result == "0")
                 {
+                    IsInitialized = true;
                     IEnumerable<Page_2_1_2_ViewModel.OrderDataModel> data =
                         result.list.Select(s => new Page_2_1_2_ViewModel.OrderDataModel()
                         {
