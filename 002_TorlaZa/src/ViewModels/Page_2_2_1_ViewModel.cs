@@ -432,7 +432,7 @@ namespace TorlaZa.ViewModels
             {
                 try
                 {
-                    if (string.IsNullOrEmpty(this.StartPoint) || string.IsNullOrEmpty(this.Destnation))
+                    if (string.IsNullOrEmpty(this.StartPoint.Replace("&", "")) || string.IsNullOrEmpty(this.Destnation.Replace("&", "")))
                     {
                         DependencyService.Get<IDevice>().ToastMessage("請輸入出發地與目的地", true);
                         return;
@@ -488,7 +488,7 @@ namespace TorlaZa.ViewModels
                     if (type == "0")
                     {
                         //起點-地區列表
-                        if (string.IsNullOrEmpty(this.Destnation))
+                        if (string.IsNullOrEmpty(this.Destnation.Replace("&", "")))
                         {
                             this.ShowLoading();
                             var runData = await ApiCentre.Instance.Request0302(this.TypeID, "", "");
@@ -568,7 +568,7 @@ namespace TorlaZa.ViewModels
                     if (type == "0")
                     {
                         //終點-地區列表
-                        if (string.IsNullOrEmpty(this.StartPoint))
+                        if (string.IsNullOrEmpty(this.StartPoint.Replace("&", "")))
                         {
                             this.ShowLoading();
                             var runData = await ApiCentre.Instance.Request0302(this.TypeID, "", "");
