@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Android.OS;
+using PRISALIN.Support;
+using TorlaZa.Models;
+using Xunit;
+
+namespace TorlaZa.Tests
+{
+    [Collection("App")]
+    public class ExchangeTests : IDisposable
+    {
+        // The exchange search is kept in the app's memory, where a later sign-in would pick it up.
+        public void Dispose() => DataCentre.Instance.TicketSearchCondition = null;
+
+        // The demo member holding one paid ticket (kind 1 full, 2 reduced) on tomorrow's first 臺北 -> 臺中 departure,
+        // bought through the app's own requests with LINE Pay and marked paid; the app started again, on home.
+        static AppSession Holder(string kindId)
+        {
+            var app = new AppSession();
+            app.Tap("略過");
+            app.Tap("會員登入");
+            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入密碼", "Abc12345");
+            app.Tap("登入");
+            ITB_O_0307R sale = null;
+            Looper.MainLooper.Invoke(async () =>
+            {
+                var trip = (await ApiCentre.Instance.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北市&臺北轉運站", endStnName = "臺中市&臺中轉運站", timeDT = DateTime.Today.AddDays(1) })).list[0];
+                var kind = (await ApiCentre.Instance.Request0304(trip.begStnId, trip.endStnId, trip.schTime, trip.compId, trip.schNo, trip.carType)).tktPriceList.First(k => k.tktKindId == kindId);
+                var seats = await ApiCentre.Instance.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = kindId, num = "1" } }, trip.carType);
+                sale = await ApiCentre.Instance.Request0307(new ITB_O_0307
+                {
+                    redeem = "0", compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "4",
+                    tktList = { new ITB_O_0307_RequestTktList { tktKindId = kindId, seatNo = seats.list[0].seatNo, tktPrice = kind.tktPrice, processFee = kind.processFee, subsidy = kind.subsidy } }
+                });
+            }).Wait();
+            Assert.True(app.Api.MarkPaid(sale.saleRecNo), sale.message);
+            app.Restart();
+            return app;
+        }
+
+        // The member's usable tickets as the stand-in lists them: "saleRecNo status kind seat" each.
+        static List<string> Tickets()
+        {
+            ITB_O_0501R tickets = null;
+            Looper.MainLooper.Invoke(async () => tickets = await ApiCentre.Instance.Request0501()).Wait();
+            return tickets.list.SelectMany(s => s.tktDtlList.Select(t => $"{s.saleRecNo} {t.tktStatus} {t.TktKindName} {t.seatNo}")).ToList();
+        }
+
+        // From the ticket's page, the exchange search for tomorrow from 05:00, to the departure at 08:00.
+        static void SearchEight(AppSession app)
+        {
+            app.Tap("北辰客運");
+            Assert.StartsWith("== Page_2_2_1", app.Tap("改票"));
+            app.Run($"pick {app.Number("DatePicker")} {DateTime.Today.AddDays(1):yyyy-MM-dd}");
+            app.Run($"pick {app.Number("TimePicker")} 05:00");
+            Assert.StartsWith("== Page_2_2_2", app.Tap("搜尋"));
+            Assert.StartsWith("== Page_2_2_3", app.Tap("| 08:00 |"));
+        }
+
+        [Fact]
+        public void ExchangingForADearerTicketLeavesTheDifferenceUnpaidUntilPaid()
+        {
+            using var app = Holder("2");
+            var old = Assert.Single(Tickets());
+            SearchEight(app);
+            app.Run("wait 600");
+            app.Tap("btn_small_plus");
+            Assert.StartsWith("== Page_2_2_4", app.Tap("確認"));
+            app.Tap("SeatViewObj \"5\"");
+            Assert.Contains("總金額 260 元", app.Tap("確認"));
+            Assert.StartsWith("== Page_2_6_1", app.Tap("確認"));
+            Assert.Contains("LINE Pay\n[2] Button", app.Screen);
+            var sale = Regex.Match(app.Run("tap 2"), @"pay\.do\?saleRecNo=(T\d+)").Groups[1].Value;
+
+            // Billing leaves the new sale unpaid and the old ticket valid; once paid, the old ticket is gone.
+            Assert.Equal(new[] { old, $"{sale} C 全票 5" }, Tickets());
+            Assert.True(app.Api.MarkPaid(sale));
+            Assert.Contains("恭喜您換票成功", app.Run($"link tbswdt://lnp/1/{sale}/130/tx1"));
+            Assert.Equal(new[] { $"{sale} N 全票 5" }, Tickets());
+
+            // An exchanged ticket is not exchanged again.
+            app.Restart();
+            Assert.DoesNotContain("改票", app.Tap("北辰客運"));
+        }
+
+        [Fact]
+        public void TheExchangeStopsWithoutAKindASeatOrAStation()
+        {
+            using var app = Holder("1");
+            SearchEight(app);
+            Assert.Contains("-- Toast \"請設定車票種類與張數\"", app.Tap("確認"));
+            app.Run("wait 600");
+            app.Tap("btn_small_plus");
+            app.Tap("確認");
+            Assert.Contains("-- Toast \"您尚有 1 個座位未選擇\"", app.Tap("確認"));
+
+            app.Run("back");
+            app.Run("back");
+            Assert.StartsWith("== Page_2_2_1", app.Run("back"));
+            app.Tap("✕");
+            Assert.Contains("-- Toast \"請輸入出發地與目的地\"", app.Tap("搜尋"));
+            Assert.StartsWith("== Page_2_2_1", app.Screen);
+        }
+    }
+}
