@@ -60,6 +60,13 @@ namespace TorlaZaApi
                 return _backend.MarkPaid(saleRecNo);
         }
 
+        /// <summary>For tests: the stores ship a paid shop sale's orders (status 2, with a tracking number). False when none was waiting.</summary>
+        public bool Ship(string saleRecNo)
+        {
+            lock (_backend)
+                return _backend.Ship(saleRecNo);
+        }
+
         /// <summary>For tests: the last SMS verification code sent to the phone (also printed on the console), or null.</summary>
         public string LastSmsCode(string phone)
         {

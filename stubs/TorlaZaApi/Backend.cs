@@ -76,7 +76,7 @@ namespace TorlaZaApi
     sealed class Order
     {
         public ShopSale Sale;
-        public string Id, StoreId, Status = "0", Memo = "", ShippingTime = "";
+        public string Id, StoreId, Status = "0", Memo = "", ShippingTime = "", TrackingNo = "";
         public int Shipping;
         public Dictionary<string, string> History = new Dictionary<string, string>();
         public List<OrderLine> Lines = new List<OrderLine>();

@@ -1,4 +1,4 @@
-// Stand-in for the web pages on the TorlaZa backend's domain: terms, notices, operator and news pages, certificates, and the billing and card providers' pages.
+// Stand-in for the web pages on the TorlaZa backend's domain: terms, notices, operator and news pages, certificates, parcel tracking, and the billing and card providers' pages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +73,9 @@ namespace TorlaZaApi
                     return Pages.Html("下載APP", new[] { _seed.share.content, query("os") == "ios" ? "請至 App Store 搜尋「轉運站」。" : "請至 Google Play 搜尋「轉運站」。" });
                 case "certificate.do":
                     return Certificate(query("tktNo"), query("type"));
+                case "track.do":
+                    var shipped = _shopSales.SelectMany(x => x.Orders).FirstOrDefault(o => o.TrackingNo != "" && o.TrackingNo == query("no"));
+                    return shipped == null ? null : Pages.Html("物流查詢", new[] { ("物流單號", shipped.TrackingNo), ("收件人", shipped.Sale.Recipient), ("狀態", shipped.Status == "2" ? "配送中" : "已送達") });
                 case "pay.do":
                     return PaymentPage(query("saleRecNo"), query("payType"));
                 case "Card/Index":

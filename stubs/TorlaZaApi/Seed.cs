@@ -156,7 +156,7 @@ namespace TorlaZaApi
         public int Points => pay_category == "2" ? reward_point : 0;
     }
 
-    sealed class ProductDetail { public string id, style, size; public int inventory; }
+    sealed class ProductDetail { public string id, style, size, pickup_location = "", return_location = ""; public int inventory; }
 
     sealed class Coupon
     {

@@ -59,7 +59,7 @@ namespace TorlaZaApi
                 infoList = p.info.Select(i => new ITB_O_0804R_Info { title = i.title, content = i.content }).ToList(),
                 name = p.title, brand = p.brand, made = p.made, content = p.content, storage_method = p.storage_method, storage_expiration = p.storage_expiration,
                 vendor_name = store.name, shipping_status = DeliveryName(store),
-                detail = p.detail.Select(d => new ITB_O_0804R_Detail { id = d.id, style = d.style, size = d.size, inventory = Stock(d).ToString() }).ToList()
+                detail = p.detail.Select(d => new ITB_O_0804R_Detail { id = d.id, style = d.style, size = d.size, pickup_location = d.pickup_location, return_location = d.return_location, inventory = Stock(d).ToString() }).ToList()
             };
         }
 
@@ -77,10 +77,10 @@ namespace TorlaZaApi
                     var d = p.detail.First(x => x.id == line.DetailId);
                     company.detail.Add(new ITB_O_0805R_Detail
                     {
-                        shopCartId = line.Id, id = d.id, type = p.type, style = d.style, size = d.size, inventory = Stock(d), product_id = p.id, product_title = p.title,
+                        shopCartId = line.Id, id = d.id, type = p.type, style = d.style, size = d.size, pickup_location = d.pickup_location, return_location = d.return_location, inventory = Stock(d), product_id = p.id, product_title = p.title,
                         product_image = p.image, pay_category = p.pay_category, price = p.price.ToString(), reward_point = p.reward_point.ToString(),
                         reward_price = p.reward_price.ToString(), promo_price = p.promo_price.ToString(), pay_mode = p.pay_category, pickup_time = line.PickupTime,
-                        return_time = line.ReturnTime, shipping_status = DeliveryName(store), qty = line.Qty, CompID = store.id,
+                        return_time = line.ReturnTime, shipping_status = store.shipping_fee > 0 ? "1" : "0", qty = line.Qty, CompID = store.id,
                         detail = p.detail.Select(x => new ITB_O_0805R_Option { id = x.id, style = x.style, size = x.size, inventory = Stock(x).ToString() }).ToList()
                     });
                     company.amount += p.Cash * line.Qty;
@@ -100,7 +100,7 @@ namespace TorlaZaApi
             int qty = r.Int("qty");
             var line = r["shopCartId"] == "" ? null : m.Cart.FirstOrDefault(l => l.Id == r["shopCartId"]) ?? throw new ApiError("E073", "購物車無此商品");
             var p = ProductOf(line?.ProductId ?? r["productId"]);
-            var d = p.detail.FirstOrDefault(x => x.id == (line?.DetailId ?? r["detailId"])) ?? throw new ApiError("E074", "請選擇商品規格");
+            var d = p.detail.FirstOrDefault(x => x.id == (r["detailId"] != "" ? r["detailId"] : line?.DetailId)) ?? throw new ApiError("E074", "請選擇商品規格");
             if (line == null)
             {
                 if (qty <= 0)
@@ -117,6 +117,7 @@ namespace TorlaZaApi
                 throw new ApiError("E076", $"庫存不足，目前剩餘 {Stock(d)} 件");
             if (line == null)
                 m.Cart.Add(line = new CartLine { Id = Next("C"), ProductId = p.id, DetailId = d.id, Type = r["type"], PickupTime = r["pickupTime"], ReturnTime = r["returnTime"] });
+            line.DetailId = d.id;
             line.Qty = qty;
             return new ITB_O_0806R { message = "已加入購物車" };
         }
@@ -196,6 +197,18 @@ namespace TorlaZaApi
             Notify(m, "訂單付款成功", $"商城訂單 {sale.SaleRecNo} 已完成付款，共 {sale.Orders.Sum(o => o.Lines.Sum(l => l.Qty))} 件商品。", "3", "4");
         }
 
+        /// <summary>The stores ship a paid sale's orders still in processing: status 2 with a tracking number. False when none was waiting.</summary>
+        public bool Ship(string saleRecNo)
+        {
+            var orders = _shopSales.Where(s => s.SaleRecNo == saleRecNo && s.PayStatus == 1).SelectMany(s => s.Orders).Where(o => o.Status == "0").ToList();
+            foreach (var o in orders)
+            {
+                o.TrackingNo = Next("T");
+                o.SetStatus("2");
+            }
+            return orders.Count > 0;
+        }
+
         /// <summary>Cancels an order: stock and redeemed points go back.</summary>
         void Cancel(Order order)
         {
@@ -213,7 +226,7 @@ namespace TorlaZaApi
             var sale = _shopSales.FirstOrDefault(s => s.SaleRecNo == r["saleRecNo"] && s.MemberId == m.Id) ?? throw new ApiError("E071", "查無此訂單");
             var response = new ITB_O_0810R
             {
-                payStatus = sale.PayStatus, bnsPoint = (sale.PayStatus == 1 ? sale.Earned : sale.Amount / _set.earnPer).ToString(),
+                payStatus = sale.PayStatus, bnsPoint = m.Balance.ToString(),
                 totalAmount = sale.Orders.Sum(o => o.Amount), totalAmountPoint = sale.AmountPoint, totalDelivery = sale.Orders.Sum(o => o.Shipping)
             };
             foreach (var l in sale.Orders.SelectMany(o => o.Lines))
@@ -249,8 +262,8 @@ namespace TorlaZaApi
             {
                 sale_rec_no = o.Sale.SaleRecNo, id = o.Id, billId = o.Sale.PayStatus == 1 ? BillId(o.Sale) : "", time = Fmt(o.Sale.Created), company_id = store.id,
                 company_name = store.name, company_image = store.image, total_amount = o.Amount, total_point = o.AmountPoint, refund_total = refunded ? o.Amount + o.Shipping : 0,
-                delivery_amount = o.Shipping, pay_type = o.Sale.PayType, delivery_name = DeliveryName(store), delivery_no = o.Status == "4" && store.shipping_fee == 0 ? o.Id : "",
-                delivery_link = "", status = o.Status, recipient = o.Sale.Recipient, recipient_address = o.Sale.RecipientAddress, recipient_tel = o.Sale.RecipientTel,
+                delivery_amount = o.Shipping, pay_type = o.Sale.PayType, delivery_name = DeliveryName(store), delivery_no = o.TrackingNo != "" ? o.TrackingNo : o.Status == "4" && store.shipping_fee == 0 ? o.Id : "",
+                delivery_link = o.TrackingNo == "" ? "" : $"{_base}track.do?no={o.TrackingNo}", status = o.Status, recipient = o.Sale.Recipient, recipient_address = o.Sale.RecipientAddress, recipient_tel = o.Sale.RecipientTel,
                 recipient_mail = o.Sale.RecipientMail, detail_count = o.Lines.Sum(l => l.Qty), status_history = new Dictionary<string, string>(o.History),
                 list = o.Lines.Select(l => new ITB_O_0812R_Detail { id = l.Detail.id, type = l.Product.type, style = l.Detail.style, size = l.Detail.size, product_title = l.Product.title, product_image = l.Product.image, qty = l.Qty, amount = l.Amount, amount_point = l.AmountPoint, pay_category = l.Product.pay_category, pickup_time = l.PickupTime, return_time = l.ReturnTime }).ToList()
             };
@@ -264,7 +277,7 @@ namespace TorlaZaApi
         ITB_O_0814R T0814(Req r)
         {
             var store = _seed.Store(r["companyId"]) ?? throw new ApiError("E080", "查無此商店");
-            var response = new ITB_O_0814R { id = store.id, name = store.name, image = store.image, description = store.description, shipping_fee = store.shipping_fee.ToString(), shipping_free = store.free_shipping.ToString() };
+            var response = new ITB_O_0814R { id = store.id, name = store.name, image = store.image, description = store.description, shipping_fee = store.shipping_fee > 0 ? store.shipping_fee.ToString() : "", shipping_free = store.shipping_fee > 0 ? store.free_shipping.ToString() : "" };
             var rows = Page(_seed.products.Where(p => p.storeId == store.id), r["page"], out bool isEnd);
             foreach (var p in rows)
                 response.list.Add(new ITB_O_0814R_Detail { id = p.id, title = p.title, image = p.image, pay_category = p.pay_category, price = p.price, reward_point = p.reward_point, reward_price = p.reward_price, promo_price = p.promo_price });

@@ -169,7 +169,9 @@ namespace TorlaZa.ViewModels
             //進入
             AppearingCommand = new DelegateCommand(async () =>
             {
-
+                // A product tap clears IsFuctionEnable before it navigates; coming back enables
+                // the taps again.
+                IsFuctionEnable = true;
             });
 
             //商品訂購
@@ -261,7 +263,7 @@ namespace TorlaZa.ViewModels
                 {
 
                     // Taps are ignored while IsFuctionEnable is false, so a quick double tap opens
-                    // the product page once. This command never sets it back to true.
+                    // the product page once.
                     if (!IsFuctionEnable) {
                         return;
                     }

@@ -65,10 +65,11 @@ namespace TorlaZa.ViewModels
             this.Title = "";
 
             #region Init Commands
-            // Nothing reloads on appearance. The store is loaded once in OnNavigatedTo.
+            // Nothing reloads on appearance. The store is loaded once in OnNavigatedTo; coming back
+            // enables the product taps again.
             AppearingCommand = new DelegateCommand(async () =>
             {
-
+                IsFuctionEnable = true;
             });
 
             ProductCommand = new DelegateCommand<object>(async (obj) =>

@@ -167,15 +167,13 @@ namespace TorlaZa.ViewModels
             try
             {
                 // Status sets: the return button shows for "0", "2" and "3", the refund detail for
-                // "5" and "6", and the certificate for every order not cancelled or returned.
+                // "5" and "6". The certificate list is empty, so a successful load always hides
+                // the certificate button.
                 var lstRefund = new System.Collections.Generic.List<string>
                 {
                     "0", "2", "3"
                 };
-                var lstCertificate = new System.Collections.Generic.List<string>
-                {
-                    "0", "2", "3", "4"
-                };
+                var lstCertificate = new System.Collections.Generic.List<string>();
                 var lstRefundDetail = new System.Collections.Generic.List<string>
                 {
                     "5", "6"

@@ -189,7 +189,7 @@ namespace TorlaZa.ViewModels
 
                 EndLocationCommand = new DelegateCommand(async () =>
                 {
-                    if (string.IsNullOrEmpty(PickupLocation))
+                    if (string.IsNullOrEmpty(PickupLocation) || PickupLocation == "請選擇")
                         return;
                     var selectedLocation = await PageDialogService.DisplayActionSheetAsync(
                         "",
@@ -291,7 +291,8 @@ namespace TorlaZa.ViewModels
                     ItemLimit = Math.Min(_inventoryCount, ProductItems[0].ItemLimit);
                     // Starts at 1 when the first variant has stock and at 0 when it has none, e.g.
                     // inventory "5" gives "1".
-                    ProductCount = Math.Min(ProductItems[0].Inventory.GetInt(), 1).ToString();
+                    Count = Math.Min(ProductItems[0].Inventory.GetInt(), 1);
+                    ProductCount = Count.ToString();
                 }
             }
             else if (viewData.type.GetInt() == 4)
