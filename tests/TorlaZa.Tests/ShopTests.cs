@@ -165,7 +165,9 @@ namespace TorlaZa.Tests
             Assert.Contains("請輸入租賃資訊", app.Screen);
             app.Run("answer 確認");
             // The return place before a pickup place is chosen is ignored.
-            Assert.DoesNotContain("FATAL", app.Tap("請選擇"));
+            var early = TapAfter(app, "歸還地點");
+            Assert.DoesNotContain("FATAL", early);
+            Assert.DoesNotContain("ActionSheet", early);
             TapAfter(app, "領取地點");
             app.Run("answer 臺北轉運站");
             TapAfter(app, "歸還地點");
