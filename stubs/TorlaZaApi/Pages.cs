@@ -73,6 +73,18 @@ namespace TorlaZaApi
                     return Pages.Html("下載APP", new[] { _seed.share.content, query("os") == "ios" ? "請至 App Store 搜尋「轉運站」。" : "請至 Google Play 搜尋「轉運站」。" });
                 case "certificate.do":
                     return Certificate(query("tktNo"), query("type"));
+                case "otp.do":
+                    var otpSale = _sales.FirstOrDefault(s => s.SaleRecNo == query("saleRecNo"));
+                    return otpSale == null ? null : Pages.Html("信用卡驗證", new[]
+                    {
+                        $"訂單 {otpSale.SaleRecNo} 金額 {otpSale.Amount} 元，請輸入簡訊驗證碼。",
+                        $"<form method=\"get\" action=\"{_base}otp/Success\"><input type=\"hidden\" name=\"saleRecNo\" value=\"{Pages.E(otpSale.SaleRecNo)}\"><p>驗證碼 <input name=\"otp\" inputmode=\"numeric\"></p><p><button type=\"submit\">確認</button></p></form>",
+                        $"<p><a href=\"{_base}otp/Fail?saleRecNo={Pages.E(otpSale.SaleRecNo)}\">取消</a></p>"
+                    });
+                case "otp/Success":
+                    return Pages.Html("信用卡驗證", new[] { "驗證已送出，付款結果由發卡銀行通知。" });
+                case "otp/Fail":
+                    return Pages.Html("信用卡驗證", new[] { "驗證未完成，請重新付款。" });
                 case "pay.do":
                     return PaymentPage(query("saleRecNo"), query("payType"));
                 case "Card/Index":

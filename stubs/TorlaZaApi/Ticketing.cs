@@ -272,7 +272,7 @@ namespace TorlaZaApi
                 Complete(sale);
             return new ITB_O_0307R
             {
-                payType = sale.PayType, payResult = payResult, payResultMsg = payMessage, paymentUrl = url, otpUrl = "",
+                payType = sale.PayType, payResult = Otp(sale) == "" ? payResult : "8000", payResultMsg = payMessage, paymentUrl = url, otpUrl = Otp(sale),
                 saleRecNo = sale.SaleRecNo, bnsPoint = (sale.Amount / _set.earnPer).ToString(), typeId = trip.Route.typeId
             };
         }
@@ -286,8 +286,11 @@ namespace TorlaZaApi
             var (payResult, payMessage, url) = Payment(m, sale.SaleRecNo, sale.Amount, r["payType"], r["cardToken"], sale.Trip.Route.typeId);
             sale.PayType = r["payType"];
             sale.CardToken = r["cardToken"];
-            return new ITB_O_0308R { payType = sale.PayType, payResult = payResult, payResultMsg = payMessage, paymentUrl = url, otpUrl = "", saleRecNo = sale.SaleRecNo, typeId = sale.Trip.Route.typeId };
+            return new ITB_O_0308R { payType = sale.PayType, payResult = Otp(sale) == "" ? payResult : "8000", payResultMsg = payMessage, paymentUrl = url, otpUrl = Otp(sale), saleRecNo = sale.SaleRecNo, typeId = sale.Trip.Route.typeId };
         }
+
+        /// <summary>A card payment of a ticket sale goes on at the card issuer's OTP page (3-D Secure); an empty string for other payments.</summary>
+        string Otp(Sale sale) => sale.PayType == "1" && sale.Amount > 0 && sale.Status == "C" ? $"{_base}otp.do?saleRecNo={sale.SaleRecNo}" : "";
 
         /// <summary>Payment confirmed: tickets become valid, points are earned, an exchanged ticket is closed.</summary>
         void Complete(Sale sale)

@@ -1,0 +1,205 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using PRISALIN.Support;
+using TorlaZa.Models;
+using Xunit;
+
+namespace TorlaZa.Tests
+{
+    [Collection("App")]
+    public class BuyTicketTests : IDisposable
+    {
+        // A search leaves its condition in DataCentre for the next login, which would follow it.
+        public BuyTicketTests() => DataCentre.Instance.TicketSearchCondition = null;
+
+        public void Dispose() => DataCentre.Instance.TicketSearchCondition = null;
+
+        static readonly string Tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
+
+        static void SignIn(AppSession app, string phone = "0912345678")
+        {
+            app.Tap("略過");
+            app.Tap("會員登入");
+            app.Type("請輸入行動電話", phone);
+            app.Type("請輸入密碼", "Abc12345");
+            app.Tap("登入");
+        }
+
+        /// <summary>From home through the ticket hub to the search page, stations picked area then station.</summary>
+        static string Search(AppSession app, string from = "臺北市 臺北轉運站", string to = "臺中市 臺中轉運站", string time = "19:30")
+        {
+            app.Tap("交通票券");
+            app.Run("tap 3");
+            app.Run("tap 1");
+            foreach (var answer in from.Split(' '))
+                app.Run("answer " + answer);
+            app.Run("tap 4");
+            foreach (var answer in to.Split(' '))
+                app.Run("answer " + answer);
+            app.Run($"pick {app.Number("DatePicker")} {Tomorrow}");
+            app.Tap("~");
+            return app.Run("answer " + time);
+        }
+
+        /// <summary>Picks the first departure, full tickets and seats, and confirms the order.</summary>
+        static string Book(AppSession app, params string[] seats)
+        {
+            app.Run("tap 1");
+            foreach (var _ in seats)
+            {
+                app.Run("wait 600");
+                app.Run("tap 3");
+            }
+            app.Tap("確認");
+            foreach (var seat in seats)
+                app.Tap($"SeatViewObj \"{seat}\"");
+            return app.Tap("確認");
+        }
+
+        [Fact]
+        public void HubShowsServicesAndProductsAndOpensTheSearch()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            var hub = app.Tap("交通票券");
+            Assert.StartsWith("== Page_2_0_0", hub);
+            Assert.Contains("國道客運", hub);
+            Assert.Contains("太陽餅禮盒", hub);
+            Assert.Contains("Image banner_menu_1.png", hub);
+            Assert.StartsWith("== Page_2_1_1", app.Run("tap 3"));
+        }
+
+        [Fact]
+        public void StationsPickedOnTheMapGoBackToTheSearch()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            app.Tap("交通票券");
+            app.Run("tap 3");
+            app.Tap("地圖找站");
+            app.Run("wait 5500");
+            app.Run("tap 4");
+            var near = app.Tap("確認");
+            Assert.Contains("桃園轉運站(", near);
+            app.Tap("桃園轉運站(");
+            app.Run("tap 2");
+            app.Tap("確認");
+            Assert.Contains("Entry \"臺北市&臺北轉運站\"", app.Tap("臺北轉運站("));
+            var search = app.Tap("確認");
+            Assert.StartsWith("== Page_2_1_1", search);
+            Assert.Contains("桃園轉運站", search);
+            Assert.DoesNotContain("高雄站", search);
+        }
+
+        [Fact]
+        public void SearchListsTheDeparturesAfterTheTimeAndEmptyStationsAreRefused()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            app.Tap("交通票券");
+            app.Run("tap 3");
+            Assert.Contains("請輸入出發地與目的地", app.Tap("搜尋"));
+            app.Run("back");
+            app.Run("back");
+            Search(app);
+            var list = app.Tap("搜尋");
+            Assert.StartsWith("== Page_2_1_2", list);
+            Assert.Equal(2, Regex.Matches(list, "北辰客運 \\| 260元").Count);
+            Assert.Contains("| 20:00 |", list);
+            Assert.Contains("| 22:00 |", list);
+        }
+
+        [Fact]
+        public void AmenityOrOperatorFiltersLeaveNoDeparture()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("icon_bus_toilet_off");
+            var none = app.Tap("搜尋");
+            Assert.StartsWith("== Page_2_1_2", none);
+            Assert.DoesNotContain("北辰客運", none);
+        }
+
+        [Fact]
+        public void SeatsHeldForAKindAndCountGoToTheOrderWithCoins()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("搜尋");
+            var order = Book(app, "4", "5");
+            Assert.StartsWith("== Page_2_1_5", order);
+            Assert.Contains("520元 (全票x2)", order);
+            Assert.Contains("4、5", order);
+            Assert.Contains("總金額 416 元", app.Tap("使用轉運幣折抵票價104元"));
+            Assert.StartsWith("== Page_2_6_1", app.Tap("前往付款"));
+        }
+
+        [Fact]
+        public void ASeatTakenIsNotPickedAndALostSessionIsAnsweredWithTheLoginDialog()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("搜尋");
+            app.Run("tap 1");
+            app.Run("wait 600");
+            app.Run("tap 3");
+            app.Tap("確認");
+            Assert.Contains("您還有 1 個空位未選擇", app.Tap("SeatViewObj \"1\""));
+            Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"2\""));
+            DataCentre.Instance.LoginInfo.MemberToken = "expired";
+            Assert.Contains("您的帳號已被重複登入", app.Tap("確認"));
+        }
+
+        [Fact]
+        public void CardPaymentGoesThroughTheOtpPageToAnUnpaidResultThatTurnsPaidWhenMarked()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("搜尋");
+            Book(app, "7");
+            app.Tap("前往付款");
+            Assert.Contains("您尚未綁定信用卡", app.Run("tap 3"));
+            var bind = Regex.Match(app.Tap("btn_small_plus"), @"WebView (\S+)/Card/Index\?m=(\w+)").Groups;
+            new HttpClient().GetStringAsync($"{bind[1]}/Card/Success?m={bind[2]}&no=4111111111111111&name=visa").Wait();
+            app.Run("tap 1");
+            Assert.Contains("**** 1111", app.Screen);
+            app.Run("tap 1");
+            var otp = Regex.Match(app.Tap("確認付款"), @"WebView (\S+)/otp\.do\?saleRecNo=(\w+)").Groups;
+            app.Run($"web {otp[1]}/otp/Success?saleRecNo={otp[2]}");
+            var pending = app.Run("wait 3500");
+            Assert.StartsWith("== Page_2_7_1", pending);
+            Assert.Contains("付款確認中", pending);
+            Assert.Contains("7 共1張", pending);
+            Assert.True(app.Api.MarkPaid(otp[2].Value));
+            var paid = app.Run("wait 3500");
+            Assert.Contains("恭喜您訂票成功", paid);
+        }
+
+        [Fact]
+        public void LinePayAndJkoPayLeaveTheSaleUnpaid()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("搜尋");
+            Book(app, "10");
+            app.Tap("前往付款");
+            var sale = Regex.Match(app.Run("tap 2"), @"saleRecNo=(\w+)&payType=4").Groups[1].Value;
+            app.Run("tap 1");
+            Assert.Contains("正在使用 LINE Pay 付款中", app.Screen);
+            app.Tap("改用其他付款方式");
+            app.Run("wait 2000");
+            Assert.Contains($"saleRecNo={sale}&payType=3", app.Run("tap 4"));
+            var result = app.Run($"link tbswdt://jko/1/{sale}");
+            Assert.StartsWith("== Page_2_7_1", result);
+            Assert.Contains("付款確認中", result);
+            Assert.False(ApiCentre.Instance.Request0312(new ITB_O_0312 { saleRecNo = sale }).Result.isPay);
+        }
+    }
+}
