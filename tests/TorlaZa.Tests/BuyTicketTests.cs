@@ -112,7 +112,7 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public void AmenityOrOperatorFiltersLeaveNoDeparture()
+        public void AnAmenityNoDepartureHasFindsNothing()
         {
             using var app = new AppSession();
             SignIn(app);
@@ -120,6 +120,20 @@ namespace TorlaZa.Tests
             app.Tap("icon_bus_toilet_off");
             var none = app.Tap("搜尋");
             Assert.StartsWith("== Page_2_1_2", none);
+            Assert.Contains("查無任何班次", none);
+        }
+
+        [Fact]
+        public void TheResultsFilterDropsAnOperatorAndItsDepartures()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("搜尋");
+            app.Run("tap 5");
+            app.Tap("北辰客運\"");
+            var none = app.Tap("Label \"確認\"");
+            Assert.Contains("查無任何班次", none);
             Assert.DoesNotContain("北辰客運", none);
         }
 
@@ -179,6 +193,9 @@ namespace TorlaZa.Tests
             Assert.True(app.Api.MarkPaid(otp[2].Value));
             var paid = app.Run("wait 3500");
             Assert.Contains("恭喜您訂票成功", paid);
+            Assert.Contains("獲得轉運幣 26 點", paid);
+            Assert.Contains("Image banner_result_1.png", paid);
+            Assert.Contains("太陽餅禮盒", paid);
         }
 
         [Fact]
@@ -200,6 +217,62 @@ namespace TorlaZa.Tests
             Assert.StartsWith("== Page_2_7_1", result);
             Assert.Contains("付款確認中", result);
             Assert.False(ApiCentre.Instance.Request0312(new ITB_O_0312 { saleRecNo = sale }).Result.isPay);
+        }
+    
+        [Fact]
+        public void ANewMemberFillsInContactDetailsBeforeBooking()
+        {
+            using var app = new AppSession();
+            app.Tap("略過");
+            app.Tap("註冊");
+            app.Type("請輸入行動電話", "0933444555");
+            app.Type("請輸入8~12碼", "Abc12345");
+            app.Type("確認密碼", "Abc12345");
+            app.Type("請輸入Email", "new@example.com");
+            app.Tap("從哪得知");
+            app.Run("answer 其他");
+            app.Tap("with \"註冊\"");
+            app.Type("請輸入簡訊認證碼", app.Api.LastSmsCode("0933444555"));
+            app.Tap("驗證");
+            app.Tap("確認");
+            Search(app);
+            app.Tap("搜尋");
+            var ask = app.Run("tap 1");
+            Assert.Contains("您需要完成填寫會員資料才能繼續訂購車票", ask);
+            var form = app.Tap("填寫會員資料");
+            Assert.StartsWith("== Page_2_0_2", form);
+            Assert.Contains("尚未輸入姓名", app.Tap("確認"));
+            app.Run("answer 確認");
+            app.Type("姓名", "林大同");
+            app.Run("tap 3");
+            app.Run("answer 男");
+            app.Run("tap 4");
+            app.Run("answer 1990-05-01");
+            app.Type("證件號碼", "A123456789");
+            app.Tap("縣市");
+            app.Run("answer 臺北市");
+            app.Run("answer 100 中正區");
+            app.Type("地址", "忠孝西路一段1號");
+            Assert.StartsWith("== Page_2_1_2", app.Tap("確認"));
+            Assert.Equal("林大同", DataCentre.Instance.LoginInfo.Name);
+            Assert.StartsWith("== Page_2_1_3", app.Run("tap 1"));
+        }
+
+        [Fact]
+        public void InvoiceNeedsAnAddressForTheMemberCarrierOrADonation()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app, "臺北市 市府轉運站", "臺中市 臺中轉運站", "06:00");
+            app.Tap("搜尋");
+            var order = Book(app, "13");
+            Assert.Contains("購票手續費 10 元", order);
+            Assert.Contains("總金額 310 元", order);
+            Assert.StartsWith("== Page_2_5_1", app.Tap("開立發票"));
+            Assert.Contains("請輸入完整的地址內容", app.Tap("確認"));
+            app.Tap("發票捐贈");
+            app.Tap("財團法人創世社會福利基金會");
+            Assert.StartsWith("== Page_2_6_1", app.Tap("確認"));
         }
     }
 }
