@@ -130,7 +130,7 @@ namespace TorlaZaApi
             foreach (var s in _seed.stations.Where(s => names.Contains(s.Full)).Select(s => (s, km: Distance(lat, lng, s.lat, s.lng))).OrderBy(x => x.km))
                 response.list.Add(new ITB_O_0402R_Data
                 {
-                    areaName = s.s.area + "&", stnName = s.s.name,
+                    areaName = s.s.area, stnName = s.s.name,
                     latitude = s.s.lat.ToString(CultureInfo.InvariantCulture), longitude = s.s.lng.ToString(CultureInfo.InvariantCulture),
                     distance = s.km.ToString("0.0", CultureInfo.InvariantCulture)
                 });

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -44,10 +45,12 @@ namespace TorlaZa.Tests
         }
 
         /// <summary>Picks the first departure, full tickets and seats, and confirms the order.</summary>
-        static string Book(AppSession app, params string[] seats)
+        static string Book(AppSession app, params string[] seats) => Book(app, seats.Length, seats);
+
+        static string Book(AppSession app, int tickets, params string[] seats)
         {
             app.Run("tap 1");
-            foreach (var _ in seats)
+            for (var i = 0; i < tickets; i++)
             {
                 app.Run("wait 600");
                 app.Run("tap 3");
@@ -86,7 +89,7 @@ namespace TorlaZa.Tests
             app.Tap("桃園轉運站(");
             app.Run("tap 2");
             app.Tap("確認");
-            Assert.Contains("Entry \"臺北市&臺北轉運站\"", app.Tap("臺北轉運站("));
+            Assert.Contains("Entry \"臺北市臺北轉運站\"", app.Tap("臺北轉運站("));
             var search = app.Tap("確認");
             Assert.StartsWith("== Page_2_1_1", search);
             Assert.Contains("桃園轉運站", search);
@@ -153,18 +156,19 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public void ASeatTakenIsNotPickedAndALostSessionIsAnsweredWithTheLoginDialog()
+        public void SeatsHeldForTheMemberComeChosenOnesNotForSaleCannotBeAndALostSessionAsksToSignIn()
         {
             using var app = new AppSession();
             SignIn(app);
             Search(app);
             app.Tap("搜尋");
-            app.Run("tap 1");
-            app.Run("wait 600");
-            app.Run("tap 3");
-            app.Tap("確認");
-            Assert.Contains("您還有 1 個空位未選擇", app.Tap("SeatViewObj \"1\""));
-            Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"2\""));
+            var api = ApiCentre.Instance;
+            var trip = api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北市&臺北轉運站", endStnName = "臺中市&臺中轉運站", timeDT = DateTime.Today.AddDays(1).AddHours(19.5) }).Result.list[0];
+            var held = api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = "1", num = "1" } }, trip.carType).Result;
+            Assert.Equal("2", held.list.Single().seatNo);
+            var seats = Book(app, 2, "1");
+            Assert.Contains("您還有 1 個空位未選擇", seats);
+            Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"4\""));
             DataCentre.Instance.LoginInfo.MemberToken = "expired";
             Assert.Contains("您的帳號已被重複登入", app.Tap("確認"));
         }

@@ -175,14 +175,18 @@ namespace PRISALIN.Support
         }
 
         /// <summary>
-        /// "臺北市&amp;臺北轉運站" gives { 臺北市: 臺北轉運站 }; text without '&amp;' gives nothing.
+        /// "臺北市&amp;臺北轉運站" gives { 臺北市: 臺北轉運站 }. The map picker runs them together,
+        /// "臺北市臺北轉運站": the area then ends at its first 市 or 縣. Other text gives nothing.
         /// </summary>
         public Dictionary<string, string> ParseStationArea(string text)
         {
             var result = new Dictionary<string, string>();
             var parts = (text ?? "").Split('&');
+            var end = parts[0].IndexOfAny(new[] { '市', '縣' });
             if (parts.Length == 2)
                 result.Add(parts[0], parts[1]);
+            else if (parts.Length == 1 && end > 0 && end < text.Length - 1)
+                result.Add(text.Substring(0, end + 1), text.Substring(end + 1));
             return result;
         }
 
