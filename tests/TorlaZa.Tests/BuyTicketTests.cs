@@ -200,6 +200,9 @@ namespace TorlaZa.Tests
             Assert.Contains("獲得轉運幣 26 點", paid);
             Assert.Contains("Image banner_result_1.png", paid);
             Assert.Contains("太陽餅禮盒", paid);
+            var ticket = app.Tap("查看車票");
+            Assert.StartsWith("== Page_6_1_3", ticket);
+            Assert.Contains(otp[2].Value + "01", ticket);
         }
 
         [Fact]

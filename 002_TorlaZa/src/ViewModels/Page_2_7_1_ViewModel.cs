@@ -253,7 +253,7 @@ namespace TorlaZa.ViewModels
                                             BegStation = s.begStnName,
                                             EndStation = s.endStnName,
                                             BegArea = s.begAreaName,
-                                            EndArea = s.endStnName,
+                                            EndArea = s.endAreaName,
                                             BegAreaStation = s.begAreaName + "/" + s.begStnName,
                                             EndAreaStation = s.endAreaName + "/" + s.endStnName,
                                             BusName = s.compName,
@@ -275,8 +275,8 @@ namespace TorlaZa.ViewModels
                                             FilterUSB = s.usb,
                                             FilterWC = s.wc,
                                             FilterWIFI = s.wifi,
-                                            StartEndPointFontSize = (s.begAreaName + "/" + s.begStnName + " → " + s.endStnName + "/" + s.endStnName).Length > 13 ? 車票起訖文字大小 * 13 /
-                                                     (s.begAreaName + "/" + s.begStnName + " → " + s.endStnName + "/" + s.endStnName).Length : 車票起訖文字大小,
+                                            StartEndPointFontSize = (s.begAreaName + "/" + s.begStnName + " → " + s.endAreaName + "/" + s.endStnName).Length > 13 ? 車票起訖文字大小 * 13 /
+                                                     (s.begAreaName + "/" + s.begStnName + " → " + s.endAreaName + "/" + s.endStnName).Length : 車票起訖文字大小,
                                             Subtotal = new FormattedString()
                                             {
                                                 Spans =
@@ -469,9 +469,9 @@ namespace TorlaZa.ViewModels
                         FilterUSB = response.usb,
                         FilterWC = response.wc,
                         FilterWIFI = response.wifi,
-                        StartEndPointFontSize = (response.endAreaName + "/" + response.begStnName + " → " + response.endAreaName + "/" + response.endStnName).Length > 13 ?
+                        StartEndPointFontSize = (response.begAreaName + "/" + response.begStnName + " → " + response.endAreaName + "/" + response.endStnName).Length > 13 ?
                             車票起訖文字大小 * 13 /
-                            (response.endAreaName + "/" + response.begStnName + " → " + response.endAreaName + "/" + response.endStnName).Length : 車票起訖文字大小,
+                            (response.begAreaName + "/" + response.begStnName + " → " + response.endAreaName + "/" + response.endStnName).Length : 車票起訖文字大小,
                         Subtotal = response.tktDtlList.Sum(s => s.tktPrice.GetInt(0)) + " 元",
                         isDay = response.isDay,
                         StationMiddleImage = response.isDay ? "icon_ticket_day" : "icon_btn_to"
