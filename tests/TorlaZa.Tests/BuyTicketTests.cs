@@ -77,23 +77,29 @@ namespace TorlaZa.Tests
         [Fact]
         public void StationsPickedOnTheMapGoBackToTheSearch()
         {
-            using var app = new AppSession();
-            app.Guest();
-            app.Tap("交通票券");
-            app.Run("tap 3");
-            app.Tap("地圖找站");
-            app.Run("wait 5500");
-            app.Run("tap 4");
-            var near = app.Tap("確認");
-            Assert.Contains("桃園轉運站(", near);
-            app.Tap("桃園轉運站(");
-            app.Run("tap 2");
-            app.Tap("確認");
-            Assert.Contains("Entry \"臺北市臺北轉運站\"", app.Tap("臺北轉運站("));
-            var search = app.Tap("確認");
-            Assert.StartsWith("== Page_2_1_1", search);
-            Assert.Contains("桃園轉運站", search);
-            Assert.DoesNotContain("高雄站", search);
+            Environment.SetEnvironmentVariable("TORLAZA_LOCATION", "24.99,121.31");
+            try
+            {
+                using var app = new AppSession();
+                app.Guest();
+                app.Tap("交通票券");
+                app.Run("tap 3");
+                app.Tap("地圖找站");
+                Assert.Contains("Entry \"桃園市桃園轉運站\"", app.Run("wait 5500"));
+                app.Run("tap 4");
+                var near = app.Tap("確認");
+                Assert.Contains("新竹轉運站(", near);
+                Assert.DoesNotContain("臺北轉運站(", near);
+                Assert.Contains("Entry \"新竹市新竹轉運站\"", app.Tap("新竹轉運站("));
+                var search = app.Tap("確認");
+                Assert.StartsWith("== Page_2_1_1", search);
+                Assert.Contains("桃園轉運站", search);
+                Assert.Contains("新竹轉運站", search);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORLAZA_LOCATION", null);
+            }
         }
 
         [Fact]
