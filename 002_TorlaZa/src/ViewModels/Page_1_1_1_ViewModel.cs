@@ -450,14 +450,14 @@ namespace TorlaZa.ViewModels
                                                     {
                                                         new Span()
                                                         {
-                                                            Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                                            Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                                             FontSize = BasicFont * 18,
                                                             TextColor = Color.Black,
                                                             FontAttributes = FontAttributes.Bold
                                                         },
                                                         new Span()
                                                         {
-                                                            Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                                            Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                             FontSize = BasicFont * 20,
                                                             TextColor = Color.Black,
                                                             FontAttributes = FontAttributes.Bold
@@ -471,8 +471,8 @@ namespace TorlaZa.ViewModels
                                                         },
                                                     }
                                                 },
-                                                StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                                StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                                StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                                StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                 BegStnNote = s.begStnNote,
                                                 SeatsInfo = s.seatNo,
                                                 FilterUSB = s.usb,
@@ -533,14 +533,14 @@ namespace TorlaZa.ViewModels
                                             {
                                                 new Span()
                                                 {
-                                                    Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                                    Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                                     FontSize = BasicFont * 18,
                                                     TextColor = Color.Black,
                                                     FontAttributes = FontAttributes.Bold
                                                 },
                                                 new Span()
                                                 {
-                                                    Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                                    Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                     FontSize = BasicFont * 20,
                                                     TextColor = Color.Black,
                                                     FontAttributes = FontAttributes.Bold
@@ -554,8 +554,8 @@ namespace TorlaZa.ViewModels
                                                 },
                                             }
                                         },
-                                        StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                        StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                        StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                        StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                         BegStnNote = s.begStnNote,
                                         SeatsInfo = s.seatNo,
                                         FilterUSB = s.usb,
@@ -1067,14 +1067,14 @@ namespace TorlaZa.ViewModels
                                                 // The trailing space separates the date span from
                                                 // the time span. Day tickets (isDay) leave the time
                                                 // span empty.
-                                                Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                                Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                                 FontSize = BasicFont * 18,
                                                 TextColor = Color.Black,
                                                 FontAttributes = FontAttributes.Bold
                                             },
                                             new Span()
                                             {
-                                                Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                                Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                                 FontSize = BasicFont * 20,
                                                 TextColor = Color.Black,
                                                 FontAttributes = FontAttributes.Bold
@@ -1088,8 +1088,8 @@ namespace TorlaZa.ViewModels
                                             },
                                         }
                                 },
-                                StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                                StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                                StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                                StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                 BegStnNote = s.begStnNote,
                                 SeatsInfo = s.seatNo,
                                 FilterUSB = s.usb,
@@ -1228,14 +1228,14 @@ namespace TorlaZa.ViewModels
                                 {
                                     new Span()
                                     {
-                                        Text = s.schTime.GetDateTime().ToString("yyyy/MM/dd "),
+                                        Text = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd "),
                                         FontSize = BasicFont * 18,
                                         TextColor = Color.Black,
                                         FontAttributes = FontAttributes.Bold
                                     },
                                     new Span()
                                     {
-                                        Text = s.isDay ? "" : s.schTime.GetDateTime().ToString("HH:mm"),
+                                        Text = s.isDay ? "" : s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                                         FontSize = BasicFont * 20,
                                         TextColor = Color.Black,
                                         FontAttributes = FontAttributes.Bold
@@ -1249,8 +1249,8 @@ namespace TorlaZa.ViewModels
                                     },
                                 }
                             },
-                            StartDate = s.schTime.GetDateTime().ToString("yyyy/MM/dd"),
-                            StartTime = s.schTime.GetDateTime().ToString("HH:mm"),
+                            StartDate = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("yyyy/MM/dd"),
+                            StartTime = s.schTime.GetDateTime("yyyy/MM/dd HH:mm").ToString("HH:mm"),
                             BegStnNote = s.begStnNote,
                             SeatsInfo = s.seatNo,
                             FilterUSB = s.usb,
