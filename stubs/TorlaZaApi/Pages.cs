@@ -76,6 +76,18 @@ namespace TorlaZaApi
                 case "track.do":
                     var shipped = _shopSales.SelectMany(x => x.Orders).FirstOrDefault(o => o.TrackingNo != "" && o.TrackingNo == query("no"));
                     return shipped == null ? null : Pages.Html("物流查詢", new[] { ("物流單號", shipped.TrackingNo), ("收件人", shipped.Sale.Recipient), ("狀態", shipped.Status == "2" ? "配送中" : "已送達") });
+                case "otp.do":
+                    var otpSale = _sales.FirstOrDefault(s => s.SaleRecNo == query("saleRecNo"));
+                    return otpSale == null ? null : Pages.Html("信用卡驗證", new[]
+                    {
+                        $"訂單 {otpSale.SaleRecNo} 金額 {otpSale.Amount} 元，請輸入簡訊驗證碼。",
+                        $"<form method=\"get\" action=\"{_base}otp/Success\"><input type=\"hidden\" name=\"saleRecNo\" value=\"{Pages.E(otpSale.SaleRecNo)}\"><p>驗證碼 <input name=\"otp\" inputmode=\"numeric\"></p><p><button type=\"submit\">確認</button></p></form>",
+                        $"<p><a href=\"{_base}otp/Fail?saleRecNo={Pages.E(otpSale.SaleRecNo)}\">取消</a></p>"
+                    });
+                case "otp/Success":
+                    return Pages.Html("信用卡驗證", new[] { "驗證已送出，付款結果由發卡銀行通知。" });
+                case "otp/Fail":
+                    return Pages.Html("信用卡驗證", new[] { "驗證未完成，請重新付款。" });
                 case "pay.do":
                     return PaymentPage(query("saleRecNo"), query("payType"));
                 case "Card/Index":
