@@ -92,6 +92,8 @@ namespace TorlaZa.ViewModels
             ShopPayment = 2,
         }
 
+        static EventHandler _pageWebNavigation;
+
         public Page_2_6_1_ViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
         {
             NavigationService = navigationService;
@@ -99,7 +101,10 @@ namespace TorlaZa.ViewModels
             Title = "付款方式";
 
 
-            DataCentre.Instance.PageWebNavigation += async (s, e) =>
+            // Only the newest view model of this page watches the web view: the earlier ones would
+            // act on the same URL again.
+            DataCentre.Instance.PageWebNavigation -= _pageWebNavigation;
+            DataCentre.Instance.PageWebNavigation += _pageWebNavigation = async (s, e) =>
             {
                 try
                 {

@@ -55,6 +55,9 @@ namespace TorlaZa.ViewModels
         public string PaymentResultDeepLink { get; set; } = "/NavigationPage/Page_1_1_1/Page_2_7_1";
 
 
+        static EventHandler _pageWebNavigation;
+
+
         public Page_2_6_3_ViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
         {
             NavigationService = navigationService;
@@ -62,7 +65,10 @@ namespace TorlaZa.ViewModels
             Title = "信用卡付款";
 
 
-            DataCentre.Instance.PageWebNavigation += async (s, e) =>
+            // Only the newest view model of this page watches the web view: the earlier ones would
+            // act on the same URL again.
+            DataCentre.Instance.PageWebNavigation -= _pageWebNavigation;
+            DataCentre.Instance.PageWebNavigation += _pageWebNavigation = async (s, e) =>
             {
                 try
                 {

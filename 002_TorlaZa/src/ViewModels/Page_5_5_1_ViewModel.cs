@@ -136,6 +136,7 @@ namespace TorlaZa.ViewModels
         public bool IsBinding { get; set; }
 
         #region Prism
+        static EventHandler _pageWebNavigation;
         public Page_5_5_1_ViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
         {
             NavigationService = navigationService;
@@ -474,7 +475,10 @@ namespace TorlaZa.ViewModels
             #region WebAppSetting
             // Subscribes to the shared DataCentre event and watches URL text changes on the
             // card-binding web page.
-            DataCentre.Instance.PageWebNavigation += async (s, e) =>
+            // Only the newest view model of this page watches the web view: the earlier ones would
+            // act on the same URL again.
+            DataCentre.Instance.PageWebNavigation -= _pageWebNavigation;
+            DataCentre.Instance.PageWebNavigation += _pageWebNavigation = async (s, e) =>
             {
                 try
                 {
