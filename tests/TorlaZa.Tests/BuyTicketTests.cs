@@ -180,6 +180,25 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void ADepartureThatStopsSellingSendsTheBuyerBackToTheSearch()
+        {
+            using var app = new AppSession();
+            SignIn(app);
+            Search(app);
+            app.Tap("搜尋");
+            app.Run("tap 1");
+            app.Run("wait 600");
+            app.Run("tap 3");
+            // The stand-in stops selling every departure, as a closing time passing would.
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var backend = typeof(TorlaZaApi.ApiServer).GetField("_backend", flags).GetValue(app.Api);
+            var settings = backend.GetType().GetField("_set", flags).GetValue(backend);
+            settings.GetType().GetField("closeMinutes").SetValue(settings, 100000);
+            Assert.Contains("此班次已停止售票", app.Tap("確認"));
+            Assert.StartsWith("== Page_2_1_1", app.Run("answer 確認"));
+        }
+
+        [Fact]
         public void CardPaymentGoesThroughTheOtpPageToAnUnpaidResultThatTurnsPaidWhenMarked()
         {
             using var app = new AppSession();
