@@ -10,14 +10,6 @@ namespace TorlaZa.Tests
     public class AndroidHeadTests
     {
         // Past the slides and the login landing, signed in as the seed's demo member: home.
-        static string SignIn(AppSession app)
-        {
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            return app.Tap("登入");
-        }
 
         static double Resource(string key)
         {
@@ -44,7 +36,7 @@ namespace TorlaZa.Tests
         public void LaterLaunchRestoresTheSignedInMemberThroughPageMainToHome()
         {
             using var app = new AppSession();
-            Assert.StartsWith("== Page_1_1_1", SignIn(app));
+            Assert.StartsWith("== Page_1_1_1", app.SignIn());
 
             var screen = app.Restart();
             Assert.StartsWith("== Page_1_1_1", screen);
@@ -55,7 +47,7 @@ namespace TorlaZa.Tests
         public void ATokenTheServerNoLongerKnowsSendsTheMemberToTheLoginLanding()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             using var other = new TorlaZaApi.ApiServer();
             System.Environment.SetEnvironmentVariable("TORLAZA_API", other.Start());
             var screen = app.Restart();
@@ -113,7 +105,7 @@ namespace TorlaZa.Tests
             using var app = new AppSession("tbswdt://ticket/TK404");
             // First launch: the slides carry the link on to PageMain, which with no member goes to the login landing.
             Assert.StartsWith("== Page_Introduction", app.Screen);
-            SignIn(app);
+            app.SignIn();
             Assert.StartsWith("== Page_2_7_1  (Page_1_1_1 > Page_2_7_1)", app.Restart("tbswdt://lnp/1/T1/100/TX1"));
             Assert.StartsWith("== Page_3_1_8  (Page_1_1_1 > Page_3_1_8)", app.Restart("tbswdt://lnp/2/T1/100?transactionId=TX1"));
             // Three segments and no query once crashed OnCreate.
@@ -128,7 +120,7 @@ namespace TorlaZa.Tests
         public void WarmLinksGoThroughTheApplinkMessage()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Assert.StartsWith("== Page_2_7_1  (Page_1_1_1 > Page_2_7_1)", app.Run("link tbswdt://jko/1/S404"));
             Assert.Contains("-- Toast \"無法處理的訂單類別 Type=[9]\"", app.Run("link tbswdt://lnp/9/T1/100/TX1"));
             var search = app.Run("link tbswdt://umaji/order/%E8%87%BA%E5%8C%97%E8%BD%89%E9%81%8B%E7%AB%99/%E8%87%BA%E4%B8%AD%E8%BD%89%E9%81%8B%E7%AB%99/C01/2030-01-02%2008%3A00/U1");
@@ -147,7 +139,7 @@ namespace TorlaZa.Tests
         {
             // Cold: push_type alone reaches PageMain, which has no route for a string: home.
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Assert.StartsWith("== Page_1_1_1\n", app.Restart("--push", "{\"type\":\"4\"}"));
             // Warm: push_data reaches the home page's "AndroidNotifyAction".
             Assert.StartsWith("== Page_3_1_1  (Page_1_1_1 > Page_3_1_1)", app.Run("push {\"title\":\"t\",\"body\":\"b\",\"type\":\"4\",\"link\":\"\"}"));
@@ -184,7 +176,7 @@ namespace TorlaZa.Tests
         public void BackClosesThePopupThenPopsThenLeavesForTheHomeScreen()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             app.Tap("旅運探索");
             app.Tap("太陽餅禮盒");
             Assert.Contains("Popup_3_1_3", app.Tap("選擇規格"));

@@ -68,6 +68,16 @@ namespace TorlaZa.Tests
             return Tap("下次再登入");
         }
 
+        /// <summary>Past the first launch's slides, signed in by phone as the stand-in's demo member.</summary>
+        public string SignIn()
+        {
+            Tap("略過");
+            Tap("會員登入");
+            Type("請輸入行動電話", "0912345678");
+            Type("請輸入密碼", "Abc12345");
+            return Tap("登入");
+        }
+
         public void Dispose()
         {
             launcher.Dispose();

@@ -19,14 +19,6 @@ namespace TorlaZa.Tests
 
         static readonly string Tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
 
-        static void SignIn(AppSession app, string phone = "0912345678")
-        {
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", phone);
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("登入");
-        }
 
         /// <summary>From home through the ticket hub to the search page, stations picked area then station.</summary>
         static string Search(AppSession app, string from = "臺北市 臺北轉運站", string to = "臺中市 臺中轉運站", string time = "19:30")
@@ -124,7 +116,7 @@ namespace TorlaZa.Tests
         public void AnAmenityNoDepartureHasFindsNothing()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("icon_bus_toilet_off");
             var none = app.Tap("搜尋");
@@ -136,7 +128,7 @@ namespace TorlaZa.Tests
         public void TheResultsFilterDropsAnOperatorAndItsDepartures()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("搜尋");
             app.Run("tap 5");
@@ -150,7 +142,7 @@ namespace TorlaZa.Tests
         public void SeatsHeldForAKindAndCountGoToTheOrderWithCoins()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("搜尋");
             var order = Book(app, "4", "5");
@@ -165,7 +157,7 @@ namespace TorlaZa.Tests
         public void SeatsHeldForTheMemberComeChosenOnesNotForSaleCannotBeAndALostSessionAsksToSignIn()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("搜尋");
             var api = ApiCentre.Instance;
@@ -183,7 +175,7 @@ namespace TorlaZa.Tests
         public void ADepartureThatStopsSellingSendsTheBuyerBackToTheSearch()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("搜尋");
             app.Run("tap 1");
@@ -202,7 +194,7 @@ namespace TorlaZa.Tests
         public void CardPaymentGoesThroughTheOtpPageToAnUnpaidResultThatTurnsPaidWhenMarked()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("搜尋");
             Book(app, "7");
@@ -234,7 +226,7 @@ namespace TorlaZa.Tests
         public void LinePayAndJkoPayLeaveTheSaleUnpaid()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app);
             app.Tap("搜尋");
             Book(app, "10");
@@ -294,7 +286,7 @@ namespace TorlaZa.Tests
         public void InvoiceNeedsAnAddressForTheMemberCarrierOrADonation()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Search(app, "臺北市 市府轉運站", "臺中市 臺中轉運站", "06:00");
             app.Tap("搜尋");
             var order = Book(app, "13");

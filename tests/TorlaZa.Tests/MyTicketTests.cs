@@ -17,14 +17,6 @@ namespace TorlaZa.Tests
     public class MyTicketTests
     {
         /// <summary>Signs the demo member in through the login page.</summary>
-        static void SignIn(AppSession app)
-        {
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("登入");
-        }
 
         /// <summary>Buys full-fare tickets through the requests the buying pages send, then marks the sale paid.</summary>
         static string Buy(AppSession app, int count = 1, int days = 2, bool paid = true)
@@ -75,7 +67,7 @@ namespace TorlaZa.Tests
         public void MyTicketsListTheBoughtTicketsWithTheirDeparture()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Buy(app, 2);
             var ticket = Open(app, "Page_6_1_2").Split('\n').First(l => l.Contains("北辰客運"));
             Assert.Contains("06:00出發", ticket);
@@ -88,7 +80,7 @@ namespace TorlaZa.Tests
         public void AnUnpaidTicketStaysBlockedUntilItsPaymentArrives()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             var sale = Buy(app, paid: false);
             Assert.Contains("付款尚未成功", Open(app, "Page_6_1_2"));
             Assert.Contains("尚未收到付款確認，請稍後再試", app.Tap("確認付款狀態"));
@@ -102,7 +94,7 @@ namespace TorlaZa.Tests
         public void ATicketShowsItsQrCodeAndSeatMap()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             var sale = Buy(app);
             Open(app, "Page_6_1_2");
             Assert.Contains($"Barcode QR_CODE \"TZ|{sale}01|", app.Tap("北辰客運"));
@@ -118,7 +110,7 @@ namespace TorlaZa.Tests
         public void SharingGivesAPickupCodeAndTakingBackEndsIt()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Buy(app);
             Open(app, "Page_6_1_2");
             app.Tap("北辰客運");
@@ -137,7 +129,7 @@ namespace TorlaZa.Tests
         public void BoardingOpensAnHourBeforeDeparture()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Buy(app);
             var soon = Buy(app, 1, 3);
             Depart(app, soon, DateTime.Now.AddMinutes(20));
@@ -155,7 +147,7 @@ namespace TorlaZa.Tests
         public void RefundWithAnInvoiceDonationReturnsTheTicket()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Buy(app, 2);
             Open(app, "Page_6_1_2");
             app.Tap("北辰客運");
@@ -172,7 +164,7 @@ namespace TorlaZa.Tests
         public void HistoryListsUsedTicketsWithTheirBoardingCertificate()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             var sale = Buy(app);
             Depart(app, sale, DateTime.Now.AddMinutes(20));
             Open(app, "Page_6_1_2");
@@ -190,7 +182,7 @@ namespace TorlaZa.Tests
         public void AnExpiredTicketIsRefundedFromTheHistory()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             var sale = Buy(app);
             Depart(app, sale, DateTime.Today.AddDays(-1).AddHours(8));
             Open(app, "Page_6_4_2");
@@ -210,7 +202,7 @@ namespace TorlaZa.Tests
         public void ASharedTicketIsPickedUpFromItsLink()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             var screen = app.Run("link tbswdt://ticket/" + SharedByAnother(app));
             Assert.StartsWith("== Page_6_5_1", screen);
             Assert.Contains("2 號位", screen);
@@ -223,7 +215,7 @@ namespace TorlaZa.Tests
         public void AWrongPickupCodeIsRefused()
         {
             using var app = new AppSession();
-            SignIn(app);
+            app.SignIn();
             Open(app, "Page_6_5_1");
             app.Type("輸入領票代號", "12345678");
             Assert.Contains("領票代碼無效或已被領取", app.Tap("確認"));
