@@ -78,6 +78,23 @@ namespace TorlaZa.Tests
             return Tap("登入");
         }
 
+        /// <summary>Past the first launch's slides, a new member registered and verified by the SMS code.</summary>
+        public string Register(string phone)
+        {
+            Tap("略過");
+            Tap("註冊");
+            Type("請輸入行動電話", phone);
+            Type("請輸入8~12碼", "Abc12345");
+            Type("確認密碼", "Abc12345");
+            Type("請輸入Email", "new@example.com");
+            Tap("從哪得知");
+            Run("answer 其他");
+            Tap("with \"註冊\"");
+            Type("請輸入簡訊認證碼", Api.LastSmsCode(phone));
+            Tap("驗證");
+            return Tap("確認");
+        }
+
         public void Dispose()
         {
             launcher.Dispose();

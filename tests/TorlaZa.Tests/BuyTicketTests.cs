@@ -247,18 +247,7 @@ namespace TorlaZa.Tests
         public void ANewMemberFillsInContactDetailsBeforeBooking()
         {
             using var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("註冊");
-            app.Type("請輸入行動電話", "0933444555");
-            app.Type("請輸入8~12碼", "Abc12345");
-            app.Type("確認密碼", "Abc12345");
-            app.Type("請輸入Email", "new@example.com");
-            app.Tap("從哪得知");
-            app.Run("answer 其他");
-            app.Tap("with \"註冊\"");
-            app.Type("請輸入簡訊認證碼", app.Api.LastSmsCode("0933444555"));
-            app.Tap("驗證");
-            app.Tap("確認");
+            app.Register("0933444555");
             Search(app);
             app.Tap("搜尋");
             var ask = app.Run("tap 1");

@@ -113,18 +113,7 @@ namespace TorlaZa.Tests
         public void NewMemberReadsTheWelcomeMessageAndTheNotificationSwitchIsSaved()
         {
             using var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("註冊");
-            app.Type("請輸入行動電話", "0922333444");
-            app.Type("請輸入8~12碼", "Abc12345");
-            app.Type("確認密碼", "Abc12345");
-            app.Type("請輸入Email", "new@example.com");
-            app.Tap("從哪得知這個APP");
-            app.Run("answer 親友推薦");
-            app.Tap("註冊\"");
-            app.Type("請輸入簡訊認證碼", app.Api.LastSmsCode("0922333444"));
-            app.Tap("驗證");
-            app.Tap("確認");
+            app.Register("0922333444");
             app.Tap("icon_bottomnavi_member");
             var messages = app.Tap("訊息中心");
             Assert.Contains("歡迎加入會員", messages);
