@@ -177,6 +177,9 @@ namespace Android.Host
                 case "push":
                     Deliver(Extras(new Intent(), rest));
                     return;
+                case "message":
+                    Firebase.Messaging.FirebaseMessaging.Instance.Deliver(Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(rest));
+                    return;
             }
             if (inFront != null)
                 throw new InvalidOperationException($"the app is in the background, behind {inFront}: resume returns to it");
@@ -211,7 +214,7 @@ namespace Android.Host
                     });
                     return;
                 default:
-                    throw new ArgumentException($"unknown command \"{verb}\" (tap, type, pick, answer, back, link, push, pause, resume, web, scan, photo, signin, wait, screen, quit)");
+                    throw new ArgumentException($"unknown command \"{verb}\" (tap, type, pick, answer, back, link, push, message, pause, resume, web, scan, photo, signin, wait, screen, quit)");
             }
         }
 

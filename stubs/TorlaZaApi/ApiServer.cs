@@ -74,6 +74,13 @@ namespace TorlaZaApi
                 return _backend.LastSmsCode(phone);
         }
 
+        /// <summary>For tests: the push token a device registered (0109) for the member with this phone, or for a guest when phone is null; null when none did.</summary>
+        public string PushToken(string phone)
+        {
+            lock (_backend)
+                return _backend.PushToken(phone);
+        }
+
         static (string Prefix, string Postfix) Key(string txid)
         {
             string hash = Cryption.ComputeSHA256Hash(txid);

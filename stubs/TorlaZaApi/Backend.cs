@@ -104,6 +104,7 @@ namespace TorlaZaApi
         readonly List<Member> _members = new List<Member>();
         readonly Dictionary<string, (string Code, DateTime Sent)> _sms = new Dictionary<string, (string, DateTime)>();
         readonly Dictionary<string, string> _lastSms = new Dictionary<string, string>();
+        readonly Dictionary<string, (Member Member, string Token)> _devices = new Dictionary<string, (Member, string)>();
         readonly Dictionary<string, Dictionary<string, Hold>> _holds = new Dictionary<string, Dictionary<string, Hold>>();
         readonly List<Sale> _sales = new List<Sale>();
         readonly List<ShopSale> _shopSales = new List<ShopSale>();

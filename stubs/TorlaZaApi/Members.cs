@@ -172,8 +172,13 @@ namespace TorlaZaApi
         ITB_O_0109R T0109(Req r)
         {
             Journal($"0109 {r.Member?.Id} {r["deviceType"]} {r["deviceUUID"]} {r["deviceToken"]}");
+            // A device keeps one registration: the member signed in on it (none for a guest) and its token.
+            _devices[r["deviceUUID"]] = (r.Member, r["deviceToken"]);
+            Console.WriteLine($"Push token of {r.Member?.Phone ?? "a guest"} on {r["deviceUUID"]}: {r["deviceToken"]}");
             return new ITB_O_0109R();
         }
+
+        public string PushToken(string phone) => _devices.Values.LastOrDefault(d => d.Member?.Phone == phone).Token;
 
         ITB_O_0110R T0110(Req r)
         {

@@ -107,6 +107,22 @@ namespace TorlaZa.Tests
             Assert.StartsWith("== Page_6_1_3", app.Tap("臺北市/臺北轉運站 → 臺中市/臺中轉運站"));
         }
 
+        // The token Firebase gives this installation is registered (0109) by a guest's home and again
+        // once signed in; a message while home runs shows a toast whose 看更多 opens the page of its type.
+        [Fact]
+        public void HomeRegistersTheDeviceTokenAndToastsAMessageThatOpensItsPage()
+        {
+            using var app = new AppSession();
+            app.Guest();
+            var token = app.Api.PushToken(null);
+            Assert.NotNull(token);
+            app.Tap("登入會員");
+            Login(app);
+            Assert.Equal(token, app.Api.PushToken("0912345678"));
+            Assert.Contains("-- Toast \"新路線開賣\" [看更多]", app.Run("message {\"body\":\"新路線開賣\",\"type\":\"3\"}"));
+            Assert.StartsWith("== Page_2_1_1  (Page_1_1_1 > Page_2_1_1)", app.Run("answer 看更多"));
+        }
+
         [Fact]
         public void TheMembersOnlyAdSendsAGuestToLoginAndAMemberToCoupons()
         {

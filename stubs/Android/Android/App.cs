@@ -39,6 +39,16 @@ namespace Android.App
         public bool AutoVerify { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public bool Exported { get; set; }
+    }
+
+    public class Service : Context
+    {
+    }
+
     public class Application : Context
     {
         static readonly Application context = new Application();

@@ -1,4 +1,5 @@
-using System.Collections.Generic;
+using Android.App;
+using Firebase.Messaging;
 using TorlaZa.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -8,7 +9,9 @@ namespace TorlaZa.Droid.PushNotification
     /// <summary>
     /// FCM推播接收：保存Token，並把收到的推播轉給App
     /// </summary>
-    public class FirebaseMessagingServiceTest : Java.Lang.Object
+    [Service(Exported = false)]
+    [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
+    public class FirebaseMessagingServiceTest : FirebaseMessagingService
     {
         private const string TokenKey = "FCMToken";
 
@@ -20,7 +23,7 @@ namespace TorlaZa.Droid.PushNotification
         /// <summary>
         /// Firebase發出新的Token (首次安裝或Token更新)
         /// </summary>
-        public void OnNewToken(string token)
+        public override void OnNewToken(string token)
         {
             Preferences.Set(TokenKey, token);
         }
@@ -28,8 +31,9 @@ namespace TorlaZa.Droid.PushNotification
         /// <summary>
         /// 收到推播，資料欄位為title、body、type、link
         /// </summary>
-        public void OnMessageReceived(IDictionary<string, string> data)
+        public override void OnMessageReceived(RemoteMessage remoteMessage)
         {
+            var data = remoteMessage.Data;
             data.TryGetValue("title", out var title);
             data.TryGetValue("body", out var body);
             data.TryGetValue("type", out var type);
