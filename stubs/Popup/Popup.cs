@@ -1,7 +1,6 @@
-// Stand-in for Rg.Plugins.Popup.Popup (Android): Init before the first push, and the back button
-// handed to the top popup.
+// Stand-in for Rg.Plugins.Popup.Popup (Android): Init before the first push, and whether a popup
+// is showing when the back button is pressed.
 using System;
-using System.Linq;
 using Android.Content;
 using Android.OS;
 using Rg.Plugins.Popup.Services;
@@ -17,22 +16,11 @@ namespace Rg.Plugins.Popup
             IsInitialized = true;
         }
 
-        // With a popup showing, the top popup gets the back press and is removed unless its
-        // OnBackButtonPressed keeps it; otherwise backPressedHandler runs. Returns whether a popup
-        // was showing.
+        // Reports whether a popup is showing. Closing it, or going back when none is, is the
+        // caller's part: MainActivity pops the top popup, else runs base.OnBackPressed itself.
         public static bool SendBackPressed(Action backPressedHandler = null)
         {
-            var popupNavigation = PopupNavigation.Instance;
-            if (popupNavigation.PopupStack.Count > 0)
-            {
-                var lastPage = popupNavigation.PopupStack.Last();
-                if (!lastPage.SendBackButtonPressed())
-                    popupNavigation.RemovePageAsync(lastPage);
-                return true;
-            }
-
-            backPressedHandler?.Invoke();
-            return false;
+            return PopupNavigation.Instance.PopupStack.Count > 0;
         }
     }
 }

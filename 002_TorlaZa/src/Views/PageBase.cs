@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
@@ -34,6 +35,25 @@ namespace TorlaZa.Views
                 vm.IsCurrentPage = false;
                 vm.DisappearingCommand?.Execute(null);
             }
+        }
+
+        /// <summary>
+        /// Whether the page is only passed through on the way to another.
+        /// </summary>
+        public bool IsThrough { get; set; }
+
+        /// <summary>
+        /// A page's own work on appearing, with its navigation parameters.
+        /// </summary>
+        public virtual void AppearingPage(IDictionary<string, object> parameters)
+        {
+        }
+
+        /// <summary>
+        /// A page with a paged view marks the item now at position.
+        /// </summary>
+        protected virtual void UpdateIndicators(int position)
+        {
         }
 
         /// <summary>

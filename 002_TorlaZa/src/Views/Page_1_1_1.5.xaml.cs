@@ -9,7 +9,7 @@ namespace TorlaZa.Views
 #endif
     public partial class Page_1_1_1 : PageBase
     {
-#if false
+#if false // the constructor is Page_1_1_1.xaml.cs's
         public Page_1_1_1()
         {
             InitializeComponent();

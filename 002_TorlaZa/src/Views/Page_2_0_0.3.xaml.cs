@@ -8,17 +8,17 @@ namespace TorlaZa.Views
     #endif
     public partial class Page_2_0_0 : PageBase
     {
-        #if false // repeats the fields of Page_2_0_0.2.xaml.cs, which builds the page in code: no XAML to load
+        #if false // repeats the fields of Page_2_0_0.2.xaml.cs
         private PageBase root;
         private CarouselView cfaBannerList;
+        #endif
 
         private void __InitComponentRuntime()
         {
             Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::TorlaZa.Views.Page_2_0_0));
-            root = this.FindByName<global::TorlaZa.Views.PageBase>("root");
+            root = this.FindByName<global::TorlaZa.Views.Page_2_0_0>("root");
             cfaBannerList = this.FindByName<global::Xamarin.Forms.CarouselView>("cfaBannerList");
         }
-        #endif
 
         private DataTemplate CreateBannerItemTemplate()
         {

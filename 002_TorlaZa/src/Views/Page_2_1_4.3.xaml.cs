@@ -6,11 +6,14 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_2_1_4.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_2_1_4 : PageBase
     {
         private const string SeatSizeResourceKey = "spaceSizeMediumX1Point5";
 
+#if false // the seat template is Page_2_1_4.4.xaml.cs's
         private DataTemplate CreateSeatCellTemplate()
         {
             // Runs once per created cell, so each seat view gets its own bindings and Selected
@@ -30,6 +33,7 @@ namespace TorlaZa.Views
                 return new ViewCell { View = seatView };
             });
         }
+#endif
 
         private double GetSeatSize()
         {

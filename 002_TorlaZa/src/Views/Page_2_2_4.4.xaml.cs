@@ -6,13 +6,17 @@ using Acr.UserDialogs;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_2_2_4.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_2_2_4 : PageBase
     {
+#if false // the constructor is Page_2_2_4.xaml.cs's
         public Page_2_2_4()
         {
             InitializeComponent();
         }
+#endif
 
         /// <summary>
         /// Each read builds a new template, and both templates produce identical cells.

@@ -8,11 +8,16 @@ using System.Collections.ObjectModel;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_1_2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_1_2 : PageBase
     {
+#if false // another app's banner list: this app has no Tool or BannerItem
         public Tool.ObservableCollection<BannerItem> BannerList { get; set; } = new Tool.ObservableCollection<BannerItem>();
+#endif
         public Command OpenCommand { get; set; }
+#if false // the constructor is Page_3_1_2.xaml.cs's; OnAppearing loads another app's banners (APIMainHelper, Token, Tool, DialogServices, PopAsync)
         public Page_3_1_2()
         {
             InitializeComponent();
@@ -51,6 +56,7 @@ namespace TorlaZa.Views
             }
             cfaBannerList.NotifyDataSetChanged();
         }
+#endif
 
         private DataTemplate CreateIndicatorTemplate()
         {

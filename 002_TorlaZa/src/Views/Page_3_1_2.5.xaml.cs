@@ -7,13 +7,15 @@ namespace TorlaZa.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
 #endif
     public partial class Page_3_1_2 : PageBase {
-#if false // the constructor and FindConverter are Page_3_1_2.xaml.cs's and Page_3_1_2.2.xaml.cs's; PageBase has no UpdateIndicators
+#if false // the constructor is Page_3_1_2.xaml.cs's
         public Page_3_1_2 () {
             this.InitializeComponent ();
         }
+#endif
         protected override void UpdateIndicators (int position) {
             
         }
+#if false // FindConverter is Page_3_1_2.2.xaml.cs's
 
         /// <summary>
         /// Page-level resources take precedence over application-wide ones; the cast assumes the

@@ -10,6 +10,7 @@ using Utility;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using TorlaZa.Models.RESTful;
 using Toolbox.Controls;
 
 namespace TorlaZa.Views
@@ -19,15 +20,16 @@ namespace TorlaZa.Views
 #endif
     public partial class Page_3_1_8 : PageBase
     {
-#if false // written for another page base (base("功能"), AppearingPage, IsThrough, RES_Payment_Payment); the constructor is Page_3_1_8.xaml.cs's
         public ICommand Command { get; set; }
         PanCardView.CardsView _View;
 
+#if false // the constructor is Page_3_1_8.xaml.cs's
         public Page_3_1_8() : base("功能")
         {
             InitializeComponent();
             _View = View;
         }
+#endif
         
         RES_Payment_Payment RESOrder;
 
@@ -41,7 +43,6 @@ namespace TorlaZa.Views
             // Cleared on every appearance, after the base call has run.
             IsThrough = false;
         }
-#endif
 
         T GetResource<T>(string key)
         {

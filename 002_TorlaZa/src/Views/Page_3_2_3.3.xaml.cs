@@ -32,13 +32,13 @@ namespace TorlaZa.Views
             return (T)Application.Current.Resources[key];
         }
 
+        private object LoadProductItemTemplate() => CreateProductItemView();
+
         /// <summary>
         /// Builds one offer card in code; every binding is relative to the card's BindingContext,
         /// which is expected to be a single product item with image, title, ViewPrice,
         /// ViewPriceTitle, ViewPoint and BasicSpace.
         /// </summary>
-        private object LoadProductItemTemplate() => CreateProductItemView();
-
         private View CreateProductItemView()
         {
             var frame = new ExtFrame

@@ -35,6 +35,21 @@ namespace TorlaZa.Views
             {
                 HeightRequest = (double)Application.Current.Resources["titleBarHeight"],
             };
+#if false // the item template is LoadDataTemplate (Page_6_1_2.4)
+            ticketListView.ItemTemplate = new DataTemplate(() =>
+            {
+                TicketCell cell = new TicketCell();
+                cell.SetBinding(
+                    TicketCell.TicketDataProperty,
+                    new Binding(
+                        ".",
+                        converter: new CollectionIsAnyConverter(),
+                        converterParameter: true
+                    )
+                );
+                return cell;
+            });
+#endif
             // Each ticket cell (LoadDataTemplate) takes its ticket item as binding context.
             ticketListView.ItemTemplate = new DataTemplate(LoadDataTemplate);
 

@@ -14,11 +14,12 @@ namespace TorlaZa.Views
             cfaView.ItemTemplate = CreateCardTemplate();
             indicator.ItemTemplate = CreateIndicatorTemplate();
 
-            // Written for another app's server page; this app has none.
-            //new MyAppServer_Page(App.ServerId, this, async () =>
-            //{
+#if false // written for another app's server page: this app has no MyAppServer_Page or App.ServerId
+            new MyAppServer_Page(App.ServerId, this, async () =>
+            {
 
-            //});
+            });
+#endif
 
             LoadEvents();
 
@@ -40,9 +41,9 @@ namespace TorlaZa.Views
 
         public void LoadEvents()
         {
-            // The NavigationBar's back runs the view model's BackCommand, which also restores the
-            // screen brightness.
-            //prevBtn.OnTapped = () => Navigation.PopAsync();
+#if false // the page's XAML has no prevBtn: its NavigationBar's back runs BackCommand, which also restores the screen brightness
+            prevBtn.OnTapped = () => Navigation.PopAsync();
+#endif
         }
 
         private DataTemplate CreateCardTemplate()

@@ -7,7 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-	//[XamlCompilation(XamlCompilationOptions.Compile)]
+#if false // set once, in Page_6_1_3.2.xaml.cs
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
 	public partial class Page_6_1_3 : PageBase
 	{
 		private DataTemplate CreateIndicatorTemplate()

@@ -13,13 +13,13 @@ namespace TorlaZa.Views
 			this.InitializeComponent ();
 		}
 
+		private View_5_3_1 root;
+
 		/// <summary>
 		/// Builds the whole tree in code; mainGrid row 0 holds the tab strip and row 1 holds both
 		/// the scrolling content and the empty placeholder, which overlap and are switched by their
 		/// IsVisible bindings.
 		/// </summary>
-		private View_5_3_1 root;
-
 		private void InitializeComponent ()
 		{
 			// The ticket templates bind their commands through the name "root".

@@ -3,7 +3,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-    //[XamlCompilation(XamlCompilationOptions.Compile)]
+#if false // set once, in View_5_3_1.2.xaml.cs
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class View_5_3_1 : ContentView
     {
         private static DataTemplate CreateSeparatorTemplate()

@@ -5,14 +5,17 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-    //[XamlCompilation(XamlCompilationOptions.Compile)]
+#if false // set once, in View_5_3_1.2.xaml.cs
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class View_5_3_1 : ContentView
     {
-        // The constructor is in View_5_3_1.2.xaml.cs.
-        //public View_5_3_1()
-        //{
-        //    InitializeComponent();
-        //}
+#if false // the constructor is View_5_3_1.2.xaml.cs's
+        public View_5_3_1()
+        {
+            InitializeComponent();
+        }
+#endif
 
         /// <summary>
         /// Local resources take precedence over application-wide ones with the same key.

@@ -5,7 +5,9 @@ using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
 
-	//[XamlCompilation(XamlCompilationOptions.Compile)]
+#if false // set once, in View_5_3_2.xaml.cs
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
 	public partial class View_5_3_2 : ContentView
 	{
 		private sealed partial class OrderCellTemplate

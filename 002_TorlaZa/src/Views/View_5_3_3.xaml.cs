@@ -10,7 +10,9 @@ using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    //[XamlFilePath("Views\\Member\\View_5_3_3.xaml")]
+#if false // set once, in the View_5_3_3.xaml.g.cs that XamlG generates from View_5_3_3.xaml
+    [XamlFilePath("Views\\Member\\View_5_3_3.xaml")]
+#endif
     public partial class View_5_3_3 : ContentView
     {
         public View_5_3_3()

@@ -16,12 +16,13 @@ namespace TorlaZa.Views
         private Button btnAddress;
         private Label lblInputPadding;
 
-        // The constructor is in View_5_5_1.xaml.cs.
-        //public View_5_5_1()
-        //{
-        //    InitializeComponent();
+#if false // the constructor is View_5_5_1.xaml.cs's
+        public View_5_5_1()
+        {
+            InitializeComponent();
             
-        //}
+        }
+#endif
 
         private void InitializeComponent()
         {

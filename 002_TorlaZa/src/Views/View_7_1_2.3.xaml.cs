@@ -4,14 +4,17 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-    //[XamlCompilation(XamlCompilationOptions.Compile)]
+#if false // set once, in View_7_1_2.xaml.cs
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class View_7_1_2 : ContentView
     {
-        // The constructor is in View_7_1_2.xaml.cs.
-        //public View_7_1_2()
-        //{
-        //    InitializeComponent();
-        //}
+#if false // the constructor is View_7_1_2.xaml.cs's
+        public View_7_1_2()
+        {
+            InitializeComponent();
+        }
+#endif
 
         private object LoadProductTemplate()
         {

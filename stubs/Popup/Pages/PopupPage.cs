@@ -47,7 +47,7 @@ namespace Rg.Plugins.Popup.Pages
                 PopupNavigation.Instance.RemovePageAsync(this);
         }
 
-        // Back closes the popup unless a page overrides this; Page's own answer would pop a modal.
+        // The back key's popup is closed by MainActivity; Page's own answer would pop a modal.
         protected override bool OnBackButtonPressed()
         {
             return false;

@@ -323,9 +323,16 @@ namespace TorlaZa.Droid
                 }
                 else
                 {
-                    // SendBackPressed closes only the top popup when one is showing; otherwise it
-                    // runs base.OnBackPressed, which goes back one page.
-                    Popup.SendBackPressed(base.OnBackPressed);
+                    // SendBackPressed reports whether a popup is showing. In that case only the
+                    // top popup is closed.
+                    if (Popup.SendBackPressed(base.OnBackPressed))
+                    {
+                        PopupNavigation.Instance.PopAsync();
+                    }
+                    else
+                    {
+                        base.OnBackPressed();
+                    }
                 }
             }
         }
