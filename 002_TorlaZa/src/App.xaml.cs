@@ -9,6 +9,9 @@ using TorlaZa.ViewModels;
 using Prism.Navigation;
 using PRISALIN.Support;
 using Toolbox.Interface;
+#if false // namespaces this app does not have
+using Toolbox.Abstractions;
+#endif
 using Xamarin.Essentials;
 using Toolbox.AppleSignIn;
 

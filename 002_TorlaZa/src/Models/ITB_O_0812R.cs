@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using public_code;
+#endif
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;
 

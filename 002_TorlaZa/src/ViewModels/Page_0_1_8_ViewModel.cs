@@ -7,6 +7,9 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using PRISALIN.Support;
+#if false // namespaces this app does not have
+using TorlaZa.Base;
+#endif
 
 namespace TorlaZa.ViewModels
 {

@@ -8,6 +8,9 @@ using Prism.Navigation;
 using PRISALIN.Support;
 using Prism.Services;
 using System.Text.RegularExpressions;
+#if false // namespaces this app does not have
+using TorlaZa.Base;
+#endif
 
 namespace TorlaZa.ViewModels
 {

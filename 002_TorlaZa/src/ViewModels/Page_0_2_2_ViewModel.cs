@@ -8,6 +8,9 @@ using Prism.Navigation;
 using Prism.Services;
 using Utility;
 using Utility.Toolbox.Extensions;
+#if false // namespaces this app does not have
+using TorlaZa.Base;
+#endif
 
 namespace TorlaZa.ViewModels
 {

@@ -8,6 +8,9 @@ using Prism.Navigation;
 using Prism.Services;
 using Utility;
 using System.Text.RegularExpressions;
+#if false // namespaces this app does not have
+using TorlaZa.Base;
+#endif
 using PRISALIN.Support;
 
 namespace TorlaZa.ViewModels

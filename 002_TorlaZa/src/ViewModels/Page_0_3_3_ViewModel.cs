@@ -6,6 +6,9 @@ using Xamarin.Forms;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
+#if false // namespaces this app does not have
+using TorlaZa.Base;
+#endif
 using PRISALIN.Support;
 
 namespace TorlaZa.ViewModels

@@ -13,6 +13,9 @@ using System.Threading.Tasks;
 using TorlaZa.Models;
 using Utility.Toolbox.Extensions;
 using Toolbox.Interface;
+#if false // namespaces this app does not have
+using Toolbox.Static;
+#endif
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;

@@ -11,6 +11,9 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
+#if false // namespaces this app does not have
+using TorlaZa.CustomControls;
+#endif
 using TorlaZa.Models;
 using TorlaZa.Views;
 using Xamarin.Forms;

@@ -1,3 +1,6 @@
+#if false // namespaces this app does not have
+using DLToolkit.Controls;
+#endif
 using FFImageLoading.Forms;
 using PRISALIN.Support;
 using Prism.Commands;

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using PRISALIN.Support;
+#if false // namespaces this app does not have
+using PRISALIN.Models.CommResult;
+#endif
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Prism.Commands;

@@ -9,6 +9,9 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using TorlaZa.Support;
+#endif
 using TorlaZa.Views;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

@@ -7,6 +7,9 @@ using Prism.Navigation;
 using Prism.Services;
 using Rg.Plugins.Popup.Extensions;
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using TorlaZa.Support;
+#endif
 using TorlaZa.Views;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

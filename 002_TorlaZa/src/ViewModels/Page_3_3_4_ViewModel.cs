@@ -4,6 +4,9 @@ using PRISALIN.Support;
 using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using TorlaZa.Support;
+#endif
 using Xamarin.Forms;
 
 namespace TorlaZa.ViewModels

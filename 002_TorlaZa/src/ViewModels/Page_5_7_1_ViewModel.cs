@@ -8,6 +8,9 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using Utility.Toolbox.Interface;
+#endif
 using Toolbox.Interface;
 using Xamarin.Forms;
 

@@ -9,6 +9,10 @@ using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using TorlaZa.Views;
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using IntelligentCommunication.src.ViewModels;
+using IntelligentCommunication.src;
+#endif
 using Utility.Toolbox.Extensions;
 using Newtonsoft.Json;
 using static TorlaZa.ViewModels.Page_2_1_4_ViewModel;

@@ -18,7 +18,12 @@ using TorlaZa.Models;
 using Newtonsoft.Json;
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
+#if false // namespaces this app does not have
+using IntelligentCommunication.src.ViewModels;
+using IntelligentCommunication.src;
+#endif
 using System.Net.Http;
+using System.Drawing.Printing;
 using Utility.Toolbox.Extensions;
 using SkiaSharp.Views.Forms;
 using FFImageLoading;

@@ -6,6 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using PRISALIN.Support;
+#if false // namespaces this app does not have
+using Utility.Toolbox.Support;
+#endif
 using TorlaZa.Models;
 
 namespace TorlaZa.ViewModels

@@ -4,6 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+#if false // namespaces this app does not have
+using TorlaZa.MVVM.Models.Entities;
+using Utility.AppSetting;
+#endif
 using Utility.Toolbox;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

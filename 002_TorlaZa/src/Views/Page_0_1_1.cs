@@ -1,6 +1,9 @@
 using Prism.Mvvm;
 using Prism.Services;
 using System;
+#if false // namespaces this app does not have
+using Toolbox.CustomUtility;
+#endif
 using Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,13 @@
 using Behaviors;
 using System;
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.ViewModels.LoginVM;
+#endif
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using Toolbox.Enums;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views

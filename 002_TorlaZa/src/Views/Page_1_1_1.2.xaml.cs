@@ -4,6 +4,9 @@ using Xamarin.Forms;
 using Prism.Commands;
 using Toolbox.Controls;
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using Toolbox.Services;
+#endif
 using PanCardView.Extensions;
 using PanCardView;
 

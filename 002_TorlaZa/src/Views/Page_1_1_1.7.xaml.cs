@@ -1,4 +1,7 @@
 using PanCardView;
+#if false // namespaces this app does not have
+using TorlaZa.Utilitys;
+#endif
 using Xamarin.Forms;
 
 namespace TorlaZa.Views

@@ -1,4 +1,7 @@
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using Toolbox.Extensions;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

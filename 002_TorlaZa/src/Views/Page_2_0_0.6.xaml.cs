@@ -1,5 +1,8 @@
 using Toolbox.Controls;
 using TorlaZa.Services;
+#if false // namespaces this app does not have
+using TorlaZa.Utilities;
+#endif
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using TorlaZa.Interfaces;
+using TorlaZa.Class;
+using TorlaZa.Template;
 
 using AiForms.Layouts;
 using FFImageLoading.Forms;

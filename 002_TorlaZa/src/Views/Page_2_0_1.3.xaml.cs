@@ -1,6 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
+#if false // namespaces this app does not have
+using TorlaZa.Extension;
+#endif
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

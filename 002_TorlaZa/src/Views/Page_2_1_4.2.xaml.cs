@@ -5,7 +5,17 @@ namespace TorlaZa.Views
     using Acr.UserDialogs;
     using DLToolkit.Forms.Controls;
     using FFImageLoading.Transformations;
+    #if false // namespaces this app does not have
+    using Toolbox.Components;
+    #endif
     using Toolbox.Controls;
+    #if false // namespaces this app does not have
+    using Toolbox.Model;
+    using Toolbox.Extensions;
+    using Toolbox.Parser;
+    using TorlaZa.BaseClass;
+    using TorlaZa.Components;
+    #endif
     using Xamarin.Forms;
 
     public partial class Page_2_1_4 : PageBase

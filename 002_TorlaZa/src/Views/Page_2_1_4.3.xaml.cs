@@ -1,6 +1,10 @@
 using Prism.AppModel;
 using Prism.Common;
 using Prism.Navigation;
+#if false // namespaces this app does not have
+using Toolbox.Commands;
+using Toolbox.ViewModels;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

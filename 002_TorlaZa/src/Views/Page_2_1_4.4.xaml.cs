@@ -1,13 +1,40 @@
 using System;
 using Acr.UserDialogs;
+#if false // namespaces this app does not have
+using PRISALIN.Business;
+using PRISALIN.Data;
+using PRISALIN.Method.Update;
+#endif
 using PRISALIN.Support;
+#if false // namespaces this app does not have
+using PRISALIN.Support.Bus;
+#endif
 using Prism.Navigation;
+#if false // namespaces this app does not have
+using TorlaZa.Views.Popup;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+#if false // namespaces this app does not have
+using Toolbox.Manager;
+using Toolbox.Views;
+using Toolbox.Method.JWT;
+using Utility.Views;
+#endif
 using Xamarin.Auth;
+#if false // namespaces this app does not have
+using PRISALIN.Method;
+using PRISALIN.Support.Driver.Response;
+#endif
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using PRISALIN.Support.Driver;
+#endif
 using AiForms.Layouts;
 using FFImageLoading;
+#if false // namespaces this app does not have
+using Toolbox.Method.ObjectMove;
+#endif
 
 namespace TorlaZa.Views
 {

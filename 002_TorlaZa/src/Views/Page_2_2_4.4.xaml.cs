@@ -3,6 +3,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorlaZa.ViewModels;
 using Acr.UserDialogs;
+#if false // namespaces this app does not have
+using TorlaZa.ResponseJsonObj;
+using TorlaZa.Helpers;
+using TorlaZa.RequestJsonObj;
+#endif
 
 namespace TorlaZa.Views
 {

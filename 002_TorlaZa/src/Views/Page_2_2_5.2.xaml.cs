@@ -3,7 +3,14 @@ using Prism.Events;
 using Prism.Ioc;
 using Prism.Navigation;
 using Prism.Services;
+#if false // namespaces this app does not have
+using TorlaZa.GAPSs.Member;
+#endif
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.ViewModels.Order;
+using Toolbox.Functions;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,6 @@
 using Prism.Navigation;
 using System.Runtime.CompilerServices;
+using TorlaZa.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

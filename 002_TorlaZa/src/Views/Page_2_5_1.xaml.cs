@@ -5,6 +5,9 @@ using Xamarin.Forms.Xaml;
 
 using Prism.Navigation;
 
+#if false // namespaces this app does not have
+using Utility.DataModels;
+#endif
 using Utility.Toolbox.Extensions;
 
 using TorlaZa.ViewModels;

@@ -4,7 +4,13 @@ using System.Security.Cryptography.X509Certificates;
 using Prism.Navigation;
 using TorlaZa.Models;
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using Toolbox.Extensions.Commands;
+#endif
 using Utility;
+#if false // namespaces this app does not have
+using Utility.Interfaces;
+#endif
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

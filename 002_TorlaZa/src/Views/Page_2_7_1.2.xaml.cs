@@ -1,5 +1,10 @@
 using System;
 using System.Threading.Tasks;
+#if false // namespaces this app does not have
+using Toolbox.Structs;
+using TorlaZa.ViewModels.Order;
+using TorlaZa.Promotion;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

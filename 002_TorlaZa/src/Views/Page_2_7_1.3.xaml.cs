@@ -7,7 +7,18 @@ using Prism.Commands;
 using Prism.Ioc;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Extensions;
+#if false // namespaces this app does not have
+using TorlaZa.ApiModel;
+using TorlaZa.Constants;
+#endif
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using TorlaZa.Utilities.Common;
+using TorlaZa.Utilities.Helpers;
+using TorlaZa.Utilities.Interfaces;
+using TorlaZa.ViewModels.Order;
+using TorlaZa.Views.Order.Popup;
+#endif
 using Toolbox.Controls;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -3,10 +3,12 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorlaZa.ViewModels;
+using TorlaZa.Helpers;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
+using TorlaZa.Views.Popup;
 
 namespace TorlaZa.Views {
 	[XamlCompilation (XamlCompilationOptions.Compile)]

@@ -9,7 +9,15 @@ using DLToolkit.Forms.Controls;
 using Newtonsoft.Json;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Extensions;
+#if false // namespaces this app does not have
+using TorlaZa.Controller;
+using TorlaZa.Model;
+using TorlaZa.ModelData;
+#endif
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.Views.Order;
+#endif
 using Toolbox.Controls;
 using Utility;
 using Xamarin.Forms;

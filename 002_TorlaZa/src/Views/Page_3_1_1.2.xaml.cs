@@ -1,5 +1,8 @@
 using FFImageLoading.Forms;
 using Prism.Navigation;
+#if false // namespaces this app does not have
+using TorlaZa.Resources;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PanCardView;

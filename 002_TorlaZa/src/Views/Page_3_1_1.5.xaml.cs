@@ -4,7 +4,13 @@ using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 using FFImageLoading.Forms;
 using Xamarin.Essentials;
+#if false // namespaces this app does not have
+using TorlaZa.Toolbox;
+#endif
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using static TorlaZa.Toolbox.Common;
+#endif
 
 namespace TorlaZa.Views
 {

@@ -1,5 +1,8 @@
 using System;
 using Prism.Navigation;
+#if false // namespaces this app does not have
+using TorlaZa.Libs.Data;
+#endif
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

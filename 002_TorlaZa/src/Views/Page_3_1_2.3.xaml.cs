@@ -2,6 +2,10 @@ using Xamarin.Forms.Xaml;
 using TorlaZa.Models;
 using System;
 using System.Diagnostics;
+#if false // namespaces this app does not have
+using TorlaZa.Helpers;
+using TorlaZa.Extentions;
+#endif
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;

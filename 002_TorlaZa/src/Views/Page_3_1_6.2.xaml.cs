@@ -1,3 +1,5 @@
+using TorlaZa.ViewModels.Offer;
+using TorlaZa.ViewModels.Tickets;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

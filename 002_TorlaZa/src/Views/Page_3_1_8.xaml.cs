@@ -3,6 +3,9 @@ using Prism.Navigation;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.Views.Effect;
+#endif
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

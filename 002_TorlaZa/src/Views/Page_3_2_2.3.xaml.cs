@@ -1,5 +1,8 @@
 using TorlaZa.ViewModels;
 using Toolbox;
+#if false // namespaces this app does not have
+using Toolbox.Json;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

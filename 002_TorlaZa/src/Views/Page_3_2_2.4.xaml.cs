@@ -3,6 +3,9 @@ using Prism.Navigation;
 using Prism.Services;
 using TorlaZa.Models;
 using Toolbox;
+#if false // namespaces this app does not have
+using Toolbox.Models;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,6 +4,8 @@ using Xamarin.Forms.GoogleMaps;
 using DLToolkit.Forms.Controls;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;
+using TorlaZa.Forms;
+using TorlaZa.Helper;
 using TorlaZa.Models;
 using PanCardView;
 using FFImageLoading.Forms;

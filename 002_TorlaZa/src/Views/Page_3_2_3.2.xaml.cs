@@ -2,6 +2,11 @@ namespace TorlaZa.Views
 {
     using FFImageLoading.Forms;
     using Prism.Navigation;
+    #if false // namespaces this app does not have
+    using TorlaZa.AppSource;
+    using TorlaZa.AppSource.Extensions;
+    using TorlaZa.Common;
+    #endif
     using Toolbox.Controls;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

@@ -1,7 +1,9 @@
 using System.Xml.Serialization;
 using Toolbox;
+using Toolbox.Models;
 using TorlaZa.Models;
 using Xamarin.Forms;
+using Ixvinix.Control;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;

@@ -4,7 +4,13 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+#if false // namespaces this app does not have
+using TorlaZa.Utilities;
+#endif
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.ViewModels.Base;
+#endif
 
 namespace TorlaZa.Views
 {

@@ -1,6 +1,12 @@
 using System;
 using FFImageLoading.Forms;
+#if false // namespaces this app does not have
+using TorlaZa.LocalComponents.BottomTabbedRenderer;
+#endif
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.Views.TransportInfo;
+#endif
 using Toolbox.Controls;
 using Utility.Toolbox.Extensions;
 using Xamarin.Forms;

@@ -2,6 +2,9 @@
 
 using TorlaZa.Models;
 using TorlaZa.Services;
+#if false // namespaces this app does not have
+using TorlaZa.ViewModels._5_Member._5_7._5_7_3;
+#endif
 using PRISALIN.Support;
 using System;
 using Xamarin.Essentials;

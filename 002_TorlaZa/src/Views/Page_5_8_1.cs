@@ -1,4 +1,7 @@
 using System;
+#if false // namespaces this app does not have
+using TorlaZa.Models.SD;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

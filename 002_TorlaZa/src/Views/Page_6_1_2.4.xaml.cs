@@ -4,6 +4,12 @@ using Prism.Navigation;
 using FFImageLoading;
 using FFImageLoading.Forms;
 using Utility;
+#if false // namespaces this app does not have
+using static Toolbox.Unity;
+using TorlaZa.Messages.Ticket;
+using Utility.Tools;
+using TorlaZa.ViewModels.Ticket;
+#endif
 
 namespace TorlaZa.Views
 {

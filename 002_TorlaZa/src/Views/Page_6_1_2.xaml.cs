@@ -4,6 +4,9 @@ using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AiForms.Layouts;
+#if false // namespaces this app does not have
+using TorlaZa.Behavior;
+#endif
 
 namespace TorlaZa.Views
 {

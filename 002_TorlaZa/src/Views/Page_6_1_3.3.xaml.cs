@@ -1,7 +1,19 @@
 using FFImageLoading.Forms;
 using System.IO.Compression;
+#if false // namespaces this app does not have
+using TorlaZa.Models.Payment;
+using TorlaZa.Models.Repository;
+using TorlaZa.Models.Service;
+#endif
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using TorlaZa.ViewModels.CommonMessageEntity;
+using TorlaZa.Views.Dialogs.SystemMessageEntity;
+#endif
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using Toolbox.Ulits;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,7 @@
 using Toolbox;
+using Toolbox.Extensions;
 
+using TorlaZa.Lang;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -7,6 +9,8 @@ using AiForms.Layouts;
 
 
 using Prism.Commands;
+using TorlaZa.Behaviors;
+using TorlaZa.Model;
 
 namespace TorlaZa.Views
 {

@@ -2,6 +2,8 @@ using System;
 using Newtonsoft.Json;
 using PanCardView;
 using SkiaSharp;
+using TorlaZa.CustomControls;
+using TorlaZa.Resources;
 using TorlaZa.Services;
 using TorlaZa.ViewModels;
 using Xamarin.Essentials;

@@ -1,6 +1,9 @@
 using System;
 using TorlaZa.Models;
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using Toolbox.Views;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,6 +4,13 @@ using Prism.Common;
 using Prism.Events;
 using Prism.Navigation;
 using System.Collections.Concurrent;
+using TorlaZa.CustomControl;
+using TorlaZa.Event.Event_Tool;
+using TorlaZa.Model.API.Response;
+using TorlaZa.Model.ModelOnline.MyTicket;
+using TorlaZa.Model.ModelOnline.Ticket;
+using TorlaZa.Model.ModelSetting;
+using TorlaZa.PubFunc;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,7 @@
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using TorlaZa.Api;
 using Acr.UserDialogs;
 
 namespace TorlaZa.Views

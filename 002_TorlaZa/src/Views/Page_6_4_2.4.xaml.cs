@@ -7,11 +7,13 @@ using Prism.Events;
 using TorlaZa.Models;
 using TorlaZa.ViewModels;
 using TorlaZa.Services;
+using TorlaZa.Resources.Languages;
 using Xamarin.Essentials;
 using ZXing.Net.Mobile.Forms;
 using Rg.Plugins.Popup.Services;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
+using Util.Helpers;
 using Plugin.Settings;
 
 namespace TorlaZa.Views

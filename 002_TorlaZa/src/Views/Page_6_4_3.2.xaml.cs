@@ -1,7 +1,12 @@
 using System.Web;
+using TorlaZa.Behaviors;
+using TorlaZa.Controllers;
+using TorlaZa.Enums;
 using TorlaZa.Models;
 using TorlaZa.Services;
+using TorlaZa.Utilities;
 using TorlaZa.ViewModels;
+using ToolboxPortable;
 using Toolbox.Controls;
 using FFImageLoading.Forms;
 using Xamarin.Forms;

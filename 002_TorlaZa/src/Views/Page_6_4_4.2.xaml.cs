@@ -5,7 +5,11 @@ using ZXing;
 using ZXing.Common;
 using ZXing.Mobile;
 using Toolbox.Controls;
+using Toolbox.Models;
+using Toolbox.Services;
+using Toolbox.SharedModels;
 //
+using TorlaZa.Events;
 using TorlaZa.Services;
 
 namespace TorlaZa.Views

@@ -1,6 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+#if false // namespaces this app does not have
+using TorlaZa.Utility;
+#endif
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

@@ -1,8 +1,15 @@
 using Toolbox.Controls;
+#if false // namespaces this app does not have
+using TorlaZa.Helpers;
+using Utility.Toolbox.Controls;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Navigation;
 
+#if false // namespaces this app does not have
+using Utility.Module.Net.Response.Result.Data.LTaxi;
+#endif
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

@@ -1,4 +1,7 @@
 using System;
+#if false // namespaces this app does not have
+using TorlaZa.Common;
+#endif
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

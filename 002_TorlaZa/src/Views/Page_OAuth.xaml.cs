@@ -4,6 +4,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+#if false // namespaces this app does not have
+using TorlaZa.Metadatas;
+#endif
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

@@ -1,5 +1,8 @@
 using PRISALIN.Support;
 using System;
+#if false // namespaces this app does not have
+using TorlaZa.Command;
+#endif
 using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

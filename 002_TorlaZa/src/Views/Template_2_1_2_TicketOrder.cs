@@ -1,6 +1,10 @@
 using FFImageLoading.Transformations;
 using System;
 using System.Runtime.CompilerServices;
+#if false // namespaces this app does not have
+using TorlaZa.Models.Enums;
+using TorlaZa.Tool;
+#endif
 using TorlaZa.ViewModels;
 using TorlaZa.Views;
 using Xamarin.Forms;

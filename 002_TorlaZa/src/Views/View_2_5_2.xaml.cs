@@ -7,6 +7,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using PRISALIN.Support;
+#if false // namespaces this app does not have
+using TorlaZa.Resx;
+using TorlaZa.Modes;
+#endif
 using TorlaZa.ViewModels;
 
 namespace TorlaZa.Views

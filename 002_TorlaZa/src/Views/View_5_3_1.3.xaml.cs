@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using TorlaZa.ViewModels;
+using TorlaZa.ViewModels.Member;
 using Xamarin.Essentials;
 using Xamarin.Forms.GoogleMaps;
 

@@ -1,5 +1,15 @@
+#if false // namespaces this app does not have
+using Toolbox.Services;
+#endif
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using TorlaZa.Resources.Languages.Cultures;
+#endif
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
+#if false // makes Application and VisualElement ambiguous with Xamarin.Forms'
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+#endif
 using Xamarin.Forms.Xaml;
 
 

@@ -6,6 +6,9 @@ using Xamarin.Auth;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+#if false // namespaces this app does not have
+using XmlDataUtil;
+#endif
 
 namespace TorlaZa.Views
 {

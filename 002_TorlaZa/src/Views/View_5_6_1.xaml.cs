@@ -2,6 +2,9 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using static TorlaZa.Define;
+#endif
 
 namespace TorlaZa.Views {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

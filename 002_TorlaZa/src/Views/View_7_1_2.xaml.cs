@@ -1,4 +1,7 @@
 using TorlaZa.ViewModels;
+#if false // namespaces this app does not have
+using Utility.Helpers;
+#endif
 using Toolbox.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

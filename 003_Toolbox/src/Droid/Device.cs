@@ -1,5 +1,8 @@
 using TorlaZa.Droid.PushNotification;
 using TorlaZa.Models;
+#if false // namespaces this app does not have
+using Toolbox.Helper;
+#endif
 using Toolbox.Interface;
 using Plugin.CurrentActivity;
 

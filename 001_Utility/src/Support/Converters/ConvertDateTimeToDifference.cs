@@ -1,5 +1,8 @@
 using System;
 using System.Globalization;
+#if false // namespaces this app does not have
+using Utility.Toolbox.Resource;
+#endif
 using Xamarin.Forms;
 
 namespace Utility.Support.Converters

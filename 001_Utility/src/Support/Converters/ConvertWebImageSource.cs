@@ -1,6 +1,9 @@
 using System;
 using System.Globalization;
 using Utility.Toolbox.Extensions;
+#if false // namespaces this app does not have
+using Utility.Toolbox.Resource;
+#endif
 using Xamarin.Forms;
 using System.Net;
 
