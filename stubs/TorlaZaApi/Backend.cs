@@ -126,6 +126,8 @@ namespace TorlaZaApi
                 member.City = m.city; member.District = m.district; member.Address = m.address;
                 AddPoints(member, m.points, "", "開卡禮", "");
             }
+            foreach (var b in _seed.bookings)
+                Booked(b);
             foreach (var method in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => Regex.IsMatch(m.Name, @"^T\d{4}$")))
                 _handlers["ITB_O_" + method.Name.Substring(1)] = method.CreateDelegate<Func<Req, object>>(this);
         }

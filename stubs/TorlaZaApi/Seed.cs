@@ -33,6 +33,7 @@ namespace TorlaZaApi
         public List<IdName> feedbackCategories;
         public ShareText share;
         public List<SeedMember> members;
+        public List<SeedBooking> bookings;
 
         public Company Company(string id) => companies.FirstOrDefault(c => c.id == id);
         public Station Station(string id) => stations.FirstOrDefault(s => s.id == id);
@@ -174,4 +175,15 @@ namespace TorlaZaApi
         public string phone, pwd, email, name, sex, birthday, city, district, address;
         public int points;
     }
+
+    /// <summary>A member's booking bought and paid before the start; days count from the day the stand-in starts.</summary>
+    sealed class SeedBooking
+    {
+        public string phone, lineName, time, beg, end, payType, paidTime;
+        public int day, paidDay;
+        public List<SeedTicket> tickets;
+    }
+
+    /// <summary>One ticket of a seeded booking: N valid, E used.</summary>
+    sealed class SeedTicket { public string kind, seat, status = "N"; }
 }

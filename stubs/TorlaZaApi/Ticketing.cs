@@ -1,6 +1,7 @@
 // Stand-in for the TorlaZa backend's ticketing transactions (03xx): stations, timetable search, fares, seat maps and holds, sales and their payment, boarding.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TorlaZa.Models;
 
@@ -243,7 +244,6 @@ namespace TorlaZaApi
                 if (items.Count != 1 || old.Sale.CompId != trip.Route.compId)
                     throw new ApiError("E055", "換票限同一業者之一張車票");
             }
-            int fare = trip.Route.Fare(beg, end);
             var sale = new Sale
             {
                 SaleRecNo = Next("T"), MemberId = m.Id, CompId = trip.Route.compId, SchNo = trip.SchNo, Trip = trip, BegStnId = beg, EndStnId = end,
@@ -251,12 +251,9 @@ namespace TorlaZaApi
             };
             foreach (var item in items)
             {
-                var kind = _seed.Kind(item["tktKindId"]);
-                sale.Tickets.Add(new Ticket
-                {
-                    Sale = sale, TktNo = sale.SaleRecNo + (sale.Tickets.Count + 1).ToString("D2"), KindId = kind.id, KindName = kind.name, SeatNo = item["seatNo"],
-                    Price = KindPrice(fare, kind), ProcessFee = trip.Route.processFee, Subsidy = trip.Route.subsidy, Holder = m.Id, IsChange = old != null
-                });
+                var ticket = NewTicket(sale, _seed.Kind(item["tktKindId"]), item["seatNo"]);
+                ticket.IsChange = old != null;
+                sale.Tickets.Add(ticket);
             }
             int redeem = Math.Max(0, r.Int("redeem"));
             if (redeem > sale.Tickets.Sum(t => PriceCut(t.Price)) || redeem > m.Balance)
@@ -275,6 +272,38 @@ namespace TorlaZaApi
                 payType = sale.PayType, payResult = Otp(sale) == "" ? payResult : "8000", payResultMsg = payMessage, paymentUrl = url, otpUrl = Otp(sale),
                 saleRecNo = sale.SaleRecNo, bnsPoint = (sale.Amount / _set.earnPer).ToString(), typeId = trip.Route.typeId
             };
+        }
+
+        /// <summary>The sale's next ticket, of a kind on a seat, priced by the sale's departure and stations.</summary>
+        Ticket NewTicket(Sale sale, Kind kind, string seatNo)
+        {
+            var route = sale.Trip.Route;
+            return new Ticket
+            {
+                Sale = sale, TktNo = sale.SaleRecNo + (sale.Tickets.Count + 1).ToString("D2"), KindId = kind.id, KindName = kind.name, SeatNo = seatNo,
+                Price = KindPrice(route.Fare(sale.BegStnId, sale.EndStnId), kind), ProcessFee = route.processFee, Subsidy = route.subsidy, Holder = sale.MemberId
+            };
+        }
+
+        /// <summary>A booking of the seed, bought and paid before the start: its tickets valid, or used where the seed says.</summary>
+        void Booked(SeedBooking b)
+        {
+            var trip = new Trip(_seed.routes.First(x => x.lineName == b.lineName), DateTime.Today.AddDays(b.day) + TimeSpan.Parse(b.time, CultureInfo.InvariantCulture));
+            var paid = DateTime.Today.AddDays(b.paidDay) + TimeSpan.Parse(b.paidTime, CultureInfo.InvariantCulture);
+            var sale = new Sale
+            {
+                SaleRecNo = "T" + paid.ToString("yyMMdd") + (++_seq).ToString("D4"), MemberId = ByPhone(b.phone).Id, CompId = trip.Route.compId, SchNo = trip.SchNo, Trip = trip,
+                BegStnId = b.beg, EndStnId = b.end, PayType = b.payType, Status = "Y", Created = paid, PaidAt = paid
+            };
+            foreach (var t in b.tickets)
+            {
+                var ticket = NewTicket(sale, _seed.Kind(t.kind), t.seat);
+                ticket.Status = t.status;
+                sale.Tickets.Add(ticket);
+            }
+            sale.Amount = sale.Total;
+            sale.Earned = sale.Amount / _set.earnPer;
+            _sales.Add(sale);
         }
 
         ITB_O_0308R T0308(Req r)

@@ -65,7 +65,7 @@ namespace TorlaZa.Tests
         public void ExchangingForADearerTicketLeavesTheDifferenceUnpaidUntilPaid()
         {
             using var app = Holder("2");
-            var old = Assert.Single(Tickets());
+            var old = Tickets()[0];
             SearchEight(app);
             app.Run("wait 600");
             app.Tap("btn_small_plus");
@@ -77,10 +77,10 @@ namespace TorlaZa.Tests
             var sale = Regex.Match(app.Run("tap 2"), @"pay\.do\?saleRecNo=(T\d+)").Groups[1].Value;
 
             // Billing leaves the new sale unpaid and the old ticket valid; once paid, the old ticket is gone.
-            Assert.Equal(new[] { old, $"{sale} C 全票 5" }, Tickets());
+            Assert.Equal(new[] { old, $"{sale} C 全票 5" }, Tickets().Take(2));
             Assert.True(app.Api.MarkPaid(sale));
             Assert.Contains("恭喜您換票成功", app.Run($"link tbswdt://lnp/1/{sale}/130/tx1"));
-            Assert.Equal(new[] { $"{sale} N 全票 5" }, Tickets());
+            Assert.Equal($"{sale} N 全票 5", Tickets()[0]);
 
             // An exchanged ticket is not exchanged again.
             app.Restart();
@@ -88,9 +88,37 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void ExchangingForACheaperTicketCompletesWithoutPayment()
+        {
+            // The demo member's ticket bought before the start: 南星客運 市府 -> 臺中, full fare with its fee 310.
+            using var app = new AppSession();
+            app.SignIn();
+            app.Tap("南星客運");
+            app.Tap("改票");
+            app.Run($"pick {app.Number("DatePicker")} {DateTime.Today.AddDays(5):yyyy-MM-dd}");
+            app.Run($"pick {app.Number("TimePicker")} 05:00");
+            app.Tap("搜尋");
+            app.Tap("| 07:00 |");
+            app.Run("wait 600");
+            app.Run("tap " + Regex.Matches(app.Screen, @"\[(\d+)\] Image btn_small_plus")[1].Groups[1].Value);
+            app.Tap("確認");
+            app.Tap("SeatViewObj \"5\"");
+            Assert.Contains("總金額 160 元", app.Tap("確認"));
+            app.Tap("確認");
+            var sale = Regex.Match(app.Run("tap 2"), @"pay\.do\?saleRecNo=(T\d+)").Groups[1].Value;
+
+            // Nothing is left to pay: the new ticket is valid at once and the old one is gone.
+            Assert.Contains($"{sale} N 優待票 5", Tickets());
+            Assert.DoesNotContain(Tickets(), t => t.EndsWith(" 全票 7"));
+            Assert.Contains("恭喜您換票成功", app.Run($"link tbswdt://lnp/1/{sale}/0/tx1"));
+        }
+
+        [Fact]
         public void TheExchangeStopsWithoutAKindASeatOrAStation()
         {
-            using var app = Holder("1");
+            // The demo member's ticket bought before the start: 北辰客運 臺北 -> 臺中.
+            using var app = new AppSession();
+            app.SignIn();
             SearchEight(app);
             Assert.Contains("-- Toast \"請設定車票種類與張數\"", app.Tap("確認"));
             app.Run("wait 600");

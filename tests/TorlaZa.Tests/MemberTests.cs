@@ -132,7 +132,8 @@ namespace TorlaZa.Tests
         public void PurchaseRecordsShowCoinsAndTheTicketPopupOpens()
         {
             using var app = Member();
-            Assert.Contains("目前您沒有購買車票紀錄", app.Tap("消費記錄"));
+            // The demo member's bookings bought before the start.
+            Assert.Contains("購票 市府轉運站→臺中轉運站 1張", app.Tap("消費記錄"));
             Assert.Contains("沒有符合目前條件的購物紀錄", app.Tap("商品"));
             var coins = app.Tap("轉運幣");
             Assert.Contains("開卡禮", coins);
@@ -226,7 +227,10 @@ namespace TorlaZa.Tests
         [Fact]
         public void DeleteAccountNeedsEveryStatementThenTheMemberIsGone()
         {
-            using var app = Member();
+            // A new member: the demo member still holds tickets.
+            using var app = new AppSession();
+            app.Register("0922333444");
+            app.Tap("icon_bottomnavi_member");
             app.Tap("會員資料");
             Assert.StartsWith("== Page_5_8_1", app.Tap("申請刪除會員"));
             Assert.Contains("尚有未勾選確認之項目", app.Tap("申請刪除會員"));
@@ -237,7 +241,7 @@ namespace TorlaZa.Tests
             Assert.Contains("已刪除會員", app.Run("answer 確認"));
             Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
             app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
+            app.Type("請輸入行動電話", "0922333444");
             app.Type("請輸入密碼", "Abc12345");
             Assert.Contains("此手機號碼尚未註冊", app.Run("tap 2"));
         }

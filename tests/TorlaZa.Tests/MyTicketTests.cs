@@ -181,21 +181,20 @@ namespace TorlaZa.Tests
         [Fact]
         public void AnExpiredTicketIsRefundedFromTheHistory()
         {
+            // The demo member's ticket bought before the start, on a departure two days ago.
             using var app = new AppSession();
             app.SignIn();
-            var sale = Buy(app);
-            Depart(app, sale, DateTime.Today.AddDays(-1).AddHours(8));
             Open(app, "Page_6_4_2");
-            Assert.Contains("過期", app.Tap("北辰客運"));
-            Assert.Contains($"Barcode QR_CODE \"TZ|{sale}01|", app.Tap("過期處理"));
-            Assert.Contains("臺北市/臺北轉運站 → 臺中市/臺中轉運站", app.Tap("退票"));
+            Assert.Contains("過期", app.Tap("東海客運"));
+            Assert.Contains("Barcode QR_CODE \"TZ|T", app.Tap("過期處理"));
+            Assert.Contains("退費總金額 205 元", app.Tap("退票"));
             app.Tap("確認退票");
             app.Tap("發票捐贈");
             app.Tap("創世");
             Assert.Contains("退票成功", app.Tap("確認"));
             app.Tap("確認");
             Open(app, "Page_6_4_2");
-            Assert.Contains("已退票", app.Tap("北辰客運"));
+            Assert.Contains("已退票", app.Tap("東海客運"));
         }
 
         [Fact]
