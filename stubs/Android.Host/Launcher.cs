@@ -200,7 +200,13 @@ namespace Android.Host
                     OnMain(() => Answer(rest));
                     return;
                 case "web":
-                    OnMain(() => Navigate(screen?.WebViews.FirstOrDefault() ?? throw new InvalidOperationException("no WebView is shown"), rest));
+                    var view = screen?.WebViews.FirstOrDefault() ?? throw new InvalidOperationException("no WebView is shown");
+                    // A page on the API stand-in loads as the WebView loads it, a GET, so its forms reach the stand-in.
+                    var server = Environment.GetEnvironmentVariable("TORLAZA_API");
+                    if (!string.IsNullOrEmpty(server) && rest.StartsWith(server, StringComparison.Ordinal))
+                        using (var http = new System.Net.Http.HttpClient())
+                            http.GetAsync(rest).Wait();
+                    OnMain(() => Navigate(view, rest));
                     return;
                 case "scan":
                     OnMain(() =>

@@ -38,7 +38,7 @@ namespace TorlaZaApi
         {
             var response = new ITB_O_0203R();
             foreach (var c in _seed.companies)
-                response.list.Add(new ITB_O_0203R_Data { id = c.id, name = c.name, logo = c.logo, type_id = c.typeIds.ToList() });
+                response.list.Add(new ITB_O_0203R_Data { id = c.id, name = c.name, logo = c.logo, type_id = string.Join(",", c.typeIds) });
             return response;
         }
 
@@ -54,8 +54,8 @@ namespace TorlaZaApi
                 foreach (var stop in route.stops.Skip(1))
                     response.fareList.Add(new ITB_O_0204R_Data
                     {
-                        title = $"{route.lineName} {_seed.Station(beg).name} → {_seed.Station(stop.stn).name}",
-                        content = string.Join("、", _seed.ticketKinds.Select(k => $"{k.name} {KindPrice(route.Fare(beg, stop.stn), k)} 元"))
+                        content = $"{route.lineName} {_seed.Station(beg).name} → {_seed.Station(stop.stn).name}："
+                            + string.Join("、", _seed.ticketKinds.Select(k => $"{k.name} {KindPrice(route.Fare(beg, stop.stn), k)} 元"))
                     });
             }
             return response;

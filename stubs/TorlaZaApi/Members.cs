@@ -57,6 +57,7 @@ namespace TorlaZaApi
 
         ITB_O_0102R T0102(Req r)
         {
+            CheckPhone(r["phone"]);
             var member = ByPhone(r["phone"]);
             if (member == null)
                 throw new ApiError("S001", "此手機號碼尚未註冊");

@@ -95,10 +95,10 @@ namespace TorlaZaApi
                         return null;
                     return Pages.Html("信用卡綁定", new[]
                     {
-                        $"<form method=\"get\" action=\"{_base}Card/Success\"><input type=\"hidden\" name=\"m\" value=\"{Pages.E(query("m"))}\">"
+                        $"<form method=\"get\" action=\"{_base}Card/Result\"><input type=\"hidden\" name=\"m\" value=\"{Pages.E(query("m"))}\">"
                         + "<p>卡號 <input name=\"no\" inputmode=\"numeric\"></p><p>卡片名稱 <input name=\"name\"></p><p><button type=\"submit\">綁定</button></p></form>"
                     });
-                case "Card/Success":
+                case "Card/Result":
                     var number = BindCard(query("m"), query("no"), query("name"));
                     return number == null ? Pages.Html("信用卡綁定失敗", new[] { "卡號錯誤或登入已失效。" }) : Pages.Html("信用卡綁定成功", new[] { $"已綁定 {number}" });
                 case "Card/Fail":

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Android.OS;
 using Prism.Navigation;
 using TorlaZa.ViewModels;
@@ -88,7 +89,10 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             ToLoginForm(app);
-            Assert.Contains("帳號或密碼錯誤", Login(app, "0912345678", "Wrong123"));
+            Assert.Single(Regex.Matches(Login(app, "0912345678", "Wrong123"), "帳號或密碼錯誤"));
+            Assert.StartsWith("== Page_0_1_2", app.Screen);
+            // S005: a malformed phone stays on the form.
+            Assert.Contains("手機號碼格式錯誤", Login(app, "0912", "Abc12345"));
             Assert.StartsWith("== Page_0_1_2", app.Screen);
             // S001: an unknown phone goes to registration.
             Assert.StartsWith("== Page_0_3_1", Login(app, "0933000111", "Abc12345"));
@@ -139,7 +143,7 @@ namespace TorlaZa.Tests
             app.Tap("忘記密碼");
             app.Type("請輸入行動電話", "0912345678");
             app.Type("請輸入Email", "other@example.com");
-            Assert.Contains("手機號碼與電子信箱不符", app.Tap("送出"));
+            Assert.Single(Regex.Matches(app.Tap("送出"), "手機號碼與電子信箱不符"));
             app.Type("請輸入Email", "demo@example.com");
             Assert.Contains("臨時密碼已發送", app.Tap("送出"));
             Assert.Contains("重設密碼", app.Tap("前往登入"));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using PRISALIN.Support;
 using TorlaZa.Models;
@@ -95,14 +94,14 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public void SearchListsTheDeparturesAfterTheTimeAndEmptyStationsAreRefused()
+        public void SearchOffersEveryOperatorListsTheDeparturesAfterTheTimeAndRefusesEmptyStations()
         {
             using var app = new AppSession();
             app.Guest();
-            app.Tap("交通票券");
-            app.Run("tap 3");
+            app.Tap("客運購票");
+            Assert.Contains("北辰客運", app.Tap("所有業者"));
+            app.Tap("Label \"確認\"");
             Assert.Contains("請輸入出發地與目的地", app.Tap("搜尋"));
-            app.Run("back");
             app.Run("back");
             Search(app);
             var list = app.Tap("搜尋");
@@ -201,7 +200,7 @@ namespace TorlaZa.Tests
             app.Tap("前往付款");
             Assert.Contains("您尚未綁定信用卡", app.Run("tap 3"));
             var bind = Regex.Match(app.Tap("btn_small_plus"), @"WebView (\S+)/Card/Index\?m=(\w+)").Groups;
-            new HttpClient().GetStringAsync($"{bind[1]}/Card/Success?m={bind[2]}&no=4111111111111111&name=visa").Wait();
+            app.Run($"web {bind[1]}/Card/Result?m={bind[2]}&no=4111111111111111&name=visa");
             app.Run("tap 1");
             Assert.Contains("**** 1111", app.Screen);
             app.Run("tap 1");

@@ -247,7 +247,7 @@ namespace TorlaZa.Tests
             Assert.DoesNotContain("tel:", app.Run("answer 取消"));
 
             var fares = app.Tap("購票須知");
-            Assert.Contains("全票 90 元", fares);
+            Assert.Contains("臺北轉運站 → 桃園轉運站：全票 90 元", fares);
             Assert.StartsWith("== Page_2_1_1", app.Tap("立即訂票"));
         }
 

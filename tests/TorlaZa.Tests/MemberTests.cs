@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using Android.OS;
 using Rg.Plugins.Popup.Services;
@@ -194,14 +193,10 @@ namespace TorlaZa.Tests
             app.Tap("會員資料");
             Assert.Contains("您尚未綁定信用卡", app.Tap("常用信用卡"));
             var url = Regex.Match(app.Tap("btn_small_plus"), @"WebView (\S+Card/Index\?m=\S+)").Groups[1].Value;
-            var success = url.Replace("Card/Index", "Card/Success") + "&no=4111111111111111&name=Visa";
-            Assert.Contains("已綁定", new HttpClient().GetStringAsync(success).Result);
-            var cards = app.Run("web " + success);
+            app.Run("web " + url.Replace("Card/Index", "Card/Result") + "&no=4111111111111111&name=Visa");
+            var cards = app.Tap("icon_header_back");
             Assert.StartsWith("== Page_5_5_1", cards);
             Assert.Contains("1111", cards);
-            // A credit-card payment page (Page_2_6_3) built earlier in this process still watches
-            // DataCentre.PageWebNavigation and answers "/Success?" 3 s later: let it act here.
-            app.Run("wait 3500");
         }
 
         [Fact]
@@ -239,7 +234,8 @@ namespace TorlaZa.Tests
             app.Tap("會員登入");
             app.Type("請輸入行動電話", "0912345678");
             app.Type("請輸入密碼", "Abc12345");
-            Assert.Contains("此手機號碼尚未註冊", app.Run("tap 2"));
+            // S001: the phone is no longer registered, so login goes to registration.
+            Assert.StartsWith("== Page_0_3_1", app.Run("tap 2"));
         }
 
         [Fact]

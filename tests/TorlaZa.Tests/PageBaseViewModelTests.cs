@@ -43,7 +43,7 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public async Task VerifyResponseAcceptsSuccessOffersLoginOnTokenAndToastsOtherFailures()
+        public async Task VerifyResponseAcceptsSuccessOffersLoginOnTokenAndLeavesOtherFailuresToTheCaller()
         {
             DataCentre.Instance.Device = DispatchProxy.Create<IDevice, Device>();
             Device.Toasts.Clear();
@@ -59,12 +59,10 @@ namespace TorlaZa.Tests
             Assert.Equal(new[] { "您的帳號已被重複登入" }, dialogs.Messages);
             Assert.Equal(new[] { "/NavigationPage/Page_0_1_1" }, navigation.Paths);
 
+            // The callers show any other failure themselves; without checkToken, the token too.
             Assert.False(await vm.VerifyResponse(new ResponseBase { result = "S004", message = "密碼錯誤" }, true));
-            Assert.Equal(new[] { "密碼錯誤" }, Device.Toasts);
-
-            // Without showMessage the caller handles the failure itself.
-            Assert.False(await vm.VerifyResponse(new ResponseBase { result = "S004", message = "密碼錯誤" }));
-            Assert.Single(Device.Toasts);
+            Assert.False(await vm.VerifyResponse(new ResponseBase { result = "904", message = "token expired" }));
+            Assert.Empty(Device.Toasts);
             Assert.Single(dialogs.Messages);
         }
     }

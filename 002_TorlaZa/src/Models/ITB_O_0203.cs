@@ -25,8 +25,8 @@ namespace TorlaZa.Models
         public string name { get; set; } = "";
         public string logo { get; set; } = "";
         /// <summary>
-        /// The service types (ITB_O_0315R_Data.id, e.g. "001") the operator runs.
+        /// The service types (ITB_O_0315R_Data.id) the operator runs, e.g. "001,002".
         /// </summary>
-        public List<string> type_id { get; set; } = new List<string>();
+        public string type_id { get; set; } = "";
     }
 }

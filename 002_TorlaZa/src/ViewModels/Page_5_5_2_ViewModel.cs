@@ -109,6 +109,10 @@ namespace TorlaZa.ViewModels
                 {
                     await PageDialogService.DisplayAlertAsync("", "密碼修改成功", "確認");
                 }
+                else if (!response1.message.Contains("token"))
+                {
+                    DataCentre.Instance.ToastMessage(response1);
+                }
 
             });
 

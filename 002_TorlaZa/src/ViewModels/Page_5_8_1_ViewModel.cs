@@ -788,6 +788,10 @@ namespace TorlaZa.ViewModels
                     HideLoading();
                     return item130r;
                 }
+                else if (!item130r.message.Contains("token"))
+                {
+                    DataCentre.Instance.ToastMessage(item130r);
+                }
             }
             catch (Exception)
             {

@@ -172,26 +172,19 @@ namespace TorlaZa.ViewModels
         #endregion
 
         /// <summary>
-        /// True when the server answered "0". With showMessage, a failure is shown: a message
-        /// about the token means the account was signed in elsewhere, so the user is offered the
-        /// login page; any other message is toasted.
+        /// True when the server answered "0". With checkToken, a message about the token means the
+        /// account was signed in elsewhere, so the user is offered the login page. Any other
+        /// failure is the caller's to show.
         /// </summary>
-        public async Task<bool> VerifyResponse(ResponseBase response, bool showMessage = false)
+        public async Task<bool> VerifyResponse(ResponseBase response, bool checkToken = false)
         {
             if (response?.result == "0")
                 return true;
 
-            if (showMessage && response != null)
+            if (checkToken && response != null && response.message.Contains("token"))
             {
-                if (response.message.Contains("token"))
-                {
-                    if (await PageDialogService.DisplayAlertAsync("", "您的帳號已被重複登入", "重新登入", "取消"))
-                        await NavigationService.NavigateAsync("/NavigationPage/Page_0_1_1");
-                }
-                else
-                {
-                    DataCentre.Instance.ToastMessage(response);
-                }
+                if (await PageDialogService.DisplayAlertAsync("", "您的帳號已被重複登入", "重新登入", "取消"))
+                    await NavigationService.NavigateAsync("/NavigationPage/Page_0_1_1");
             }
             return false;
         }
