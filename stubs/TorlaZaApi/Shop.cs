@@ -245,7 +245,7 @@ namespace TorlaZaApi
                 response.list.Add(new ITB_O_0811R_Detail
                 {
                     sale_rec_no = o.Sale.SaleRecNo, id = o.Id, time = Fmt(o.Sale.Created), company_id = store.id, company_name = store.name, company_image = store.image,
-                    total_amount = o.Amount, total_point = o.AmountPoint, delivery_amount = o.Shipping, pay_type = o.Sale.PayType, status = o.Status,
+                    total_amount = o.Amount + o.Shipping, total_point = o.AmountPoint, delivery_amount = o.Shipping, pay_type = o.Sale.PayType, status = o.Status,
                     pay_status = o.Sale.PayStatus.ToString(), detail_count = o.Lines.Sum(l => l.Qty), status_history = new Dictionary<string, string>(o.History)
                 });
             }
@@ -261,7 +261,7 @@ namespace TorlaZaApi
             return new ITB_O_0812R
             {
                 sale_rec_no = o.Sale.SaleRecNo, id = o.Id, billId = o.Sale.PayStatus == 1 ? BillId(o.Sale) : "", time = Fmt(o.Sale.Created), company_id = store.id,
-                company_name = store.name, company_image = store.image, total_amount = o.Amount, total_point = o.AmountPoint, refund_total = refunded ? o.Amount + o.Shipping : 0,
+                company_name = store.name, company_image = store.image, total_amount = o.Amount + o.Shipping, total_point = o.AmountPoint, refund_total = refunded ? o.Amount + o.Shipping : 0,
                 delivery_amount = o.Shipping, pay_type = o.Sale.PayType, delivery_name = DeliveryName(store), delivery_no = o.TrackingNo != "" ? o.TrackingNo : o.Status == "4" && store.shipping_fee == 0 ? o.Id : "",
                 delivery_link = o.TrackingNo == "" ? "" : $"{_base}track.do?no={o.TrackingNo}", status = o.Status, recipient = o.Sale.Recipient, recipient_address = o.Sale.RecipientAddress, recipient_tel = o.Sale.RecipientTel,
                 recipient_mail = o.Sale.RecipientMail, detail_count = o.Lines.Sum(l => l.Qty), status_history = new Dictionary<string, string>(o.History),

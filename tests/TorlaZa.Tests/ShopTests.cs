@@ -290,10 +290,14 @@ namespace TorlaZa.Tests
             using var app = Member();
             var sale = Order(app);
             Assert.Contains(sale, app.Screen);
+            // 360 and 80 shipping, the same total in the list and the detail.
+            Assert.Contains("Image icon_sales_price\n440", app.Screen);
             Assert.Contains("目前沒有紀錄", app.Tap("出貨中"));
             app.Tap("處理中");
             var detail = app.Tap("\"1\"");
             Assert.StartsWith("== Page_3_3_3", detail);
+            Assert.Contains("運費\n80\n", detail);
+            Assert.Contains("總計\nImage icon_sales_price\n440", detail);
             Assert.DoesNotContain("購買證明", detail);
             app.Tap("取消訂單");
             app.Run("answer 確認");
