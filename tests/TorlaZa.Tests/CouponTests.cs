@@ -32,13 +32,15 @@ namespace TorlaZa.Tests
         {
             using var app = Coupons();
             Assert.StartsWith("== Page_7_1_2", app.Tap("北辰客運購票折30元"));
+            Assert.Contains("Image (StreamImageSource)", app.Screen);
             Assert.Contains("已領取「北辰客運購票折30元」", app.Tap("立即領取"));
             Assert.StartsWith("== Page_7_1_1", app.Run("answer 確認"));
             Assert.Contains("北辰客運購票折30元 | 活動期間", app.Screen);
             Assert.Contains("| 已領取\"", app.Screen.Split('\n')[1]);
 
-            // The VIP coupon offers no claim to a plain member.
-            Assert.DoesNotContain("立即領取", app.Tap("VIP南下九折券"));
+            // Back on the list the next coupon opens; the VIP coupon offers no claim to a plain member.
+            Assert.StartsWith("== Page_7_1_2", app.Tap("VIP南下九折券"));
+            Assert.DoesNotContain("立即領取", app.Screen);
         }
 
         [Fact]
@@ -92,11 +94,13 @@ namespace TorlaZa.Tests
             Assert.Contains("已退貨", app.Screen);
             Assert.Contains("目前查無資料", app.Tap("已兌換"));
 
-            // Back from a coupon the wallet starts over on the offers.
+            // Back from a coupon the wallet starts over on the offers, whose coupons open again.
             app.Tap("可使用");
             app.Tap("太陽餅兌換券");
             Assert.Contains("北辰客運購票折30元", app.Run("back"));
             Assert.Contains("\"優惠兌換 | ●\"", app.Screen);
+            Assert.StartsWith("== Page_7_2_2", app.Tap("北辰客運購票折30元"));
+            app.Run("back");
 
             // Only the half year before the picked date is listed.
             Assert.Contains("目前查無資料", app.Run($"pick {app.Number("DatePicker")} 2020-01-01"));

@@ -143,6 +143,9 @@ namespace TorlaZa.ViewModels
 
             AppearingCommand = new DelegateCommand(async () => 
             {
+                // A coupon or product tap clears IsFuctionEnable before it navigates; coming back
+                // enables the taps again.
+                IsFuctionEnable = true;
                 try
                 {
                     // Tabs are built only once, so the selected tab is kept when the page appears

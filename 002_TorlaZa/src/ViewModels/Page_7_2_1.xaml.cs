@@ -128,6 +128,9 @@ namespace TorlaZa.ViewModels
             // starts over on its first tab.
             AppearingCommand = new DelegateCommand(async () =>
             {
+                // A coupon tap clears IsFuctionEnable before it navigates; coming back enables
+                // the taps again.
+                IsFuctionEnable = true;
                 try
                 {
                     // The type starts over with the tabs; set without the change handler, which
