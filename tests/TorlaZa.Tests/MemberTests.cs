@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.OS;
 using Rg.Plugins.Popup.Services;
 using TorlaZa.Models;
@@ -28,11 +29,16 @@ namespace TorlaZa.Tests
             return app;
         }
 
-        // A page that nothing in the app opens, shown over the current page by its registered name.
-        static string Open(AppSession app, string name)
+        // A page that nothing in the app opens, shown over the current page by its registered name;
+        // for delay ms after the navigation no frame is drawn, so its requests answer before it appears.
+        static string Open(AppSession app, string name, int delay = 0)
         {
             var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
-            Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync(name)).Wait();
+            Looper.MainLooper.Invoke(async () =>
+            {
+                await navigation.NavigateAsync(name);
+                await Task.Delay(delay);
+            }).Wait();
             return app.Run("screen");
         }
 
@@ -61,6 +67,12 @@ namespace TorlaZa.Tests
             using var app = Member();
             Assert.Contains("王小明", app.Screen);
             Assert.Contains("300", app.Screen);
+
+            // A purchase leaves an unread message; its count shows also when the member data
+            // answers before the page appears.
+            Buy(app, 1);
+            Assert.Contains("icon_member_message | 1 | 訊息中心", Open(app, "/NavigationPage/Page_1_1_1/Page_5_1_1", 1000));
+
             Assert.StartsWith("== ZXingScannerPage", app.Tap("掃碼領優惠"));
             Assert.Contains("掃碼成功，獲得轉運幣50點", app.Run("scan TZ-POINT-50"));
             app.Run("answer 確認");

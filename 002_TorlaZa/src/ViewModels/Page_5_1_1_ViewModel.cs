@@ -111,6 +111,9 @@ namespace TorlaZa.ViewModels
                 // A menu tap clears IsFuctionEnable before it navigates; coming back enables the
                 // menu again.
                 IsFuctionEnable = true;
+                // The member data may answer before the page appears: its unread count, set on
+                // the list replaced here, carries over to the new one.
+                var messageCount = MenuList.FirstOrDefault(f => f.NavigationLink == "Page_5_2_1")?.MessageCount ?? "";
                 // Each appearance builds new menu objects, so a MessageCount set on an earlier
                 // list does not carry over. RefreshViewData finds the message entry by its
                 // "Page_5_2_1" link, so that link must stay unchanged.
@@ -132,7 +135,11 @@ namespace TorlaZa.ViewModels
                      new FunctionMenuObject { Title = "常見問題", Icon = "icon_member_other_qa", NavigationLink = "Page_5_7_3" },
                      new FunctionMenuObject { Title = "分享好友", Icon = "icon_member_friend", NavigationLink = "#SHARE" },
                 };
+                MenuList.First(f => f.NavigationLink == "Page_5_2_1").MessageCount = messageCount;
             });
+            // The menu stands from the start, so member data answering before the page first
+            // appears finds its message entry.
+            AppearingCommand.Execute(null);
 
             this.LoginCommand = new DelegateCommand(async () =>
             {
