@@ -111,11 +111,9 @@ namespace TorlaZa.ViewModels
                 // A menu tap clears IsFuctionEnable before it navigates; coming back enables the
                 // menu again.
                 IsFuctionEnable = true;
-                // The member data may answer before the page appears: its unread count, set on
-                // the list replaced here, carries over to the new one.
                 var messageCount = MenuList.FirstOrDefault(f => f.NavigationLink == "Page_5_2_1")?.MessageCount ?? "";
-                // Each appearance builds new menu objects, so a MessageCount set on an earlier
-                // list does not carry over. RefreshViewData finds the message entry by its
+                // Each appearance builds new menu objects; the MessageCount set on the earlier
+                // list is carried over below. RefreshViewData finds the message entry by its
                 // "Page_5_2_1" link, so that link must stay unchanged.
                 MenuList = new List<FunctionMenuObject>
                 {
