@@ -20,7 +20,11 @@ namespace TorlaZa.Views
 		/// Every card is built in code rather than XAML; the template lambda runs once per
 		/// displayed item, so each card gets its own views and bindings.
 		/// </summary>
+#if false // the constructor is Page_3_1_1.xaml.cs's, which builds the product template here
+		public Page_3_1_1 ()
+#else
 		private void InitializeProductTemplate ()
+#endif
 		{
 			// Must run first: the template looks up "root" in Content, which only exists after the
 			// XAML has been loaded.
@@ -28,7 +32,11 @@ namespace TorlaZa.Views
 
 
             // Product Data Template.
+#if false // the products are a WarpStackLayout, whose template Page_3_1_1.2 takes from productItemTemplate
+            this.listView.ItemTemplate = new DataTemplate(() =>
+#else
             this.productItemTemplate = new DataTemplate(() =>
+#endif
 			{
                 // Area - Frame.
                 var frame = new ExtFrame()

@@ -16,7 +16,11 @@ namespace TorlaZa.Views
         {
             try
             {
+#if false // InitializeProductTemplate (Page_3_1_1.4) loads the page first
+                InitializeComponent();
+#else
                 InitializeProductTemplate();
+#endif
 
                 // The view model arrives after construction, so subscribe once it is bound.
                 this.BindingContextChanged += (sb, eb) =>
