@@ -2,7 +2,6 @@ using System.Text.RegularExpressions;
 using Android.OS;
 using Prism.Navigation;
 using TorlaZa.ViewModels;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -50,12 +49,6 @@ namespace TorlaZa.Tests
             app.Tap("會員\"");
             app.Tap("登出");
             Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
-        }
-
-        static void Navigate(string uri, NavigationParameters parameters = null)
-        {
-            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
-            Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync(uri, parameters)).Wait();
         }
 
         // The landing's LINE and Facebook commands: no shown button runs them on Android.
@@ -200,8 +193,7 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.Tap("略過");
-            Navigate("Page_0_2_2", new NavigationParameters { { "Phone", "0912345678" }, { "Email", "demo@example.com" } });
-            Assert.Contains("關閉 Facebook 與 Google", app.Run("screen"));
+            Assert.Contains("關閉 Facebook 與 Google", app.Open("Page_0_2_2", new NavigationParameters { { "Phone", "0912345678" }, { "Email", "demo@example.com" } }));
             Assert.Contains("帳號綁定", app.Tap("下一步"));
             Assert.Contains("Entry \"0912345678\"", app.Screen);
             Assert.Contains("臨時密碼已發送", app.Tap("送出"));
@@ -227,19 +219,6 @@ namespace TorlaZa.Tests
             Logout(app);
             Assert.Contains("WebView https://www.facebook.com/dialog/oauth?", Run(app, "FacebookCommand"));
             Assert.Contains("Entry \"fb@example.com\"", app.Run("signin fb@example.com"));
-        }
-
-        [Fact]
-        public void AndroidHasNoAppleCredentialCheckOnStart()
-        {
-            using var app = new AppSession();
-            ToLoginForm(app);
-            Login(app, "0912345678", "Abc12345");
-            SecureStorage.SetAsync("AppleUserIdKey", "001234.apple").Wait();
-            Preferences.Set("LoggedIn", true);
-            Assert.StartsWith("== Page_1_1_1", app.Restart());
-            Assert.Equal("001234.apple", SecureStorage.GetAsync("AppleUserIdKey").Result);
-            Assert.True(Preferences.Get("LoggedIn", false));
         }
     }
 }

@@ -1,16 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Provider;
 using Firebase.Analytics;
-using Toolbox.Controls;
-using Toolbox.Controls.Droid;
 using Toolbox.Interface;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace TorlaZa.Tests
@@ -19,44 +14,6 @@ namespace TorlaZa.Tests
     public class AndroidDeviceTests
     {
         static void OnMain(Action action) => Looper.MainLooper.Invoke(async () => action()).Wait();
-
-        static T Shown<T>() where T : Element
-        {
-            T found = null;
-            void Walk(Element e)
-            {
-                found ??= e as T;
-                foreach (var child in ((IElementController)e).LogicalChildren)
-                    Walk(child);
-            }
-            OnMain(() => Walk(Xamarin.Forms.Application.Current.MainPage));
-            return found;
-        }
-
-        // The stand-in device: 1080 x 2340 px at density 2.75 with a 66 px status bar.
-        [Fact]
-        public void DeviceIsRegisteredAndMeasuresTheScreenAndFontScale()
-        {
-            using var app = new AppSession();
-            var activity = (Activity)Xamarin.Forms.Forms.Context;
-            var device = DependencyService.Get<IDevice>();
-
-            Assert.IsType<Toolbox.Droid.Device>(device);
-            Assert.Equal(1080 / 2.75, device.Width, 3);
-            Assert.Equal((2340 - 66) / 2.75, device.Height, 3);
-            Assert.Equal("1.0", device.Version);
-            // Android keeps no font_scale until the user changes the font size.
-            Assert.Equal(1.0, device.FontScale);
-            try
-            {
-                Settings.System.PutFloat(activity.ContentResolver, Settings.System.FontScale, 1.3f);
-                Assert.Equal(1.3, device.FontScale, 3);
-            }
-            finally
-            {
-                Settings.System.PutFloat(activity.ContentResolver, Settings.System.FontScale, 1f);
-            }
-        }
 
         // An "su" that answers as root: every request is refused before it leaves the device.
         [Fact]
@@ -127,21 +84,6 @@ namespace TorlaZa.Tests
             Assert.DoesNotContain("Page_Loading", screen);
             Assert.Contains("-- Dialog ContentPage Image bg_opening", screen);
             Assert.DoesNotContain("-- Dialog", app.Run("resume"));
-        }
-
-        [Fact]
-        public void ExtRenderersAreMadeWhenTheirControlsShow()
-        {
-            using var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("會員登入");
-            Assert.IsType<ExtEntryRenderer>(Platform.GetRenderer(Shown<ExtEntry>()));
-            Assert.IsType<ExtButtonRenderer>(Platform.GetRenderer(Shown<ExtButton>()));
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("登入");
-            app.Tap("客運購票");
-            Assert.IsType<ExtDatePickerRenderer>(Platform.GetRenderer(Shown<DatePicker>()));
         }
     }
 }

@@ -60,9 +60,7 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession(a =>
             {
-                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-                var backend = typeof(TorlaZaApi.ApiServer).GetField("_backend", flags).GetValue(a.Api);
-                var settings = backend.GetType().GetField("_set", flags).GetValue(backend);
+                var settings = a.Backend("_set");
                 settings.GetType().GetField("appVersion").SetValue(settings, "1.1");
             });
             Assert.Contains("-- Alert \"版本過期\"", app.Tap("略過"));

@@ -1,10 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.Host;
+using Android.OS;
+using PRISALIN.Support;
+using Prism.Navigation;
 using TorlaZa.Droid;
+using TorlaZa.Models;
+using TorlaZa.ViewModels;
 using TorlaZaApi;
+using Xamarin.Forms;
 using Xunit;
 
 namespace TorlaZa.Tests
@@ -72,6 +81,12 @@ namespace TorlaZa.Tests
         public string SignIn()
         {
             Tap("略過");
+            return Login();
+        }
+
+        /// <summary>From the login landing, signed in by phone as the stand-in's demo member.</summary>
+        public string Login()
+        {
             Tap("會員登入");
             Type("請輸入行動電話", "0912345678");
             Type("請輸入密碼", "Abc12345");
@@ -93,6 +108,53 @@ namespace TorlaZa.Tests
             Type("請輸入簡訊認證碼", Api.LastSmsCode(phone));
             Tap("驗證");
             return Tap("確認");
+        }
+
+        /// <summary>
+        /// Opens a page by its registered name through the navigation of the page on top, as the app's own routes do;
+        /// for delay ms after the navigation no frame is drawn, so its requests answer before it appears.
+        /// </summary>
+        public string Open(string uri, NavigationParameters parameters = null, int delay = 0)
+        {
+            var navigation = Application.Current.MainPage.Navigation.NavigationStack.Select(p => (p.BindingContext as Page_Base_ViewModel)?.NavigationService).Last(n => n != null);
+            INavigationResult result = null;
+            Looper.MainLooper.Invoke(async () =>
+            {
+                result = await navigation.NavigateAsync(uri, parameters ?? new NavigationParameters());
+                await Task.Delay(delay);
+            }).Wait();
+            Assert.True(result.Success, uri + ": " + result.Exception);
+            return Run("screen");
+        }
+
+        /// <summary>
+        /// Tickets of one kind on the first departure from 臺北 days ahead, bought with the requests the buying pages send
+        /// as the signed-in member and, when paid, confirmed by the payment provider; the sale's number.
+        /// </summary>
+        public string Buy(int count = 1, int days = 1, string kind = "1", string to = "臺中轉運站", bool paid = true)
+        {
+            ITB_O_0307R sale = null;
+            Looper.MainLooper.Invoke(async () =>
+            {
+                var api = ApiCentre.Instance;
+                var trip = (await api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北轉運站", endStnName = to, timeDT = DateTime.Today.AddDays(days) })).list[0];
+                var held = await api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = kind, num = count.ToString() } }, trip.carType);
+                sale = await api.Request0307(new ITB_O_0307
+                {
+                    compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "3", redeem = "0",
+                    tktList = held.list.Select(s => new ITB_O_0307_RequestTktList { tktKindId = kind, seatNo = s.seatNo }).ToList()
+                });
+            }).Wait();
+            Assert.True(sale.result == "0" && (!paid || Api.MarkPaid(sale.saleRecNo)), sale.result + sale.message);
+            return sale.saleRecNo;
+        }
+
+        /// <summary>A field of the API stand-in's state, for a test that sets up what no request can.</summary>
+        public object Backend(string field)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            var backend = typeof(ApiServer).GetField("_backend", any).GetValue(Api);
+            return backend.GetType().GetField(field, any).GetValue(backend);
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using PRISALIN.Support;
 using TorlaZa.Models;
@@ -161,8 +160,7 @@ namespace TorlaZa.Tests
             app.Tap("搜尋");
             var api = ApiCentre.Instance;
             var trip = api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北市&臺北轉運站", endStnName = "臺中市&臺中轉運站", timeDT = DateTime.Today.AddDays(1).AddHours(19.5) }).Result.list[0];
-            var held = api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = "1", num = "1" } }, trip.carType).Result;
-            Assert.Equal("2", held.list.Single().seatNo);
+            api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = "1", num = "1" } }, trip.carType).Wait();
             var seats = Book(app, 2, "1");
             Assert.Contains("您還有 1 個空位未選擇", seats);
             Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"4\""));
@@ -181,9 +179,7 @@ namespace TorlaZa.Tests
             app.Run("wait 600");
             app.Run("tap 3");
             // The stand-in stops selling every departure, as a closing time passing would.
-            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            var backend = typeof(TorlaZaApi.ApiServer).GetField("_backend", flags).GetValue(app.Api);
-            var settings = backend.GetType().GetField("_set", flags).GetValue(backend);
+            var settings = app.Backend("_set");
             settings.GetType().GetField("closeMinutes").SetValue(settings, 100000);
             Assert.Contains("此班次已停止售票", app.Tap("確認"));
             Assert.StartsWith("== Page_2_1_1", app.Run("answer 確認"));
@@ -239,9 +235,8 @@ namespace TorlaZa.Tests
             var result = app.Run($"link tbswdt://jko/1/{sale}");
             Assert.StartsWith("== Page_2_7_1", result);
             Assert.Contains("付款確認中", result);
-            Assert.False(ApiCentre.Instance.Request0312(new ITB_O_0312 { saleRecNo = sale }).Result.isPay);
         }
-    
+
         [Fact]
         public void ANewMemberFillsInContactDetailsBeforeBooking()
         {

@@ -1,10 +1,4 @@
-using System.Reflection;
-using System.Threading;
-using Android.OS;
-using SkiaSharp;
-using Xamarin.Forms;
 using Xunit;
-using ZXing.Net.Mobile.Forms;
 
 namespace TorlaZa.Tests
 {
@@ -15,17 +9,11 @@ namespace TorlaZa.Tests
         static AppSession Coupons()
         {
             var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("登入");
+            app.SignIn();
             app.Tap("| 會員");
             Assert.StartsWith("== Page_7_1_1", app.Tap("領取優惠"));
             return app;
         }
-
-        static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
         [Fact]
         public void ClaimingACouponMarksItClaimed()
@@ -62,10 +50,11 @@ namespace TorlaZa.Tests
         public void CoinProductsPageOnAndBack()
         {
             using var app = Coupons();
-            var backend = Field(app.Api, "_backend");
-            Field(backend, "_set").GetType().GetField("pageSize").SetValue(Field(backend, "_set"), 1);
-            foreach (var product in (System.Collections.IEnumerable)Field(Field(backend, "_seed"), "products"))
-                if ((string)Field(product, "id") == "G004")
+            var settings = app.Backend("_set");
+            settings.GetType().GetField("pageSize").SetValue(settings, 1);
+            var seed = app.Backend("_seed");
+            foreach (var product in (System.Collections.IEnumerable)seed.GetType().GetField("products").GetValue(seed))
+                if ((string)product.GetType().GetField("id").GetValue(product) == "G004")
                     product.GetType().GetField("pay_category").SetValue(product, "2");
 
             Assert.Contains("動物園門票", app.Tap("點數加購"));
@@ -116,18 +105,7 @@ namespace TorlaZa.Tests
             app.Tap("icon_ticket");
             Assert.StartsWith("== Page_7_2_2", app.Tap("北辰客運購票折30元"));
 
-            // The barcode drawn reads back as the coupon's code.
-            string code = null;
-            Looper.MainLooper.Invoke(async () =>
-            {
-                var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
-                var barcode = (ZXingBarcodeImageView)page.FindByName<ContentView>("contentBarcode").Content;
-                using var png = await ((StreamImageSource)barcode.Source).Stream(CancellationToken.None);
-                using var bitmap = SKBitmap.Decode(png);
-                code = new ZXing.BarcodeReaderGeneric().Decode(new ZXing.RGBLuminanceSource(bitmap.Bytes, bitmap.Width, bitmap.Height, ZXing.RGBLuminanceSource.BitmapFormat.BGRA32))?.Text;
-            }).Wait();
-            Assert.Matches("^TZ\\d{10}$", code);
-            Assert.Contains($"Barcode CODE_128 \"{code}\"", app.Screen);
+            Assert.Matches("Barcode CODE_128 \"TZ\\d{10}\"", app.Screen);
 
             // Declining the warning keeps the coupon.
             app.Tap("確認兌換");

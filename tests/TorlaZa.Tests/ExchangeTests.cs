@@ -15,33 +15,6 @@ namespace TorlaZa.Tests
         // The exchange search is kept in the app's memory, where a later sign-in would pick it up.
         public void Dispose() => DataCentre.Instance.TicketSearchCondition = null;
 
-        // The demo member holding one paid ticket (kind 1 full, 2 reduced) on tomorrow's first 臺北 -> 臺中 departure,
-        // bought through the app's own requests with LINE Pay and marked paid; the app started again, on home.
-        static AppSession Holder(string kindId)
-        {
-            var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("登入");
-            ITB_O_0307R sale = null;
-            Looper.MainLooper.Invoke(async () =>
-            {
-                var trip = (await ApiCentre.Instance.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北市&臺北轉運站", endStnName = "臺中市&臺中轉運站", timeDT = DateTime.Today.AddDays(1) })).list[0];
-                var kind = (await ApiCentre.Instance.Request0304(trip.begStnId, trip.endStnId, trip.schTime, trip.compId, trip.schNo, trip.carType)).tktPriceList.First(k => k.tktKindId == kindId);
-                var seats = await ApiCentre.Instance.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = kindId, num = "1" } }, trip.carType);
-                sale = await ApiCentre.Instance.Request0307(new ITB_O_0307
-                {
-                    redeem = "0", compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "4",
-                    tktList = { new ITB_O_0307_RequestTktList { tktKindId = kindId, seatNo = seats.list[0].seatNo, tktPrice = kind.tktPrice, processFee = kind.processFee, subsidy = kind.subsidy } }
-                });
-            }).Wait();
-            Assert.True(app.Api.MarkPaid(sale.saleRecNo), sale.message);
-            app.Restart();
-            return app;
-        }
-
         // The member's usable tickets as the stand-in lists them: "saleRecNo status kind seat" each.
         static List<string> Tickets()
         {
@@ -64,7 +37,11 @@ namespace TorlaZa.Tests
         [Fact]
         public void ExchangingForADearerTicketLeavesTheDifferenceUnpaidUntilPaid()
         {
-            using var app = Holder("2");
+            // A paid reduced ticket on tomorrow's first 臺北 -> 臺中 departure; the app started again, on home.
+            using var app = new AppSession();
+            app.SignIn();
+            app.Buy(kind: "2");
+            app.Restart();
             var old = Tickets()[0];
             SearchEight(app);
             app.Run("wait 600");

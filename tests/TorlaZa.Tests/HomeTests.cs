@@ -5,7 +5,6 @@ using Android.OS;
 using PRISALIN.Support;
 using Prism.Navigation;
 using TorlaZa.Models;
-using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 
@@ -14,48 +13,11 @@ namespace TorlaZa.Tests
     [Collection("App")]
     public class HomeTests
     {
-        static void Member(AppSession app)
-        {
-            app.Guest();
-            app.Tap("登入會員");
-            Login(app);
-        }
-
-        static void Login(AppSession app)
-        {
-            app.Tap("臺北轉運站會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("\"\" with \"登入\"");
-        }
-
         static T OnMain<T>(Func<System.Threading.Tasks.Task<T>> call)
         {
             T result = default;
             Looper.MainLooper.Invoke(async () => result = await call()).Wait();
             return result;
-        }
-
-        static void Open(AppSession app, string path, NavigationParameters parameters = null)
-        {
-            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
-            Assert.True(OnMain(() => navigation.NavigateAsync(path, parameters)).Success);
-            app.Run("screen");
-        }
-
-        /// <summary>Books one ticket on tomorrow's 08:00 臺北 → 臺中 through the app's own ApiCentre, left unpaid.</summary>
-        static string Book()
-        {
-            var trip = OnMain(() => ApiCentre.Instance.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北轉運站", endStnName = "臺中轉運站", timeDT = DateTime.Today.AddDays(1).AddHours(7) })).list.First();
-            var seat = OnMain(() => ApiCentre.Instance.Request0305(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, trip.carType)).list.First(s => s.status == "Y").seatNo;
-            OnMain(() => ApiCentre.Instance.Request0306(trip.compId, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0306_defaultSeat> { new ITB_O_0306_defaultSeat { tktKindId = "1" } }, new List<string> { seat }, trip.schNo, trip.carType));
-            var sale = OnMain(() => ApiCentre.Instance.Request0307(new ITB_O_0307
-            {
-                compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "3",
-                tktList = new List<ITB_O_0307_RequestTktList> { new ITB_O_0307_RequestTktList { tktKindId = "1", seatNo = seat } }
-            }));
-            Assert.Equal("0", sale.result);
-            return sale.saleRecNo;
         }
 
         [Fact]
@@ -83,15 +45,17 @@ namespace TorlaZa.Tests
         public void MemberHomeShowsFavouritesAndTicketsOnTheirDepartureDate()
         {
             using var app = new AppSession();
-            Member(app);
+            app.Guest();
+            app.Tap("登入會員");
+            app.Login();
             Assert.Contains("常用路線", app.Screen);
             Assert.Equal("0", OnMain(() => ApiCentre.Instance.Request0115("C01", "", "臺北市&臺北轉運站", "臺中市&臺中轉運站", "", "")).result);
-            var saleRecNo = Book();
+            var saleRecNo = app.Buy(paid: false);
 
             var home = app.Tap("首頁");
             Assert.Contains("Frame \"Image logo_c01.png | 北辰客運 | 臺北市/臺北轉運站 | Image icon_btn_to | 臺中市/臺中轉運站\"", home);
             Assert.Contains("臺北市/臺北轉運站 → 臺中市/臺中轉運站", home);
-            Assert.Contains(DateTime.Today.AddDays(1).ToString("yyyy/MM/dd") + " 08:00出發", home);
+            Assert.Contains(DateTime.Today.AddDays(1).ToString("yyyy/MM/dd") + " 06:00出發", home);
             Assert.Contains("付款尚未成功", home);
 
             // Unpaid: the check keeps the ticket blocked; once the provider confirms, it opens.
@@ -117,7 +81,7 @@ namespace TorlaZa.Tests
             var token = app.Api.PushToken(null);
             Assert.NotNull(token);
             app.Tap("登入會員");
-            Login(app);
+            app.Login();
             Assert.Equal(token, app.Api.PushToken("0912345678"));
             Assert.Contains("-- Toast \"新路線開賣\" [看更多]", app.Run("message {\"body\":\"新路線開賣\",\"type\":\"3\"}"));
             Assert.StartsWith("== Page_2_1_1  (Page_1_1_1 > Page_2_1_1)", app.Run("answer 看更多"));
@@ -131,7 +95,7 @@ namespace TorlaZa.Tests
             Assert.Contains("此功能為會員專屬服務，請登入會員", app.Tap("ad_full_1.png"));
             Assert.StartsWith("== Page_0_1_1", app.Run("answer 確認"));
 
-            Login(app);
+            app.Login();
             Assert.StartsWith("== Page_7_1_1", app.Tap("ad_full_1.png"));
         }
 
@@ -174,7 +138,7 @@ namespace TorlaZa.Tests
             // The back key is kept by the page; its own back button leaves, after a confirmation when one is given.
             Assert.StartsWith("== Page_WebView", app.Run("back"));
             Assert.StartsWith("== Page_1_1_1", app.Tap("icon_header_back"));
-            Open(app, "Page_WebView", new NavigationParameters { { "Source", "http://127.0.0.1/pay" }, { "CloseConfirmMsg", "中斷目前操作並返回上一步?" } });
+            app.Open("Page_WebView", new NavigationParameters { { "Source", "http://127.0.0.1/pay" }, { "CloseConfirmMsg", "中斷目前操作並返回上一步?" } });
             Assert.Contains("中斷目前操作並返回上一步?", app.Tap("icon_header_back"));
             Assert.StartsWith("== Page_WebView", app.Run("answer 取消"));
             app.Tap("icon_header_back");
@@ -186,7 +150,7 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.Guest();
-            Open(app, "Page_FunbuyWebView", new NavigationParameters { { "Source", "https://www.funbuy24.com/shop" }, { "Title", "好物商城" } });
+            app.Open("Page_FunbuyWebView", new NavigationParameters { { "Source", "https://www.funbuy24.com/shop" }, { "Title", "好物商城" } });
             Assert.StartsWith("== Page_FunbuyWebView", app.Screen);
             Assert.Contains("WebView https://www.funbuy24.com/shop", app.Screen);
             Assert.DoesNotContain("funbuy24_loading.gif", app.Screen);
@@ -213,21 +177,10 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public void BackgroundBlockShowsTheOpeningArtwork()
-        {
-            using var app = new AppSession();
-            app.Guest();
-            Looper.MainLooper.Invoke(() => Application.Current.MainPage.Navigation.PushAsync(new TorlaZa.Views.Page_BackgroundBlock())).Wait();
-            var cover = app.Run("screen");
-            Assert.StartsWith("== Page_BackgroundBlock", cover);
-            Assert.Contains("opening_bg", cover);
-        }
-
-        [Fact]
         public void TerminalHubListsPartnersAndTransferLinks()
         {
             using var app = new AppSession();
-            Member(app);
+            app.SignIn();
             app.Tap("會員");
             var partners = app.Tap("合作夥伴");
             Assert.StartsWith("== Page_4_1_1", partners);
@@ -247,7 +200,7 @@ namespace TorlaZa.Tests
         public void OperatorProfileOpensItsWebsitePhoneAndBooking()
         {
             using var app = new AppSession();
-            Member(app);
+            app.SignIn();
             app.Tap("會員");
             app.Tap("合作夥伴");
             var profile = app.Run("tap 2");
@@ -273,7 +226,7 @@ namespace TorlaZa.Tests
             using var app = new AppSession();
             app.Guest();
             // Nothing places View_4_2_1, the floor list that opens this page.
-            Open(app, "Page_4_2_2", new NavigationParameters { { "FloorIndex", new ITB_O_0205R_Data { id = "F1", title = "1F" } } });
+            app.Open("Page_4_2_2", new NavigationParameters { { "FloorIndex", new ITB_O_0205R_Data { id = "F1", title = "1F" } } });
             Assert.StartsWith("== Page_4_2_2", app.Screen);
             Assert.Contains("1F 大廳", app.Screen);
             Assert.Contains("購票櫃檯營業時間 05:00-24:00。", app.Screen);

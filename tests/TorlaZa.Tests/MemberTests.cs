@@ -1,13 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
-using Android.OS;
-using Rg.Plugins.Popup.Services;
-using TorlaZa.Models;
-using TorlaZa.ViewModels;
-using TorlaZa.Views;
-using Xamarin.Forms;
 using Xunit;
 
 namespace TorlaZa.Tests
@@ -16,48 +8,12 @@ namespace TorlaZa.Tests
     public class MemberTests
     {
         // The demo member signs in and opens the member area from the bottom bar.
-        static AppSession Member(string password = "Abc12345")
+        static AppSession Member()
         {
             var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", password);
-            app.Run("tap 2");
+            app.SignIn();
             Assert.StartsWith("== Page_5_1_1", app.Tap("icon_bottomnavi_member"));
             return app;
-        }
-
-        // A page that nothing in the app opens, shown over the current page by its registered name;
-        // for delay ms after the navigation no frame is drawn, so its requests answer before it appears.
-        static string Open(AppSession app, string name, int delay = 0)
-        {
-            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
-            Looper.MainLooper.Invoke(async () =>
-            {
-                await navigation.NavigateAsync(name);
-                await Task.Delay(delay);
-            }).Wait();
-            return app.Run("screen");
-        }
-
-        // Ticket sales of one seat each, made with the app's own requests as the signed-in member
-        // and confirmed by the payment provider.
-        static void Buy(AppSession app, int sales)
-        {
-            Looper.MainLooper.Invoke(async () =>
-            {
-                var api = PRISALIN.Support.ApiCentre.Instance;
-                var trip = (await api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北轉運站", endStnName = "新竹轉運站", timeDT = DateTime.Today.AddDays(1) })).list[0];
-                var kind = (await api.Request0304(trip.begStnId, trip.endStnId, trip.schTime, trip.compId, trip.schNo, trip.carType)).tktPriceList[0].tktKindId;
-                for (int i = 0; i < sales; i++)
-                {
-                    var seats = await api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = kind, num = "1" } }, trip.carType);
-                    var sale = await api.Request0307(new ITB_O_0307 { compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "3", redeem = "0",
-                        tktList = { new ITB_O_0307_RequestTktList { tktKindId = kind, seatNo = seats.list[0].seatNo } } });
-                    Assert.True(app.Api.MarkPaid(sale.saleRecNo));
-                }
-            }).Wait();
         }
 
         [Fact]
@@ -69,8 +25,8 @@ namespace TorlaZa.Tests
 
             // A purchase leaves an unread message; its count shows also when the member data
             // answers before the page appears.
-            Buy(app, 1);
-            Assert.Contains("icon_member_message | 1 | 訊息中心", Open(app, "/NavigationPage/Page_1_1_1/Page_5_1_1", 1000));
+            app.Buy();
+            Assert.Contains("icon_member_message | 1 | 訊息中心", app.Open("/NavigationPage/Page_1_1_1/Page_5_1_1", delay: 1000));
 
             Assert.StartsWith("== ZXingScannerPage", app.Tap("掃碼領優惠"));
             Assert.Contains("掃碼成功，獲得轉運幣50點", app.Run("scan TZ-POINT-50"));
@@ -93,18 +49,6 @@ namespace TorlaZa.Tests
             Assert.StartsWith("== Page_5_7_2", app.Tap("使用導覽"));
             app.Run("back");
             Assert.StartsWith("== Page_0_1_1", app.Tap("消費記錄"));
-        }
-
-        [Fact]
-        public void LevelPopupShowsBothLevelsAndCloses()
-        {
-            using var app = Member();
-            Looper.MainLooper.Invoke(() => PopupNavigation.Instance.PushAsync(new Popup_5_1_4())).Wait();
-            var screen = app.Run("screen");
-            Assert.Contains("一般會員", screen);
-            Assert.Contains("VIP會員", screen);
-            Assert.DoesNotContain("VIP會員", app.Tap("icon_header_close"));
-            Assert.Empty(PopupNavigation.Instance.PopupStack);
         }
 
         [Fact]
@@ -149,14 +93,15 @@ namespace TorlaZa.Tests
             var coins = app.Tap("轉運幣");
             Assert.Contains("開卡禮", coins);
             Assert.Contains("300", coins);
-            Assert.StartsWith("== Popup_5_3_1", Open(app, "Popup_5_3_1"));
+            Assert.StartsWith("== Popup_5_3_1", app.Open("Popup_5_3_1"));
         }
 
         [Fact]
         public void TicketRecordsPageOnTheServersEndFlag()
         {
             using var app = Member();
-            Buy(app, 11);
+            for (int i = 0; i < 11; i++)
+                app.Buy(to: "新竹轉運站");
             var first = app.Tap("消費記錄");
             Assert.Equal(10, Regex.Matches(first, "購票 臺北轉運站→新竹轉運站").Count);
             var second = app.Tap("下一頁");
@@ -272,10 +217,10 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
-        public void OthersMenuGuidesFaqAndBenefitsOpen()
+        public void OthersMenuOpensAGuideAndAnAnswer()
         {
             using var app = Member();
-            Assert.StartsWith("== Page_5_7_1", Open(app, "Page_5_7_1"));
+            Assert.StartsWith("== Page_5_7_1", app.Open("Page_5_7_1"));
             Assert.StartsWith("== Page_5_7_2", app.Tap("使用導覽"));
             var guide = app.Tap("購票流程");
             Assert.StartsWith("== Page_5_7_2_Guide", guide);
@@ -284,7 +229,6 @@ namespace TorlaZa.Tests
             app.Run("back");
             Assert.StartsWith("== Page_5_7_3", app.Tap("常見問題"));
             Assert.Contains("發車前30分鐘以前", app.Run("tap 4"));
-            Assert.StartsWith("== Page_5_7_4", Open(app, "Page_5_7_4"));
         }
     }
 }

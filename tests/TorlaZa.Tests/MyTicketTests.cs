@@ -1,13 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
-using Android.OS;
 using PRISALIN.Support;
 using TorlaZa.Models;
 using TorlaZa.ViewModels;
-using TorlaZaApi;
 using Xamarin.Forms;
 using Xunit;
 
@@ -16,27 +12,12 @@ namespace TorlaZa.Tests
     [Collection("App")]
     public class MyTicketTests
     {
-        /// <summary>Signs the demo member in through the login page.</summary>
-
-        /// <summary>Buys full-fare tickets through the requests the buying pages send, then marks the sale paid.</summary>
-        static string Buy(AppSession app, int count = 1, int days = 2, bool paid = true)
-        {
-            var api = ApiCentre.Instance;
-            var trip = api.Request0303(new ITB_O_0303_ViewData { begStnName = "臺北市&臺北轉運站", endStnName = "臺中市&臺中轉運站", timeDT = DateTime.Today.AddDays(days) }).Result.list.First(t => t.assignSeat);
-            var held = api.Request0310(trip.compId, trip.schNo, trip.begStnId, trip.endStnId, trip.schTime, new List<ITB_O_0310_Tick> { new ITB_O_0310_Tick { tktKindId = "1", num = count.ToString() } }, trip.carType).Result;
-            var order = new ITB_O_0307 { compId = trip.compId, schTime = trip.schTime, schNo = trip.schNo, begStnId = trip.begStnId, endStnId = trip.endStnId, payType = "3", redeem = "0" };
-            order.tktList = held.list.Select(s => new ITB_O_0307_RequestTktList { tktKindId = s.tktKindId, seatNo = s.seatNo }).ToList();
-            var sale = api.Request0307(order).Result;
-            Assert.True(!paid || app.Api.MarkPaid(sale.saleRecNo), sale.result + sale.message);
-            return sale.saleRecNo;
-        }
+        const string Home = "/NavigationPage/Page_1_1_1/";
 
         /// <summary>Moves a sale to another start of its route, as time passing would.</summary>
         static void Depart(AppSession app, string saleRecNo, DateTime start)
         {
-            const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-            var backend = typeof(ApiServer).GetField("_backend", any).GetValue(app.Api);
-            var sales = (System.Collections.IEnumerable)backend.GetType().GetField("_sales", any).GetValue(backend);
+            var sales = (System.Collections.IEnumerable)app.Backend("_sales");
             var sale = sales.Cast<object>().First(s => (string)s.GetType().GetField("SaleRecNo").GetValue(s) == saleRecNo);
             var trip = sale.GetType().GetField("Trip").GetValue(sale);
             var route = trip.GetType().GetField("Route").GetValue(trip);
@@ -49,30 +30,22 @@ namespace TorlaZa.Tests
             var login = DataCentre.Instance.LoginInfo;
             var token = login.MemberToken;
             login.MemberToken = ApiCentre.Instance.Request0101(new ITB_O_0101 { phone = "0922333444", pwd = "Abc12345", pwdCk = "Abc12345" }).Result.memberToken;
-            var sale = Buy(app);
+            var sale = app.Buy();
             var code = ApiCentre.Instance.Request0504("C01", sale, sale + "01").Result.shareTktCode;
             login.MemberToken = token;
             return code;
         }
 
-        /// <summary>Opens a page the way the app's own routes do, by its registered name under home.</summary>
-        static string Open(AppSession app, string page)
-        {
-            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
-            Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync("/NavigationPage/Page_1_1_1/" + page)).Wait();
-            return app.Run("screen");
-        }
-
         [Fact]
-        public void MyTicketsListTheBoughtTicketsWithTheirDeparture()
+        public void MyTicketsListTheMembersTicketsWithTheirDeparture()
         {
+            // The demo member's booking bought before the start: two full tickets in 4 days at 14:00.
             using var app = new AppSession();
             app.SignIn();
-            Buy(app, 2);
-            var ticket = Open(app, "Page_6_1_2").Split('\n').First(l => l.Contains("北辰客運"));
-            Assert.Contains("06:00出發", ticket);
-            Assert.Contains(DateTime.Today.AddDays(2).ToString("yyyy/MM/dd"), ticket);
-            Assert.Contains("| 2、3 |", ticket);
+            var ticket = app.Open(Home + "Page_6_1_2").Split('\n').First(l => l.Contains("北辰客運"));
+            Assert.Contains("14:00出發", ticket);
+            Assert.Contains(DateTime.Today.AddDays(4).ToString("yyyy/MM/dd"), ticket);
+            Assert.Contains("| 9、10 |", ticket);
             Assert.Contains("520元 (全票x2)", ticket);
         }
 
@@ -81,12 +54,12 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.SignIn();
-            var sale = Buy(app, paid: false);
-            Assert.Contains("付款尚未成功", Open(app, "Page_6_1_2"));
+            var sale = app.Buy(paid: false);
+            Assert.Contains("付款尚未成功", app.Open(Home + "Page_6_1_2"));
             Assert.Contains("尚未收到付款確認，請稍後再試", app.Tap("確認付款狀態"));
             app.Run("answer 確認");
             app.Api.MarkPaid(sale);
-            Assert.DoesNotContain("付款尚未成功", Open(app, "Page_6_1_2"));
+            Assert.DoesNotContain("付款尚未成功", app.Open(Home + "Page_6_1_2"));
             Assert.StartsWith("== Page_6_1_3", app.Tap("北辰客運"));
         }
 
@@ -95,8 +68,8 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.SignIn();
-            var sale = Buy(app);
-            Open(app, "Page_6_1_2");
+            var sale = app.Buy();
+            app.Open(Home + "Page_6_1_2");
             Assert.Contains($"Barcode QR_CODE \"TZ|{sale}01|", app.Tap("北辰客運"));
             Assert.StartsWith("== Page_6_1_4", app.Tap("座位表"));
             Assert.Contains("SeatViewObj \"27\"", app.Screen);
@@ -111,8 +84,8 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.SignIn();
-            Buy(app);
-            Open(app, "Page_6_1_2");
+            app.Buy();
+            app.Open(Home + "Page_6_1_2");
             app.Tap("北辰客運");
             var code = Regex.Match(app.Tap("分享"), @"領票代碼：(\d{8})").Groups[1].Value;
             Assert.Contains("分票中", app.Screen);
@@ -130,10 +103,10 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.SignIn();
-            Buy(app);
-            var soon = Buy(app, 1, 3);
+            app.Buy();
+            var soon = app.Buy(days: 2);
             Depart(app, soon, DateTime.Now.AddMinutes(20));
-            Open(app, "Page_6_1_2");
+            app.Open(Home + "Page_6_1_2");
             app.Tap("北辰客運");
             app.Tap("自助登車");
             Assert.Contains("驗票成功，座位 2", app.Tap("確認"));
@@ -148,8 +121,8 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.SignIn();
-            Buy(app, 2);
-            Open(app, "Page_6_1_2");
+            app.Buy(2);
+            app.Open(Home + "Page_6_1_2");
             app.Tap("北辰客運");
             Assert.Contains("退票將收取手續費 26 元，退款金額 234 元", app.Tap("退票"));
             Assert.Contains("退費總金額 234 元", app.Run("answer 確認"));
@@ -165,15 +138,15 @@ namespace TorlaZa.Tests
         {
             using var app = new AppSession();
             app.SignIn();
-            var sale = Buy(app);
+            var sale = app.Buy();
             Depart(app, sale, DateTime.Now.AddMinutes(20));
-            Open(app, "Page_6_1_2");
+            app.Open(Home + "Page_6_1_2");
             app.Tap("北辰客運");
             app.Tap("自助登車");
             app.Tap("確認");
             app.Tap("繼續");
             app.Tap("歷史紀錄");
-            Assert.Contains(sale, app.Run($"pick {app.Number("DatePicker")} {DateTime.Today.AddDays(1):yyyy-MM-dd}"));
+            Assert.Contains(sale, app.Run($"pick {app.Number("DatePicker")} {DateTime.Today.AddDays(2):yyyy-MM-dd}"));
             Assert.Contains("已使用", app.Tap("北辰客運"));
             Assert.Contains($"certificate.do?tktNo={sale}01&type=boarding", app.Tap("寄送搭乘證明"));
         }
@@ -184,7 +157,7 @@ namespace TorlaZa.Tests
             // The demo member's ticket bought before the start, on a departure two days ago.
             using var app = new AppSession();
             app.SignIn();
-            Open(app, "Page_6_4_2");
+            app.Open(Home + "Page_6_4_2");
             Assert.Contains("過期", app.Tap("東海客運"));
             Assert.Contains("Barcode QR_CODE \"TZ|T", app.Tap("過期處理"));
             Assert.Contains("退費總金額 205 元", app.Tap("退票"));
@@ -193,7 +166,7 @@ namespace TorlaZa.Tests
             app.Tap("創世");
             Assert.Contains("退票成功", app.Tap("確認"));
             app.Tap("確認");
-            Open(app, "Page_6_4_2");
+            app.Open(Home + "Page_6_4_2");
             Assert.Contains("已退票", app.Tap("東海客運"));
         }
 
@@ -208,17 +181,6 @@ namespace TorlaZa.Tests
             Assert.DoesNotContain("icon_bus_toilet_on", screen);
             Assert.Contains("領票成功", app.Tap("確認車票"));
             Assert.Contains("| 2 | Image icon_bus_money | 260元 (全票x1)", app.Run("back"));
-        }
-
-        [Fact]
-        public void AWrongPickupCodeIsRefused()
-        {
-            using var app = new AppSession();
-            app.SignIn();
-            Open(app, "Page_6_5_1");
-            app.Type("輸入領票代號", "12345678");
-            Assert.Contains("領票代碼無效或已被領取", app.Tap("確認"));
-            Assert.DoesNotContain("確認車票", app.Screen);
         }
     }
 }

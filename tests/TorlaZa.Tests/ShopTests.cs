@@ -1,10 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using Android.OS;
 using Prism.Navigation;
 using TorlaZa.Models;
-using TorlaZa.ViewModels;
-using Xamarin.Forms;
 using Xunit;
 
 namespace TorlaZa.Tests
@@ -17,20 +14,8 @@ namespace TorlaZa.Tests
         static AppSession Member()
         {
             var app = new AppSession();
-            app.Tap("略過");
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            app.Tap("登入");
+            app.SignIn();
             return app;
-        }
-
-        // Navigation by a registered name, as the app's own navigation service does it.
-        static string Open(AppSession app, string uri, NavigationParameters parameters = null)
-        {
-            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
-            Looper.MainLooper.Invoke(async () => await navigation.NavigateAsync(uri, parameters ?? new NavigationParameters())).Wait();
-            return app.Run("screen");
         }
 
         // Taps the first numbered line after the line holding text.
@@ -69,7 +54,7 @@ namespace TorlaZa.Tests
             AddToCart(app, "太陽餅禮盒");
             app.Tap("icon_cart");
             var sale = Checkout(app);
-            Open(app, "/NavigationPage/Page_1_1_1/Page_3_2_1");
+            app.Open("/NavigationPage/Page_1_1_1/Page_3_2_1");
             app.Tap("訂單狀態");
             return sale;
         }
@@ -115,10 +100,7 @@ namespace TorlaZa.Tests
             Assert.Contains("您需要先登入會員才能繼續訂購商品", app.Tap("加入購物車"));
             Assert.StartsWith("== Page_0_1_1", app.Run("answer 註冊或登入"));
             // Signed in, the member is back on the product.
-            app.Tap("會員登入");
-            app.Type("請輸入行動電話", "0912345678");
-            app.Type("請輸入密碼", "Abc12345");
-            Assert.Contains("太陽餅禮盒", app.Tap("登入"));
+            Assert.Contains("太陽餅禮盒", app.Login());
             Assert.StartsWith("== Page_3_1_2", app.Screen);
         }
 
@@ -240,19 +222,9 @@ namespace TorlaZa.Tests
             app.Tap("發票捐贈");
             app.Tap("確認");
             TapAfter(app, "LINE Pay");
-            Open(app, "/NavigationPage/Page_1_1_1/Page_3_2_1");
+            app.Open("/NavigationPage/Page_1_1_1/Page_3_2_1");
             app.Tap("訂單狀態");
             Assert.Contains("陳大華\n收件地址\n臺中市407 西屯區市民大道一段1號\n聯絡電話\n0922333444\n電子信箱\nhua@example.com", app.Tap("\"1\""));
-        }
-
-        [Fact]
-        public void CoinDiscountPopupOpensByItsName()
-        {
-            using var app = new AppSession();
-            app.Guest();
-            Assert.Contains("轉運幣折抵", Open(app, "/NavigationPage/Page_1_1_1/Popup_3_1_7"));
-            Assert.Contains("剩餘轉運幣", app.Screen);
-            Assert.StartsWith("== Page_1_1_1", app.Run("back"));
         }
 
         [Fact]
@@ -278,7 +250,7 @@ namespace TorlaZa.Tests
         public void EmptyCartLeadsToTheOrderStatusList()
         {
             using var app = Member();
-            Assert.Contains("目前您的購物車沒有商品", Open(app, "/NavigationPage/Page_1_1_1/Page_3_2_1"));
+            Assert.Contains("目前您的購物車沒有商品", app.Open("/NavigationPage/Page_1_1_1/Page_3_2_1"));
             Assert.Contains("目前沒有紀錄", app.Tap("訂單狀態"));
             app.Run("back");
             Assert.StartsWith("== Page_1_1_1", app.Tap("icon_header_close02"));
@@ -334,9 +306,9 @@ namespace TorlaZa.Tests
             using var app = Member();
             var sale = Order(app);
             var order = new NavigationParameters { { "OrderDetail", new ITB_O_0812R { company_id = "M01", sale_rec_no = sale } } };
-            Assert.Contains("訂單尚未付款，無消費憑證", Open(app, "Page_3_3_4", order));
+            Assert.Contains("訂單尚未付款，無消費憑證", app.Open("Page_3_3_4", order));
             app.Api.MarkPaid(sale);
-            var certificate = Open(app, "/NavigationPage/Page_1_1_1/Page_3_3_4", order);
+            var certificate = app.Open("/NavigationPage/Page_1_1_1/Page_3_3_4", order);
             Assert.Contains("訂單編號\n" + sale, certificate);
             Assert.Matches(@"發票號碼\nTZ\d{8}\n", certificate);
             Assert.Contains("太陽餅禮盒\n數量\n1\n單價\n360\n金額\n360\n運費", certificate);

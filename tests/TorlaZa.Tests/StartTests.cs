@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Android.OS;
 using Prism.Ioc;
-using TorlaZa.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 
@@ -41,15 +40,12 @@ namespace TorlaZa.Tests
             Looper.MainLooper.Invoke(async () => typeof(App).GetMethod("RegisterTypes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Application.Current, new object[] { names })).Wait();
             Assert.Equal(81, names.Pages.Count);
             var failed = new List<string>();
-            var navigation = ((Page_Base_ViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext).NavigationService;
             foreach (var name in names.Pages)
             {
-                Prism.Navigation.INavigationResult result = null;
-                Looper.MainLooper.Invoke(async () => result = await navigation.NavigateAsync("/NavigationPage/Page_1_1_1/" + name)).Wait();
-                var screen = app.Run("screen");
                 // PageMain routes on by itself (to the login landing, with no member signed in).
-                if (result?.Success != true || name != "PageMain" && !screen.StartsWith("== " + name))
-                    failed.Add(name + ": " + (result?.Exception?.Message ?? screen.Split('\n')[0]));
+                var screen = Record.Exception(() => app.Open("/NavigationPage/Page_1_1_1/" + name))?.Message ?? app.Screen;
+                if (!screen.StartsWith("== " + (name == "PageMain" ? "" : name)))
+                    failed.Add(name + ": " + screen.Split('\n')[0]);
             }
             Assert.Empty(failed);
         }
