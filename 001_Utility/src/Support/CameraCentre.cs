@@ -187,9 +187,7 @@ namespace Utility.Support
         {
             var img = base64Image;
             byte[] Base64Stream = Convert.FromBase64String(img);
-            var stream = new MemoryStream(Base64Stream);
-
-            return ImageSource.FromStream(() => stream);
+            return ImageSource.FromStream(() => new MemoryStream(Base64Stream));
         }
 
         /// <summary>
