@@ -50,7 +50,7 @@ namespace Utility.Toolbox.Extensions
         /// <returns></returns>
         public static Expression<Func<T, bool>> And<T>(this Expression<Func<T, bool>> first, Expression<Func<T, bool>> second)
         {
-            return Compose(first, second, Expression.And);
+            return Compose(first, second, Expression.AndAlso);
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Utility.Toolbox.Extensions
         /// <returns></returns>
         public static Expression<Func<T, bool>> Or<T>(this Expression<Func<T, bool>> first, Expression<Func<T, bool>> second)
         {
-            return Compose(first, second, Expression.Or);
+            return Compose(first, second, Expression.OrElse);
         }
    
         #endregion
