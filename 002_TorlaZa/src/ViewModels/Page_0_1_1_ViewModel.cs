@@ -60,9 +60,9 @@ namespace TorlaZa.ViewModels
 
             AppearingCommand = new DelegateCommand(() =>
             {
-                // Third-party buttons show only when DataCentre's review value differs from the
-                // device version and review.IsEmpty() holds.
-                Login3rdVisible = DataCentre.Instance.review != DependencyService.Get<IDevice>().Version && DataCentre.Instance.review.IsEmpty();
+                // Third-party buttons show when DataCentre's review value differs from the
+                // device version or review.IsEmpty() holds.
+                Login3rdVisible = DataCentre.Instance.review != DependencyService.Get<IDevice>().Version || DataCentre.Instance.review.IsEmpty();
                 // The Apple button needs both iOS and a visible third-party row.
                 IsIOS = Device.RuntimePlatform == Device.iOS && Login3rdVisible;
                 HideLoading();
