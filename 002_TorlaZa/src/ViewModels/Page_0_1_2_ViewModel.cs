@@ -149,9 +149,9 @@ namespace TorlaZa.ViewModels
 
                     case "S002":
                         {
-                            // OPEN_ID is passed as the login type here too, the same value
-                            // Page_0_1_7 sends to Page_0_1_8.
-                            param.Add("LoginType", ELoginMode.OPEN_ID);
+                            // MEMBER is passed as the login type here, since this is a
+                            // phone-and-password login.
+                            param.Add("LoginType", ELoginMode.MEMBER);
                             param.Add("Phone", Phone);
                             await NavigationService.NavigateAsync($"Page_0_1_8", param);
 
