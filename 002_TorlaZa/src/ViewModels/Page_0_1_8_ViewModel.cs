@@ -178,6 +178,8 @@ namespace TorlaZa.ViewModels
                         // Navigation waits until the user confirms the popup.
                         popup_2_1_3.Confirmed += async (object sender, EventArgs e) =>
                         {
+                          try
+                          {
                             await PopPopupAsync();
 
                             //更新登入後的訊息
@@ -210,6 +212,10 @@ namespace TorlaZa.ViewModels
                                 //到首頁
                                 await NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1");
                             }
+                          }
+                          catch (Exception)
+                          {
+                          }
                         };
 
                         // Stored before the popup opens, so the token is already in place when the
