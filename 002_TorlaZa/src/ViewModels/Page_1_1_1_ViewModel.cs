@@ -605,7 +605,12 @@ namespace TorlaZa.ViewModels
                         }
                     }
                 }
-                catch (Exception) { HideLoading(); }
+                catch (Exception)
+                {
+                    HideLoading();
+                    if (obj is Page_6_1_2_ViewModel.Page_6_1_2_MyTicketData ticket && ticket.BlockButtonText == "查詢訂單狀態中...")
+                        ticket.BlockButtonText = "確認付款狀態";
+                }
             });
 
             // "close" hides the full-page ad and reports it via Request0411. "data" does the same
