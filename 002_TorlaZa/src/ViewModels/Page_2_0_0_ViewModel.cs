@@ -39,14 +39,18 @@ namespace TorlaZa.ViewModels
             NavigationService = navigationService;
             PageDialogService = pageDialogService;
 
-            // A single try covers all three loads in order, so a failure leaves the later lists as
-            // they were. Errors are swallowed with no message.
+            // Each load has its own try, so a failure leaves only that list as it was. Any
+            // failure shows one message after all loads have run.
             AppearingCommand = new DelegateCommand(async () => {
+                var failed = false;
                 try
                 {
                     var result = await PRISALIN.Support.DataCentre.Instance.BusMenuData(false);
                     MenuList = result.list.Select(s => new FunctionMenuObject { Icon = s.image, Title = s.name, Tag = s }).ToList().ToObservableCollection();
-
+                }
+                catch (Exception) { failed = true; }
+                try
+                {
                     var result0409 = await PRISALIN.Support.ApiCentre.Instance.Request0409(new ITB_O_0409 { type = "6" });
                     // Lists are replaced only when the result is "0"; any other code keeps the
                     // current items.
@@ -54,7 +58,10 @@ namespace TorlaZa.ViewModels
                     {
                         BannerList = result0409.list.Select(s => new TabObject { Data = s, Image = s.image }).ToList().ToObservableCollection();
                     }
-
+                }
+                catch (Exception) { failed = true; }
+                try
+                {
                     var result0813 = await PRISALIN.Support.ApiCentre.Instance.Request0813(new ITB_O_0813() { });
                     if (result0813.result == "0")
                     {
@@ -72,7 +79,9 @@ namespace TorlaZa.ViewModels
                         }).ToList().ToObservableCollection();
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { failed = true; }
+                if (failed)
+                    await PageDialogService.DisplayAlertAsync("", "資料載入失敗，請稍後再試", "確認");
             });
 
             BannerCommand = new DelegateCommand<TabObject>(async (obj) => {
