@@ -386,7 +386,8 @@ namespace TorlaZa.ViewModels
             }
             catch (Exception ex)
             {
-
+                HideLoading();
+                MapSelectPinVisible = true;
             }
         }
 
