@@ -92,11 +92,11 @@ namespace TorlaZa.ViewModels
                 {
                     error += $"{errorMsg}{Environment.NewLine}";
                 }
-                if (string.IsNullOrEmpty(City))
+                if (string.IsNullOrEmpty(City) || City == "縣市")
                 {
                     error += $"尚未選擇縣市{Environment.NewLine}";
                 }
-                if (string.IsNullOrEmpty(Zone))
+                if (string.IsNullOrEmpty(Zone) || Zone == "區域")
                 {
                     error += $"尚未選擇地區{Environment.NewLine}";
                 }
