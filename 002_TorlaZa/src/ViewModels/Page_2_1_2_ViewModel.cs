@@ -493,7 +493,7 @@ namespace TorlaZa.ViewModels
 
         /// <summary>
         /// This method is async void, so callers cannot await it. The list and header change after
-        /// the request returns, and any failure ends here with no message.
+        /// the request returns, and any failure ends here with a toast.
         /// </summary>
         public async void RefreshData(ITB_O_0303_ViewData condition, int timeAdjust = 0)
         {
@@ -592,7 +592,11 @@ namespace TorlaZa.ViewModels
                     DataCentre.Instance.ToastMessage(result.message ?? "", false);
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                HideLoading();
+                DataCentre.Instance.ToastMessage("搜尋失敗，請稍後再試", false);
+            }
 
         }
 
