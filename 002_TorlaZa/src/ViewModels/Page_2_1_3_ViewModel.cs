@@ -132,8 +132,9 @@ namespace TorlaZa.ViewModels
                 catch (Exception)
                 {
                     // Hides the loading indicator so it does not stay on screen after a failure.
-                    // No message is shown to the traveller.
+                    // A message tells the traveller that the booking did not go through.
                     HideLoading();
+                    DataCentre.Instance.ToastMessage("訂票失敗，請稍後再試", true);
                 }
             });
         }
@@ -299,6 +300,8 @@ namespace TorlaZa.ViewModels
             }
             catch (Exception)
             {
+                HideLoading();
+                DataCentre.Instance.ToastMessage("無法取得票種資料，請稍後再試", true);
             }
         }
 
