@@ -148,13 +148,10 @@ namespace TorlaZa.ViewModels
             {
                 try
                 {
-                    // Tapping a seat that is already selected does nothing, so this command only
-                    // ever adds selections.
-                    if (obj.IsSelected)
-                        return;
+                    // Tapping a seat that is already selected clears it.
                     // A seat can be picked only while fewer than SeatLimit seats are selected, and
                     // only if its status is "D" or "Y".
-                    if (SeatsColumn_1.Concat(SeatsColumn_2).Concat(SeatsColumn_3).Concat(SeatsColumn_4).Concat(SeatsColumn_5).Count(s => s.IsSelected) < SeatLimit && (obj.status == "D" || obj.status == "Y"))
+                    if ((obj.IsSelected || SeatsColumn_1.Concat(SeatsColumn_2).Concat(SeatsColumn_3).Concat(SeatsColumn_4).Concat(SeatsColumn_5).Count(s => s.IsSelected) < SeatLimit) && (obj.status == "D" || obj.status == "Y"))
                     {
                         obj.IsSelected = !obj.IsSelected;
                         var select = SeatsColumn_1.Concat(SeatsColumn_2).Concat(SeatsColumn_3).Concat(SeatsColumn_4).Concat(SeatsColumn_5).Count(f => f.IsSelected);
@@ -174,6 +171,8 @@ namespace TorlaZa.ViewModels
         }       
         public async void ProcessBookSeat()
         {
+            try
+            {
             ShowLoading("取得座位...");
             var getSeatResult = await ApiCentre.Instance.Request0305(OrderData.OrderData.compId, OrderData.OrderData.schNo, OrderData.begStnId, OrderData.endStnId, OrderData.schTime, OrderData.carType);
             HideLoading();
@@ -229,6 +228,8 @@ namespace TorlaZa.ViewModels
                     await NavigationService.GoBackAsync();
                 }
             }
+            }
+            catch (Exception) { HideLoading(); }
         }
         /// <summary>
         /// Returns one entry per ticket bought. For example, tickets of kinds with SelectedCount 2
