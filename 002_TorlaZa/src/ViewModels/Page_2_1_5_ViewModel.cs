@@ -350,17 +350,17 @@ namespace TorlaZa.ViewModels
                         // ticket's cut price, it is the full sum (500 points, 2 × 150 → 300). If
                         // they cover at least the largest single cut price, it is whole multiples
                         // of that price (250 points, max 100 → 200). Otherwise it is -1, which
-                        // hides the option. The max is taken over every picked kind, including
-                        // kinds with SelectedCount 0.
+                        // hides the option. The max is taken over the kinds with SelectedCount
+                        // above 0.
                         if (totalAmout >= totalPrice)
                         {
                             //轉運幣足夠折抵全部
                             DiscountAmount = totalPrice;
                         }
-                        else if (totalAmout >= PickTicketData.Max(m => Utility.Toolbox.Extensions.StringExtension.GetInt(m.tktPriceCut, 0)))
+                        else if (totalAmout >= PickTicketData.Where(w => w.SelectedCount > 0).Max(m => Utility.Toolbox.Extensions.StringExtension.GetInt(m.tktPriceCut, 0)))
                         {
                             //部分折抵
-                            var oneToMany = totalAmout / PickTicketData.Max(m => Utility.Toolbox.Extensions.StringExtension.GetInt(m.tktPriceCut, 0)) * PickTicketData.Max(m => Utility.Toolbox.Extensions.StringExtension.GetInt(m.tktPriceCut, 0));
+                            var oneToMany = totalAmout / PickTicketData.Where(w => w.SelectedCount > 0).Max(m => Utility.Toolbox.Extensions.StringExtension.GetInt(m.tktPriceCut, 0)) * PickTicketData.Where(w => w.SelectedCount > 0).Max(m => Utility.Toolbox.Extensions.StringExtension.GetInt(m.tktPriceCut, 0));
                             if (totalAmout >= oneToMany)
                             {
                                 DiscountAmount = oneToMany;
