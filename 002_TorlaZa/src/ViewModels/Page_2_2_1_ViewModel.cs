@@ -558,6 +558,8 @@ namespace TorlaZa.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    this.HideLoading();
+                    DataCentre.Instance.ToastMessage("查詢失敗，請稍後再試", false);
                 }
             });
 
@@ -636,6 +638,8 @@ namespace TorlaZa.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    this.HideLoading();
+                    DataCentre.Instance.ToastMessage("查詢失敗，請稍後再試", false);
                 }
             });
             this.SetDateCommand = new DelegateCommand<object>((obj) =>
@@ -968,6 +972,8 @@ namespace TorlaZa.ViewModels
             }
             catch (Exception ex)
             {
+                this.HideLoading();
+                DataCentre.Instance.ToastMessage("查詢失敗，請稍後再試", false);
             }
         }
         /// <summary>
