@@ -503,7 +503,11 @@ namespace TorlaZa.ViewModels
                     DataCentre.Instance.ToastMessage(result.message ?? "", false);
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                HideLoading();
+                DataCentre.Instance.ToastMessage("搜尋失敗，請稍後再試", false);
+            }
         }
 
         private ObservableCollection<BusCompany_FilterCellData> GetFilterCellData(List<BusCompany_FilterCellViewData> dataList)
