@@ -235,6 +235,7 @@ namespace TorlaZa.ViewModels
                 }
                 catch (Exception)
                 {
+                    IsFuctionEnable = true;
                 }
             });
 
