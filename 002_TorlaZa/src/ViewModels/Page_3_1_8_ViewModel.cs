@@ -51,8 +51,9 @@ namespace TorlaZa.ViewModels
             set { SetProperty(ref _ticketHeight, value); }
         }
         /// <summary>
-        /// Set when automatic polling starts, or after a failed LINE Pay confirmation that still
-        /// returns a number. ConfirmCommand forwards it as ShopSaleRecNo.
+        /// Set when the page is opened with a sale number, after a LINE Pay confirmation (a failed
+        /// one only when it still returns a number), and when automatic polling starts.
+        /// ConfirmCommand forwards it as ShopSaleRecNo.
         /// </summary>
         public string SaleRecNo { get; set; }
         public ICommand CartCommand { get; set; }
@@ -323,6 +324,7 @@ namespace TorlaZa.ViewModels
             }
             catch (Exception ex)
             {
+                HideLoading();
                 return false;
             }
         }
@@ -399,6 +401,7 @@ namespace TorlaZa.ViewModels
                     });
                     if (lineResult.result == "0")
                     {
+                        this.SaleRecNo = lineResult.saleRecNo;
                         await CheckPaymentStatusAndRefreshView(lineResult.saleRecNo);
                         // Polling starts only when the first check leaves the status pending (0).
                         if (PaymentFail == 0)
@@ -420,6 +423,7 @@ namespace TorlaZa.ViewModels
                 }
                 else if (parameters.ContainsKey("SaleRecNo") && parameters["SaleRecNo"] is string saleRecNo)
                 {
+                    this.SaleRecNo = saleRecNo;
                     await CheckPaymentStatusAndRefreshView(saleRecNo);
                     if (PaymentFail == 0)
                     {
