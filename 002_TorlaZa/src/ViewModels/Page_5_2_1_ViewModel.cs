@@ -91,6 +91,9 @@ namespace TorlaZa.ViewModels
 
             AppearingCommand = new DelegateCommand(() =>
             {
+                // A message tap clears IsFuctionEnable before it navigates; coming back enables
+                // the messages again.
+                IsFuctionEnable = true;
                 // SetProperty only raises a change when the value differs, so this forces a reload
                 // of page 1 of the current tab every time the page appears.
                 OnPropertyChanged(new PropertyChangedEventArgs("TabPosition"));
@@ -209,8 +212,13 @@ namespace TorlaZa.ViewModels
                                         await this.NavigationService.NavigateAsync($"/{PageCollection.NavigationPage}/Page_1_1_1/Page_2_0_0");
                                         break;
                                     default:
+                                        IsFuctionEnable = true;
                                         break;
                                 }
+                            }
+                            else
+                            {
+                                IsFuctionEnable = true;
                             }
                         }
                     }
@@ -283,7 +291,7 @@ namespace TorlaZa.ViewModels
                         }
                         // If any request throws, the catch below returns false and IsEnd is not
                         // updated.
-                        await Task.WhenAll(tasks).ConfigureAwait(false);
+                        await Task.WhenAll(tasks);
                     }
                     //只有最後一頁會等於true
                     IsEnd = getbulltin.isEnd;
