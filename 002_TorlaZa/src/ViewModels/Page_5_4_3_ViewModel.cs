@@ -478,9 +478,9 @@ namespace TorlaZa.ViewModels
 
                     var type = await PageDialogService.DisplayActionSheetAsync("", "取消", null, busNames.ToArray());
 
-                    // The action sheet returns the cancel text when the user backs out, so that
-                    // text is compared here.
-                    if (type != "取消")
+                    // The action sheet returns the cancel text for its cancel button and null when
+                    // it is dismissed; both keep the current choice.
+                    if (type != null && type != "取消")
                     {
                         ChooseBus = type;
                     }
@@ -502,7 +502,7 @@ namespace TorlaZa.ViewModels
                 };
                 var type = await PageDialogService.DisplayActionSheetAsync("", "取消", null, cities.ToArray());
 
-                if (type != "取消")
+                if (type != null && type != "取消")
                 {
                     Repeat = type;
                 }
@@ -522,7 +522,7 @@ namespace TorlaZa.ViewModels
 
                 var type = await PageDialogService.DisplayActionSheetAsync("", "取消", null, cities.ToArray());
 
-                if (type != "取消")
+                if (type != null && type != "取消")
                 {
                     Remind = type;
                 }
