@@ -209,8 +209,10 @@ namespace TorlaZa.ViewModels
                             return;
                         }
                         //不為空的檢驗
-                        if ((Address.IsAny() || City.IsAny() || Zone.IsAny()) &&
-                            (Address.IsEmpty() || City.IsEmpty() || Zone.IsEmpty()))
+                        var checkCity = City == "縣市" ? "" : City;
+                        var checkZone = Zone == "區域" ? "" : Zone;
+                        if ((Address.IsAny() || checkCity.IsAny() || checkZone.IsAny()) &&
+                            (Address.IsEmpty() || checkCity.IsEmpty() || checkZone.IsEmpty()))
 
                         {
                             await PageDialogService.DisplayAlertAsync("", "縣市、鄉鎮地區、地址內容必須完整輸入", "確認");
@@ -242,8 +244,8 @@ namespace TorlaZa.ViewModels
                             DataCentre.Instance.LoginInfo.Email = Email;
                             DataCentre.Instance.LoginInfo.Gender = Gender == "男" ? "1" : "2";
                             DataCentre.Instance.LoginInfo.Birthday = Birthday.ToString("yyyy/MM/dd");
-                            DataCentre.Instance.LoginInfo.City = City;
-                            DataCentre.Instance.LoginInfo.Zone = Zone;
+                            DataCentre.Instance.LoginInfo.City = checkCity;
+                            DataCentre.Instance.LoginInfo.Zone = checkZone;
                             DataCentre.Instance.LoginInfo.Address = Address;
                             DataCentre.Instance.LoginInfo.IDNumType = IDNumType;
                             DataCentre.Instance.LoginInfo.IDNum = IDNum;
