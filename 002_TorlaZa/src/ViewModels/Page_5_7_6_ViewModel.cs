@@ -201,9 +201,10 @@ namespace TorlaZa.ViewModels
                         DataCentre.Instance.ToastMessage(response);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    HideLoading();
+                    DataCentre.Instance.ToastMessage(ex.Message, false);
                 }
             });
 
