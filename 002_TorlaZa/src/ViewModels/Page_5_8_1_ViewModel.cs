@@ -681,53 +681,53 @@ namespace TorlaZa.ViewModels
             }
 
             // Reasons are added in question order, not in the order they were ticked. A question
-            // can only be on if its label was filled, so the index exists in item129.list.
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage1))
+            // whose reason was not loaded into item129.list is skipped.
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage1) && item129?.list?.Length > 0)
             {
                 item130.reason.Add(item129.list[0]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage2))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage2) && item129?.list?.Length > 1)
             {
                 item130.reason.Add(item129.list[1]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage3))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage3) && item129?.list?.Length > 2)
             {
                 item130.reason.Add(item129.list[2]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage4))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage4) && item129?.list?.Length > 3)
             {
                 item130.reason.Add(item129.list[3]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage5))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage5) && item129?.list?.Length > 4)
             {
                 item130.reason.Add(item129.list[4]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage6))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage6) && item129?.list?.Length > 5)
             {
                 item130.reason.Add(item129.list[5]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage7))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage7) && item129?.list?.Length > 6)
             {
                 item130.reason.Add(item129.list[6]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage8))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage8) && item129?.list?.Length > 7)
             {
                 item130.reason.Add(item129.list[7]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage9))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage9) && item129?.list?.Length > 8)
             {
                 item130.reason.Add(item129.list[8]);
             }
 
-            if ("btn_small_radio_on_2".Equals(QuestionBtnImage10))
+            if ("btn_small_radio_on_2".Equals(QuestionBtnImage10) && item129?.list?.Length > 9)
             {
                 item130.reason.Add(item129.list[9]);
             }
