@@ -668,6 +668,7 @@ namespace TorlaZa.ViewModels
             }
             else
             {
+                HideLoading();
                 DataCentre.Instance.ToastMessage(responseObj);
             }
         }
