@@ -405,6 +405,10 @@ namespace TorlaZa.ViewModels
                                 CouponResult = await ApiCentre.Instance.Request0124(new ITB_O_0124());
                                 HideLoading();
                             }
+                            else
+                            {
+                                IsDataEmpty = !(DataList.Any());
+                            }
                             break;
                         case 1:
                             if (ProductResult == null)
@@ -412,6 +416,10 @@ namespace TorlaZa.ViewModels
                                 // The first product load always starts from page 1.
                                 ProductPageIndex = 1;
                                 await RefreshProductData(ProductPageIndex);
+                            }
+                            else
+                            {
+                                IsDataEmpty = !(ProductResult.list.Any());
                             }
                             break;
                     }
