@@ -78,6 +78,7 @@ namespace TorlaZa.Views
                             new ColumnDefinition(),
                             new ColumnDefinition()
                         };
+                        grid.Children.Clear();
                         // The image spans all four columns, and status N picks image
                         // progress4_(N+1).
                         grid.Children.Add(new Image() { Source = Status == "0" ? "progress4_1" : Status == "1" ? "progress4_2" : Status == "2" ? "progress4_3" : Status == "3" ? "progress4_4" : "progress4_1" }, 0, 4, 0, 1);
@@ -117,6 +118,7 @@ namespace TorlaZa.Views
                             new ColumnDefinition(),
                             new ColumnDefinition()
                         };
+                        grid.Children.Clear();
                         // The image spans all six columns.
                         grid.Children.Add(new Image() { Source = Status == "5" ? "progress6_5" : Status == "6" ? "progress6_6" : "progress6_5" }, 0, 6, 0, 1);
                         foreach (KeyValuePair<string, string> status in StatusHistory)
