@@ -235,7 +235,7 @@ namespace TorlaZa.Views
             {
                 var stationList = viewModel.FullStationList;
                 // Labels look like "Main St (1.2km)". Below, the text before the first space
-                // ("Main") is used to find the station whose name starts with it.
+                // ("Main") is kept, and the picked label's position in the list finds its station.
                 var stationNameArray = stationList.Select(s => s.StationName + " (" + s.Distance + "km)").ToList();
                 var res = await DisplayActionSheet("", "取消", null, stationNameArray.ToArray());
                 // DisplayActionSheet returns the cancel label when cancel is tapped.
@@ -244,7 +244,7 @@ namespace TorlaZa.Views
 
                 var searchKey = res.Split(' ')[0];
 
-                var selected = viewModel.FullStationList.FirstOrDefault(f => f.StationName.StartsWith(searchKey));
+                var selected = stationList.ElementAt(stationNameArray.IndexOf(res));
                 viewModel.PositionTabVisible = true;
                 viewModel.StartPointEntryVisible = false;
                 viewModel.DestinatioEntryVisible = false;
