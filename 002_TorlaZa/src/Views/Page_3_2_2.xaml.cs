@@ -278,9 +278,10 @@ namespace TorlaZa.Views
                                 ITB_O_0806R reponse = await ApiCentre.Instance.Request0806(updateRequest);
                                 if (reponse.result == "0")
                                 {
-                                    // style, size and inventory are copied only after the server
+                                    // id, style, size and inventory are copied only after the server
                                     // accepts the change, so a failed request leaves the line as
                                     // it was.
+                                    data.id = option.ID;
                                     data.style = option.OptionData.style;
                                     data.size = option.OptionData.size;
                                     data.inventory = option.OptionData.inventory.GetInt();
