@@ -49,7 +49,7 @@ namespace TorlaZa.Views
         {
             try
             {
-                // The first five taps are only counted. The sixth tap opens the share sheet.
+                // The first five taps are only counted. In debug builds the sixth tap opens the share sheet.
                 if (tapCount < 5)
                 {
                     tapCount++;
@@ -59,12 +59,14 @@ namespace TorlaZa.Views
 
                 DependencyService.Get<Toolbox.Interface.ILodingPageService>().ClearLoading();
 
+#if DEBUG
                 ShareTextRequest request = new ShareTextRequest();
 
                 request.Text = DependencyService.Get<Toolbox.Interface.IPushNotificationService>().GetPushNotificationToken() + Environment.NewLine + Environment.NewLine + Environment.NewLine + DataCentre.Instance.LoginInfo.MemberToken;
                 request.Title = "FCMToken";
 
                 await Share.RequestAsync(request);
+#endif
 
                 // The count resets only after the share returns. If anything above throws, the
                 // count stays at 5, so the next tap shares straight away.
