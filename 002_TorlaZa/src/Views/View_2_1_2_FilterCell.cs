@@ -151,6 +151,7 @@ namespace TorlaZa.Views
                     else if (propertyName == NameProperty.PropertyName)
                     {
                         lblName.Text = Name;
+                        lblName.FontSize = (double)Application.Current.Resources["fontSizeMicro"];
                         if (Name != null && Name.Length > 4)
                             lblName.FontSize = lblName.FontSize * 4 / Name.Length;
                     }
