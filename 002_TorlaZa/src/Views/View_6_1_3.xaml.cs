@@ -64,6 +64,10 @@ namespace TorlaZa.Views
 
                             contentQrcode.Content = qrCodeValue;
                         }
+                        else
+                        {
+                            contentQrcode.Content = null;
+                        }
                         // This handler is added on each binding context change, for the ticket
                         // bound at that moment.
                         ContextTarget.PropertyChanged += (s, e) =>
