@@ -33,7 +33,10 @@ namespace Toolbox.Droid
                     }
                     var uri = Android.Net.Uri.Parse(linkSchema);
                     var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
-                    intent.SetPackage(packageID);
+                    if (!string.IsNullOrEmpty(packageID))
+                    {
+                        intent.SetPackage(packageID);
+                    }
                     Xamarin.Forms.Forms.Context.StartActivity(intent);
                 }
                 else
