@@ -72,8 +72,15 @@ namespace Toolbox.Droid
                 // thread pool; OnAccessToken returns to the main thread.
                 System.Threading.Tasks.Task.Run(() =>
                 {
-                    var accessToken = GoogleAuthUtil.GetToken(Android.App.Application.Context, result.SignInAccount.Account, "oauth2:email profile");
-                    _onAccessToken?.Invoke(result, accessToken);
+                    try
+                    {
+                        var accessToken = GoogleAuthUtil.GetToken(Android.App.Application.Context, result.SignInAccount.Account, "oauth2:email profile");
+                        _onAccessToken?.Invoke(result, accessToken);
+                    }
+                    catch (Exception ex)
+                    {
+                        Xamarin.Forms.Device.BeginInvokeOnMainThread(() => _onLoginComplete?.Invoke(null, ex.Message));
+                    }
                 });
             }
             else
