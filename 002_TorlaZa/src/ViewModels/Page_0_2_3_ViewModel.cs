@@ -108,9 +108,13 @@ namespace TorlaZa.ViewModels
                     // path replaces the stack.
                     popup_2_2_4.Confirmed += async (object sender, EventArgs e) =>
                     {
+                      try
+                      {
                         await this.PopPopupAsync();
 
                         await NavigationService.NavigateAsync("/NavigationPage/Page_0_1_1");
+                      }
+                      catch (Exception) { }
                     };
                     await this.PushPopupAsync(popup_2_2_4);
                 }
