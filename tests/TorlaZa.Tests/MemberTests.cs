@@ -158,6 +158,20 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void MemberWithNoAddressSavesANewName()
+        {
+            // A new member has no city, district or address: the page shows the placeholders.
+            using var app = new AppSession();
+            app.Register("0922333444");
+            app.Tap("icon_bottomnavi_member");
+            app.Tap("會員資料");
+            app.Run("type " + (app.Number("new@example.com") - 1) + " 林小華");
+            Assert.Contains("會員資料已更新", app.Tap("確認修改"));
+            Assert.Equal("", PRISALIN.Support.DataCentre.Instance.LoginInfo.City);
+            Assert.Contains("林小華", app.Run("back"));
+        }
+
+        [Fact]
         public void PasswordChangeChecksTheRuleAndTheConfirmationThenSucceeds()
         {
             using var app = Member();
