@@ -256,6 +256,9 @@ namespace TorlaZa.Tests
             app.Run("tap 4");
             app.Run("answer 1990-05-01");
             app.Type("證件號碼", "A123456789");
+            // The 縣市 and 區域 placeholders are not a city and district.
+            Assert.Contains("尚未選擇縣市", app.Tap("確認"));
+            app.Run("answer 確認");
             app.Tap("縣市");
             app.Run("answer 臺北市");
             app.Run("answer 100 中正區");
