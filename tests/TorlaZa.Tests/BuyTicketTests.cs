@@ -152,6 +152,31 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void CoinsCoverAPickedKindThoughNotAnUnpickedDearerOne()
+        {
+            using var app = new AppSession();
+            app.SignIn();
+            // 40 coins: less than a full ticket's cut (52), more than a half ticket's (26).
+            var demo = ((System.Collections.IList)app.Backend("_members"))[0];
+            var gift = ((System.Collections.IList)demo.GetType().GetField("Points").GetValue(demo))[0];
+            gift.GetType().GetField("Points").SetValue(gift, 40);
+            Search(app);
+            app.Tap("搜尋");
+            app.Run("tap 1");
+            for (var i = 0; i < 2; i++)
+            {
+                app.Run("wait 600");
+                app.Run("tap 5");
+            }
+            app.Tap("確認");
+            app.Tap("SeatViewObj \"4\"");
+            app.Tap("SeatViewObj \"5\"");
+            var order = app.Tap("確認");
+            Assert.Contains("260元 (優待票x2)", order);
+            Assert.Contains("使用轉運幣折抵票價26元", order);
+        }
+
+        [Fact]
         public void SeatsHeldForTheMemberComeChosenOnesNotForSaleCannotBeAndALostSessionAsksToSignIn()
         {
             using var app = new AppSession();
@@ -164,6 +189,8 @@ namespace TorlaZa.Tests
             var seats = Book(app, 2, "1");
             Assert.Contains("您還有 1 個空位未選擇", seats);
             Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"4\""));
+            Assert.Contains("您還有 1 個空位未選擇", app.Tap("SeatViewObj \"4\""));
+            Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"5\""));
             DataCentre.Instance.LoginInfo.MemberToken = "expired";
             Assert.Contains("您的帳號已被重複登入", app.Tap("確認"));
         }
