@@ -238,6 +238,8 @@ namespace TorlaZa.ViewModels
 
         public async void ProcessBookSeat()
         {
+            try
+            {
             // OnNavigatedTo also shows loading before calling this. Both success and failure paths
             // hide it after the request returns.
             ShowLoading("取得座位...", "", true);
@@ -317,6 +319,8 @@ namespace TorlaZa.ViewModels
                     await NavigationService.GoBackAsync();
                 }
             }
+            }
+            catch (Exception) { HideLoading(); }
         }
 
         /// <summary>
