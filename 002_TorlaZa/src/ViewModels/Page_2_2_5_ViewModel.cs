@@ -475,11 +475,11 @@ namespace TorlaZa.ViewModels
                         else
                         {
                             // Otherwise points are offered only in whole multiples of the largest
-                            // price cut. This needs strictly more points than that cut; otherwise
-                            // -1 hides the option.
-                            if (availablePoint > PickTicketData.Max(m => m.tktPriceCut.GetInt(0)))
+                            // price cut among the picked kinds. This needs strictly more points
+                            // than that cut; otherwise -1 hides the option.
+                            if (availablePoint > PickTicketData.Where(w => w.SelectedCount > 0).Max(m => m.tktPriceCut.GetInt(0)))
                             {
-                                var max1 = PickTicketData.Max(m => m.tktPriceCut.GetInt(0));
+                                var max1 = PickTicketData.Where(w => w.SelectedCount > 0).Max(m => m.tktPriceCut.GetInt(0));
                                 // Rounds down to a multiple of max1. For example, 250 points with
                                 // a largest cut of 100 gives 200.
                                 int maxPoint1 = availablePoint / max1 * max1;
