@@ -46,8 +46,8 @@ namespace TorlaZa.Views
         {
             try
             {
-                // The first five clicks only count up; the sixth shares, and later clicks share
-                // again until the count resets.
+                // The first five clicks only count up; in debug builds the sixth shares, and later
+                // clicks share again until the count resets.
                 if (tapCount < 5)
                 {
                     tapCount++;
@@ -55,11 +55,13 @@ namespace TorlaZa.Views
                 }
 
                 DependencyService.Get<ILodingPageService>().ClearLoading();
+#if DEBUG
                 await Share.RequestAsync(new ShareTextRequest()
                 {
                     Text = DependencyService.Get<IPushNotificationService>().GetPushNotificationToken() + System.Environment.NewLine + System.Environment.NewLine + System.Environment.NewLine + PRISALIN.Support.DataCentre.Instance.LoginInfo.MemberToken,
                     Title = "FCMToken"
                 });
+#endif
                 // Reached only if sharing doesn't throw; otherwise the count stays at five and the
                 // next click retries.
                 tapCount = 0;
