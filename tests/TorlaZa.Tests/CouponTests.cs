@@ -66,6 +66,19 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void TheEmptyViewFollowsTheSelectedTab()
+        {
+            using var app = Coupons();
+            var seed = app.Backend("_seed");
+            foreach (var product in (System.Collections.IEnumerable)seed.GetType().GetField("products").GetValue(seed))
+                product.GetType().GetField("pay_category").SetValue(product, "1");
+
+            Assert.Contains("目前查無資料", app.Tap("點數加購"));
+            Assert.DoesNotContain("目前查無資料", app.Tap("優惠領取"));
+            Assert.Contains("目前查無資料", app.Tap("點數加購"));
+        }
+
+        [Fact]
         public void TheWalletListsCouponsByTypeStatusAndDate()
         {
             using var app = Coupons();
