@@ -211,10 +211,11 @@ namespace TorlaZa.ViewModels
 
             this.CountyCommand = new DelegateCommand(async () =>
         {
-            // "確認" is the cancel button, so pressing it keeps the current city. Choosing a new
-            // city resets Region, because the old district may not belong to the new city.
+            // "確認" is the cancel button, so pressing it, or dismissing the sheet (null), keeps
+            // the current city. Choosing a new city resets Region, because the old district may
+            // not belong to the new city.
             string s = await PageDialogService.DisplayActionSheetAsync("請選擇縣市", "確認", null, _addressModel.GetCityList().ToArray());
-            if (s != "確認")
+            if (s != null && s != "確認")
             {
                 City = s;
                 Region = "鄉鎮市區";
@@ -228,7 +229,7 @@ namespace TorlaZa.ViewModels
                 if (items.Length > 0)
                 {
                     string s = await PageDialogService.DisplayActionSheetAsync("請選擇鄉鎮市區", "確認", null, items);
-                    if (s != "確認")
+                    if (s != null && s != "確認")
                     {
                         Region = s;
                     }
