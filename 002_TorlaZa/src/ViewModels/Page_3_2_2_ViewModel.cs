@@ -359,11 +359,11 @@ namespace TorlaZa.ViewModels
 
             ConfigCommand = new DelegateCommand<TabObject>(async (tabobject) =>
             {
-                // Any choice that isn't a label, such as cancel, leaves the tab's Config
-                // unchanged.
+                // Any choice that isn't a label, such as cancel or a dismissed sheet (null),
+                // leaves the tab's Config unchanged.
                 var _action = await PageDialogService.DisplayActionSheetAsync("", "取消", null, CartOptions.Select(s => s.Key).ToArray());
 
-                if (CartOptions.ContainsKey(_action))
+                if (_action != null && CartOptions.ContainsKey(_action))
                 {
                     tabobject.Config = _action;
                 }
