@@ -173,6 +173,10 @@ namespace TorlaZa.Tests
             Assert.Contains("總計\nImage icon_sales_price\n800", TapAfter(app, "btn_small_plus"));
             app.Tap("款式 | 原味");
             app.Run("answer 蜂蜜");
+            // The count goes on with the option chosen.
+            Assert.Contains("總計\nImage icon_sales_price\n1080", TapAfter(app, "btn_small_plus"));
+            app.Tap("配送時段");
+            Assert.DoesNotContain("FATAL", app.Run("back"));
             app.Tap("配送時段");
             Assert.Contains("\"配送時段\" \"13時前\"", app.Run("answer 13時前"));
             // Back from the order confirmation: the cart is read again from the server.
