@@ -251,6 +251,24 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void AFailedPaymentIsPaidAgainBySaleNumber()
+        {
+            using var app = Member();
+            AddToCart(app, "太陽餅禮盒");
+            app.Tap("icon_cart");
+            var sale = Checkout(app);
+            // The time to pay runs out, as waiting would.
+            var settings = app.Backend("_set");
+            settings.GetType().GetField("payMinutes").SetValue(settings, 0);
+            foreach (var link in new[] { "tbswdt://jko/2/" + sale, $"tbswdt://lnp/2/{sale}/440/tx1" })
+            {
+                Assert.Contains("付款失敗，請重新付款", app.Run("link " + link));
+                Assert.StartsWith("== Page_2_6_1", app.Tap("確認"));
+                Assert.Contains("-- Toast \"此訂單已逾期，請重新下單\"", TapAfter(app, "LINE Pay"));
+            }
+        }
+
+        [Fact]
         public void EmptyCartLeadsToTheOrderStatusList()
         {
             using var app = Member();
