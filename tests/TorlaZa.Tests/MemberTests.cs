@@ -52,6 +52,28 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void MessagesOpenAfterOneThatLeadsNowhereAndAfterComingBack()
+        {
+            using var app = Member();
+            app.Buy();
+            // A message linking to a part this version does not have.
+            var members = (System.Collections.IEnumerable)app.Backend("_members");
+            var member = System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<object>(members), m => (string)m.GetType().GetField("Phone").GetValue(m) == "0912345678");
+            var messages = (System.Collections.IList)member.GetType().GetField("Messages").GetValue(member);
+            var message = Activator.CreateInstance(messages.GetType().GetGenericArguments()[0]);
+            foreach (var (field, value) in new[] { ("Id", "N9"), ("Title", "新功能預告"), ("Content", "敬請期待"), ("Category", "3"), ("DeepLink", "6"), ("Link", ""), ("ActivityId", "") })
+                message.GetType().GetField(field).SetValue(message, value);
+            message.GetType().GetField("Time").SetValue(message, DateTime.Now);
+            messages.Add(message);
+
+            app.Tap("訊息中心");
+            Assert.StartsWith("== Page_5_2_1", app.Tap("新功能預告"));
+            Assert.StartsWith("== Page_0_3_4", app.Tap("購票成功"));
+            app.Run("back");
+            Assert.StartsWith("== Page_0_3_4", app.Tap("購票成功"));
+        }
+
+        [Fact]
         public void NewPhotoGoesThroughTheEditorToTheMemberHome()
         {
             var png = System.IO.Path.GetTempFileName();
