@@ -152,6 +152,31 @@ namespace TorlaZa.Tests
         }
 
         [Fact]
+        public void CoinsCoverAPickedKindThoughNotAnUnpickedDearerOne()
+        {
+            using var app = new AppSession();
+            app.SignIn();
+            // 40 coins: less than a full ticket's cut (52), more than a half ticket's (26).
+            var demo = ((System.Collections.IList)app.Backend("_members"))[0];
+            var gift = ((System.Collections.IList)demo.GetType().GetField("Points").GetValue(demo))[0];
+            gift.GetType().GetField("Points").SetValue(gift, 40);
+            Search(app);
+            app.Tap("搜尋");
+            app.Run("tap 1");
+            for (var i = 0; i < 2; i++)
+            {
+                app.Run("wait 600");
+                app.Run("tap 5");
+            }
+            app.Tap("確認");
+            app.Tap("SeatViewObj \"4\"");
+            app.Tap("SeatViewObj \"5\"");
+            var order = app.Tap("確認");
+            Assert.Contains("260元 (優待票x2)", order);
+            Assert.Contains("使用轉運幣折抵票價26元", order);
+        }
+
+        [Fact]
         public void SeatsHeldForTheMemberComeChosenOnesNotForSaleCannotBeAndALostSessionAsksToSignIn()
         {
             using var app = new AppSession();
@@ -164,6 +189,8 @@ namespace TorlaZa.Tests
             var seats = Book(app, 2, "1");
             Assert.Contains("您還有 1 個空位未選擇", seats);
             Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"4\""));
+            Assert.Contains("您還有 1 個空位未選擇", app.Tap("SeatViewObj \"4\""));
+            Assert.Contains("您還有 0 個空位未選擇", app.Tap("SeatViewObj \"5\""));
             DataCentre.Instance.LoginInfo.MemberToken = "expired";
             Assert.Contains("您的帳號已被重複登入", app.Tap("確認"));
         }
@@ -256,6 +283,9 @@ namespace TorlaZa.Tests
             app.Run("tap 4");
             app.Run("answer 1990-05-01");
             app.Type("證件號碼", "A123456789");
+            // The 縣市 and 區域 placeholders are not a city and district.
+            Assert.Contains("尚未選擇縣市", app.Tap("確認"));
+            app.Run("answer 確認");
             app.Tap("縣市");
             app.Run("answer 臺北市");
             app.Run("answer 100 中正區");

@@ -173,6 +173,10 @@ namespace TorlaZa.Tests
             Assert.Contains("總計\nImage icon_sales_price\n800", TapAfter(app, "btn_small_plus"));
             app.Tap("款式 | 原味");
             app.Run("answer 蜂蜜");
+            // The count goes on with the option chosen.
+            Assert.Contains("總計\nImage icon_sales_price\n1080", TapAfter(app, "btn_small_plus"));
+            app.Tap("配送時段");
+            Assert.DoesNotContain("FATAL", app.Run("back"));
             app.Tap("配送時段");
             Assert.Contains("\"配送時段\" \"13時前\"", app.Run("answer 13時前"));
             // Back from the order confirmation: the cart is read again from the server.
@@ -244,6 +248,24 @@ namespace TorlaZa.Tests
             // 300 coins and 44 earned on 440.
             Assert.Contains("剩餘轉運幣 344 點", paid);
             Assert.StartsWith("== Page_1_1_1", app.Tap("確認"));
+        }
+
+        [Fact]
+        public void AFailedPaymentIsPaidAgainBySaleNumber()
+        {
+            using var app = Member();
+            AddToCart(app, "太陽餅禮盒");
+            app.Tap("icon_cart");
+            var sale = Checkout(app);
+            // The time to pay runs out, as waiting would.
+            var settings = app.Backend("_set");
+            settings.GetType().GetField("payMinutes").SetValue(settings, 0);
+            foreach (var link in new[] { "tbswdt://jko/2/" + sale, $"tbswdt://lnp/2/{sale}/440/tx1" })
+            {
+                Assert.Contains("付款失敗，請重新付款", app.Run("link " + link));
+                Assert.StartsWith("== Page_2_6_1", app.Tap("確認"));
+                Assert.Contains("-- Toast \"此訂單已逾期，請重新下單\"", TapAfter(app, "LINE Pay"));
+            }
         }
 
         [Fact]
