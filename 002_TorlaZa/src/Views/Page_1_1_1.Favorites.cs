@@ -3,7 +3,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-#if false // repeats the attribute of Page_1_1_1.3.xaml.cs and the constructor in Page_1_1_1.xaml.cs
+#if false // repeats the attribute of Page_1_1_1.BannerIndicator.cs and the constructor in Page_1_1_1.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\MainPage\\Page_1_1_1.xaml")]
 #endif
