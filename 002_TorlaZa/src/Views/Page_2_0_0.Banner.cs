@@ -3,12 +3,12 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-    #if false // one [XamlCompilation] per class: Page_2_0_0.2.xaml.cs
+    #if false // one [XamlCompilation] per class: Page_2_0_0.Layout.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
     #endif
     public partial class Page_2_0_0 : PageBase
     {
-        #if false // repeats the fields of Page_2_0_0.2.xaml.cs
+        #if false // repeats the fields of Page_2_0_0.Layout.cs
         private PageBase root;
         private CarouselView cfaBannerList;
         #endif

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace TorlaZa.Views
 {
-	#if false // one [XamlCompilation] per class: Page_2_0_0.2.xaml.cs
+	#if false // one [XamlCompilation] per class: Page_2_0_0.Layout.cs
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	#endif
 	public partial class Page_2_0_0 : PageBase

@@ -67,7 +67,7 @@ namespace TorlaZa.Views
             });
         }
 
-        #if false // repeat of FindStaticResource in Page_2_0_0.4.xaml.cs
+        #if false // repeat of FindStaticResource in Page_2_0_0.BannerIndicator.cs
         /// <summary>
         /// Page resources win over application ones. A key found in neither makes the application
         /// lookup throw. Callers cast the result to double.
