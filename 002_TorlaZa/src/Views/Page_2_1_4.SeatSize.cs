@@ -17,7 +17,7 @@ namespace TorlaZa.Views
     {
         private const string SeatSizeResourceKey = "spaceSizeMediumX1Point5";
 
-#if false // the seat template is Page_2_1_4.4.xaml.cs's
+#if false // the seat template is Page_2_1_4.SeatView.cs's
         private DataTemplate CreateSeatCellTemplate()
         {
             // Runs once per created cell, so each seat view gets its own bindings and Selected
