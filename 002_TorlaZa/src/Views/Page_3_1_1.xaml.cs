@@ -16,7 +16,7 @@ namespace TorlaZa.Views
         {
             try
             {
-#if false // InitializeProductTemplate (Page_3_1_1.4) loads the page first
+#if false // InitializeProductTemplate (Page_3_1_1.ProductItems) loads the page first
                 InitializeComponent();
 #else
                 InitializeProductTemplate();

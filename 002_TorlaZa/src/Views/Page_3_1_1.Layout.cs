@@ -221,7 +221,7 @@ namespace TorlaZa.Views
         }
 
         /// <summary>
-        /// Banner image of Page_3_1_1.3.xaml.cs.
+        /// Banner image of Page_3_1_1.BannerImage.cs.
         /// </summary>
         private sealed class hu
         {
@@ -232,7 +232,7 @@ namespace TorlaZa.Views
         }
 
         /// <summary>
-        /// Product card of Page_3_1_1.4.xaml.cs.
+        /// Product card of Page_3_1_1.ProductItems.cs.
         /// </summary>
         private sealed class hv
         {
@@ -243,7 +243,7 @@ namespace TorlaZa.Views
         }
 
         /// <summary>
-        /// Category tab of Page_3_1_1.5.xaml.cs.
+        /// Category tab of Page_3_1_1.CategoryTabs.cs.
         /// </summary>
         private sealed class hw
         {

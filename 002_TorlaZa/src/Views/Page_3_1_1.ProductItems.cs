@@ -32,7 +32,7 @@ namespace TorlaZa.Views
 
 
             // Product Data Template.
-#if false // the products are a WarpStackLayout, whose template Page_3_1_1.2 takes from productItemTemplate
+#if false // the products are a WarpStackLayout, whose template Page_3_1_1.Layout takes from productItemTemplate
             this.listView.ItemTemplate = new DataTemplate(() =>
 #else
             this.productItemTemplate = new DataTemplate(() =>
