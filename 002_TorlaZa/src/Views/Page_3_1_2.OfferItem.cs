@@ -62,7 +62,7 @@ namespace TorlaZa.Views
             };
         }
 
-#if false // FindConverter is Page_3_1_2.2.xaml.cs's
+#if false // FindConverter is Page_3_1_2.BannerImage.cs's
         /// <summary>
         /// Looks in the page's own resources first, so a page-level converter overrides an
         /// application-level one with the same key. Returns null when the key is missing or the

@@ -15,7 +15,7 @@ namespace TorlaZa.Views
         protected override void UpdateIndicators (int position) {
             
         }
-#if false // FindConverter is Page_3_1_2.2.xaml.cs's
+#if false // FindConverter is Page_3_1_2.BannerImage.cs's
 
         /// <summary>
         /// Page-level resources take precedence over application-wide ones; the cast assumes the
