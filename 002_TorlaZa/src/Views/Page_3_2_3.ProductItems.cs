@@ -7,12 +7,12 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-#if false // set once, in Page_3_2_3.2.xaml.cs
+#if false // set once, in Page_3_2_3.Layout.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
 #endif
     public partial class Page_3_2_3 : PageBase
     {
-#if false // the constructor is Page_3_2_3.2.xaml.cs's
+#if false // the constructor is Page_3_2_3.Layout.cs's
         public Page_3_2_3()
         {
             InitializeComponent();
