@@ -35,7 +35,7 @@ namespace TorlaZa.Views
             {
                 HeightRequest = (double)Application.Current.Resources["titleBarHeight"],
             };
-#if false // the item template is LoadDataTemplate (Page_6_1_2.4)
+#if false // the item template is LoadDataTemplate (Page_6_1_2.TicketCell)
             ticketListView.ItemTemplate = new DataTemplate(() =>
             {
                 TicketCell cell = new TicketCell();
