@@ -19,7 +19,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-#if false // set once, in Page_6_1_3.2.xaml.cs
+#if false // set once, in Page_6_1_3.TicketCards.cs
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 #endif
 	public partial class Page_6_1_3 : PageBase
