@@ -15,12 +15,12 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-#if false // set once, in View_5_3_1.2.xaml.cs
+#if false // set once, in View_5_3_1.Layout.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
 #endif
     public partial class View_5_3_1 : ContentView
     {
-#if false // the constructor is View_5_3_1.2.xaml.cs's
+#if false // the constructor is View_5_3_1.Layout.cs's
         public View_5_3_1()
         {
             InitializeComponent();

@@ -3,7 +3,7 @@ using Xamarin.Forms.Xaml;
 
 namespace TorlaZa.Views
 {
-#if false // set once, in View_5_3_1.2.xaml.cs
+#if false // set once, in View_5_3_1.Layout.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
 #endif
     public partial class View_5_3_1 : ContentView
