@@ -22,7 +22,7 @@ namespace TorlaZa.Views
         {
             // Any layout build failure is swallowed, leaving the view empty rather than crashing.
             try { InitializeComponent(); } catch (Exception e) { }
-            // The coin records are drawn by LoadDataTemplate (View_5_3_3.4.xaml.cs).
+            // The coin records are drawn by LoadDataTemplate (View_5_3_3.TransactionRow.cs).
             if (pointList != null)
                 pointList.ItemTemplate = LoadDataTemplate();
         }
