@@ -9,7 +9,7 @@ namespace TorlaZa.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Page_1_1_1 : PageBase
     {
-        private sealed partial class gc
+        private sealed partial class BannerTemplateLoader
         {
             internal object LoadDataTemplate()
             {

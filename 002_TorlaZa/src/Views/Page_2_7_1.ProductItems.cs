@@ -26,7 +26,7 @@ namespace TorlaZa.Views
 {
     public partial class Page_2_7_1 : PageBase
     {
-        private sealed partial class kr
+        private sealed partial class ProductTemplateLoader
         {
             internal Page_2_7_1 root;
 

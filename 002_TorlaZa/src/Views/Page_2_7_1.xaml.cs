@@ -19,7 +19,7 @@ namespace TorlaZa.Views
 				InitializeComponent();
 				cfaProductBannerList.ItemTemplate = CreateBannerItemTemplate();
 				stkBannerIndicator.ItemTemplate = CreateBannerIndicatorTemplate();
-				stkProductItems.ItemTemplate = new DataTemplate(new kr { root = this }.LoadDataTemplate);
+				stkProductItems.ItemTemplate = new DataTemplate(new ProductTemplateLoader { root = this }.LoadDataTemplate);
 				// Runs on every appearance, not only the first.
 				Appearing +=  (s, e) => Animate();
 			}

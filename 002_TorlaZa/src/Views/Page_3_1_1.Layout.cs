@@ -57,7 +57,7 @@ namespace TorlaZa.Views
             banner.SetBinding(CardsView.ItemsSourceProperty, "Banners");
             Grid.SetRow(banner, 0);
             var bannerTemplate = new DataTemplate();
-            var bannerLoader = new hu
+            var bannerLoader = new BannerTemplateLoader
             {
                 parentValues = new object[] { bannerTemplate, banner, content, scrBase, layout, this },
                 root = this
@@ -76,7 +76,7 @@ namespace TorlaZa.Views
             productList.SetBinding(WarpStackLayout.ItemsSourceProperty, "ProductItems");
             productList.SetValue(WarpStackLayout.ColumnCountProperty, 2);
             var productTemplate = new DataTemplate();
-            var productLoader = new hv
+            var productLoader = new ProductTemplateLoader
             {
                 parentValues = new object[] { productTemplate, productList, content, scrBase, layout, this },
                 root = this
@@ -178,7 +178,7 @@ namespace TorlaZa.Views
             };
             tabs.SetBinding(ExtStackLayout.ItemsSourceProperty, "TobTabs");
             var tabTemplate = new DataTemplate();
-            var tabLoader = new hw
+            var tabLoader = new TabTemplateLoader
             {
                 parentValues = new object[] { tabTemplate, tabs, tabScroll, layout, this },
                 root = this
@@ -223,7 +223,7 @@ namespace TorlaZa.Views
         /// <summary>
         /// Banner image of Page_3_1_1.BannerImage.cs.
         /// </summary>
-        private sealed class hu
+        private sealed class BannerTemplateLoader
         {
             internal object[] parentValues;
             internal Page_3_1_1 root;
@@ -234,7 +234,7 @@ namespace TorlaZa.Views
         /// <summary>
         /// Product card of Page_3_1_1.ProductItems.cs.
         /// </summary>
-        private sealed class hv
+        private sealed class ProductTemplateLoader
         {
             internal object[] parentValues;
             internal Page_3_1_1 root;
@@ -245,7 +245,7 @@ namespace TorlaZa.Views
         /// <summary>
         /// Category tab of Page_3_1_1.CategoryTabs.cs.
         /// </summary>
-        private sealed class hw
+        private sealed class TabTemplateLoader
         {
             internal object[] parentValues;
             internal Page_3_1_1 root;

@@ -5,7 +5,7 @@ namespace TorlaZa.Views
 {
     public partial class Page_3_1_6 : PageBase
     {
-        private sealed partial class ib
+        private sealed partial class ProductTemplateLoader
         {
             internal object[] parentValues;
 

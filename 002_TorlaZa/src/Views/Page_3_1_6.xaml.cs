@@ -15,7 +15,7 @@ namespace TorlaZa.Views
                 // Builds the layout from compiled XAML; named elements are null until this runs.
                 this.InitializeComponent();
                 // Each cart line is a card built in code.
-                lstProduct.ItemTemplate = new DataTemplate(new ib { parentValues = new object[] { this } }.LoadDataTemplate);
+                lstProduct.ItemTemplate = new DataTemplate(new ProductTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate);
             }
             catch (Exception ex)
             {

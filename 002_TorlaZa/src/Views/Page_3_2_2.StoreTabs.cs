@@ -4,7 +4,7 @@ namespace TorlaZa.Views
 {
     public partial class Page_3_2_2 : PageBase
     {
-      private sealed partial class iz {
+      private sealed partial class TabTemplateLoader {
         internal object[] parentValues;
         internal Page_3_2_2 root;
 

@@ -7,7 +7,7 @@ namespace TorlaZa.Views
     {
         #region 初始化
 
-        private sealed partial class iv
+        private sealed partial class SubtotalCompanyTemplateLoader
         {
             internal object[] parentValues;
 

@@ -5,7 +5,7 @@ namespace TorlaZa.Views {
     using Toolbox.Controls;
 
     public partial class Page_3_2_2 : TorlaZa.Views.PageBase {
-        private sealed partial class ix {
+        private sealed partial class ProductTabTemplateLoader {
             internal object[] parentValues;
             internal Page_3_2_2 root;
 

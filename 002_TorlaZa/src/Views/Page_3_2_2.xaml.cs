@@ -21,14 +21,14 @@ namespace TorlaZa.Views
                 // The store tabs, the cart lines, the subtotal rows and the suggested products are
                 // built in code.
                 var parentValues = new object[] { this };
-                lstTabs.ItemTemplate = new DataTemplate(new iz { parentValues = parentValues, root = this }.LoadDataTemplate);
+                lstTabs.ItemTemplate = new DataTemplate(new TabTemplateLoader { parentValues = parentValues, root = this }.LoadDataTemplate);
                 lstDetail.ItemTemplate = new DataTemplate(CreateItemCell);
                 lstSubtotal.ItemTemplate = new SubTotalTemplateSelector
                 {
-                    SubtotalCompanyTemplate = new DataTemplate(new iv { parentValues = parentValues }.LoadDataTemplate),
+                    SubtotalCompanyTemplate = new DataTemplate(new SubtotalCompanyTemplateLoader { parentValues = parentValues }.LoadDataTemplate),
                     SubtotalDetailTemplate = CreateProductItemTemplate()
                 };
-                lstProductTabs.ItemTemplate = new DataTemplate(new ix { parentValues = parentValues, root = this }.LoadDataTemplate);
+                lstProductTabs.ItemTemplate = new DataTemplate(new ProductTabTemplateLoader { parentValues = parentValues, root = this }.LoadDataTemplate);
             }
             catch (Exception)
             {

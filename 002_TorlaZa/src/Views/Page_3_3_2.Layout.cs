@@ -24,7 +24,7 @@ namespace TorlaZa.Views
             orderList.TemplateGenerate += StackLayout_TemplateGenerate;
             orderList.TemplateCreated += StackLayout_TemplateCreated;
             orderList.Padding = GetThicknessResource("spaceSizeSmall");
-            var orderTemplate = new jb { root = this };
+            var orderTemplate = new OrderTemplateLoader { root = this };
             orderList.SetValue(Toolbox.Controls.ExtStackLayout.ItemTemplateProperty, new DataTemplate(orderTemplate.LoadDataTemplate));
 
             var listContent = new StackLayout();

@@ -4,7 +4,7 @@ namespace TorlaZa.Views {
     
     public partial class Page_3_3_2 : global::TorlaZa.Views.PageBase {
         
-        private sealed partial class jb {
+        private sealed partial class OrderTemplateLoader {
             internal object[] parentValues;
             internal Page_3_3_2 root;
 

@@ -192,7 +192,7 @@ namespace TorlaZa.Views
 
         private object LoadProductTemplate()
         {
-            return new jd { parentValues = new object[] { this } }.LoadDataTemplate();
+            return new ProductTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate();
         }
 
         private Binding SizeBinding(string path, string parameter)

@@ -4,7 +4,7 @@ namespace TorlaZa.Views {
 
     public partial class Page_3_3_4 : TorlaZa.Views.PageBase {
 
-        private sealed partial class jd {
+        private sealed partial class ProductTemplateLoader {
             internal object[] parentValues;
 
             /// <summary>

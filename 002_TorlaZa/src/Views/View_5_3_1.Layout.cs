@@ -255,7 +255,7 @@ namespace TorlaZa.Views
 
 		private object LoadTicketHistoryTemplate ()
 		{
-			return new gw { parentValues = new object[] { this } }.LoadDataTemplate ();
+			return new TicketHistoryTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate ();
 		}
 
 		private object LoadTicketTabTemplate ()

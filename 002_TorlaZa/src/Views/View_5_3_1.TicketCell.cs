@@ -7,7 +7,7 @@ namespace TorlaZa.Views
 {
     public partial class View_5_3_1 : ContentView
     {
-        private sealed partial class gw
+        private sealed partial class TicketHistoryTemplateLoader
         {
             internal object[] parentValues;
 

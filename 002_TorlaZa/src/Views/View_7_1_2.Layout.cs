@@ -43,7 +43,7 @@ namespace TorlaZa.Views {
                 new Binding("BasicSpace", converter: (IValueConverter)resources["ConvertPadding"], converterParameter: "15 10 15 10"));
 
             DataTemplate itemTemplate = new DataTemplate();
-            lp templateLoader = new lp();
+            ProductTemplateLoader templateLoader = new ProductTemplateLoader();
             templateLoader.parentValues = new object[] { itemTemplate, productList, contentStack, scrBase, this };
             templateLoader.root = this;
             ((IDataTemplate)itemTemplate).LoadTemplate = templateLoader.LoadDataTemplate;

@@ -45,7 +45,7 @@ namespace TorlaZa.Views
         /// <summary>
         /// Loads one product card for productList (see LoadProductTemplate).
         /// </summary>
-        private sealed class lp
+        private sealed class ProductTemplateLoader
         {
             internal object[] parentValues;
             internal View_7_1_2 root;
