@@ -72,14 +72,14 @@ namespace TorlaZa
                         switch (lineData.Type)
                         {
                             case "1": //小巴票券購物
-                                parameters.Add("Line", (BaseBindableClass)lineData);
+                                parameters.Add("Line", lineData);
                                 // The absolute URI replaces the whole navigation stack, so
                                 // Page_1_1_1 is the only page left beneath the order page for
                                 // going back.
                                 NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_2_7_1", parameters);
                                 break;
                             case "2": // 景點禮品購物
-                                parameters.Add("Line", (BaseBindableClass)lineData);
+                                parameters.Add("Line", lineData);
                                 NavigationService.NavigateAsync("/NavigationPage/Page_1_1_1/Page_3_1_8", parameters);
                                 break;
                             case "3": // 購票查詢
@@ -170,7 +170,7 @@ namespace TorlaZa
                                             if (arg != null)
                                             {
                                                 var parameters = new NavigationParameters();
-                                                parameters.Add("Action", arg as object);
+                                                parameters.Add("Action", arg);
                                                 NavigationService.NavigateAsync("/NavigationPage/PageMain", parameters);
                                             }
                                         }
