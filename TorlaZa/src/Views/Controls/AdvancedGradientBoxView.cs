@@ -98,8 +98,8 @@ namespace TorlaZa.Views.Controls
                         // at the radius. The radius is half the longer side, e.g. 300x200 gives
                         // 150, so corners past it are mirrored.
                         paint.Shader = SKShader.CreateRadialGradient(
-                            new SKPoint(info.Rect.MidX, (float)info.Rect.MidY),
-                            (float)(Math.Max(info.Rect.Height, info.Rect.Width) / 2), //radius
+                            new SKPoint(info.Rect.MidX, info.Rect.MidY),
+                            Math.Max(info.Rect.Height, info.Rect.Width) / 2, //radius
                             new SKColor[] { ColorEnd.ToSKColor(), ColorStart.ToSKColor() },
                             null, //colorPos
                             SKShaderTileMode.Mirror
