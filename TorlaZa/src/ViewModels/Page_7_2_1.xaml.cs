@@ -225,7 +225,7 @@ namespace TorlaZa.ViewModels
                 {
                     if (obj is TabObject)
                     {
-                        var data = obj as TabObject;
+                        var data = obj;
 
                         if (data.Data is ITB_O_0126R_Data)
                         {
