@@ -185,8 +185,7 @@ namespace Utility.Support
         /// <returns></returns>
         public static ImageSource GetImageSourceFromBase64(string base64Image)
         {
-            var img = base64Image;
-            byte[] Base64Stream = Convert.FromBase64String(img);
+            byte[] Base64Stream = Convert.FromBase64String(base64Image);
             return ImageSource.FromStream(() => new MemoryStream(Base64Stream));
         }
 
