@@ -78,8 +78,7 @@ namespace TorlaZa.Views
                 // A null location leaves the map and the starting point as they were.
                 if (position != null)
                 {
-                    var bindingContext = BindingContext;
-                    if (bindingContext is Page_2_0_1_ViewModel viewModel)
+                    if (BindingContext is Page_2_0_1_ViewModel viewModel)
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
