@@ -20,8 +20,7 @@ namespace TorlaZa.Views
             // the binding context changes, not in the constructor.
             BindingContextChanged += (sb, eb) =>
             {
-                object bd = BindingContext;
-                if (bd is Page_6_4_4_ViewModel viewModel)
+                if (BindingContext is Page_6_4_4_ViewModel viewModel)
                 {
                     viewModel.PropertyChanged += (s, e) =>
                     {
