@@ -23,8 +23,7 @@ namespace TorlaZa.Views
         {
             try
             {
-                var vm = this.BindingContext;
-                if (vm is Page_ImageEditor_ViewModel viewModel)
+                if (this.BindingContext is Page_ImageEditor_ViewModel viewModel)
                 {
                     // If the command cannot execute, the click does nothing and shows no alert.
                     if (viewModel.ConfirmCommand.CanExecute(null))
