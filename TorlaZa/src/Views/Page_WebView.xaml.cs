@@ -28,10 +28,9 @@ namespace TorlaZa.Views
             {
                 try
                 {
-                    var d = this.BindingContext;
                     // Other binding contexts keep the XAML defaults: bottom bar hidden, title row
                     // at full height.
-                    if (d is Page_WebView_ViewModel viewModel)
+                    if (this.BindingContext is Page_WebView_ViewModel viewModel)
                     {
                         this.viewsBottomBar.IsVisible = viewModel.BottomBarVisible;
                         this.gridContentBase.RowDefinitions[0].Height = viewModel.NavigationBarVisible ? new GridLength(GetStaticResourceSize("titleBarHeight")) : new GridLength(0.01);
