@@ -245,8 +245,7 @@ namespace TorlaZa.Views
                 View sdr = sender as View;
                 if (sdr != null)
                 {
-                    object bdy = sdr.BindingContext;
-                    ITB_O_0805R_Detail data = bdy as ITB_O_0805R_Detail;
+                    ITB_O_0805R_Detail data = sdr.BindingContext as ITB_O_0805R_Detail;
                     if (data != null)
                     {
                         // Only variants with stock above zero are offered. Type "1" lines show
