@@ -28,8 +28,7 @@ namespace TorlaZa.Views
             View view = sender as View;
             if (view != null)
             {
-                var obj = view.BindingContext;
-                ConfigFunctionObject config = obj as ConfigFunctionObject;
+                ConfigFunctionObject config = view.BindingContext as ConfigFunctionObject;
                 // Only the row whose title is exactly "訊息通知" contacts the server; toggling any
                 // other row does nothing here.
                 if (config != null && config.Title == "訊息通知")
