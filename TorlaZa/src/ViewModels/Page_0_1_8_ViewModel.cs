@@ -262,9 +262,7 @@ namespace TorlaZa.ViewModels
 				// the title and slogan unset.
 				if (parameters["LoginType"] is ELoginMode)
 				{
-					var loginType = (ELoginMode)parameters["LoginType"];
-
-					LoginType = loginType;
+					LoginType = (ELoginMode)parameters["LoginType"];
 
 					if (LoginType == ELoginMode.MEMBER)
 					{
