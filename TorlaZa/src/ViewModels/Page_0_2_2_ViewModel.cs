@@ -109,9 +109,7 @@ namespace TorlaZa.ViewModels
                 // Only a bool is accepted. Any other value leaves IsRegister false.
                 if (parameters["Register"] is bool)
                 {
-                    var register = (bool)parameters["Register"];
-
-                    IsRegister = register;
+                    IsRegister = (bool)parameters["Register"];
                 }
             }
         }
