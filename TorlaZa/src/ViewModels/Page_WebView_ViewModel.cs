@@ -116,8 +116,7 @@ namespace TorlaZa.ViewModels
                     // Only a boxed bool is honoured. A string such as "true" is ignored.
                     if (tmpObj is bool)
                     {
-                        bool visible = (bool)tmpObj;
-                        BottomBarVisible = visible;
+                        BottomBarVisible = (bool)tmpObj;
                     }
                 }
                 if (parameters.ContainsKey("NavigationBarVisible"))
@@ -125,8 +124,7 @@ namespace TorlaZa.ViewModels
                     tmpObj = parameters["NavigationBarVisible"];
                     if (tmpObj is bool)
                     {
-                        bool visible = (bool)tmpObj;
-                        NavigationBarVisible = visible;
+                        NavigationBarVisible = (bool)tmpObj;
                     }
                 }
                 if (parameters.ContainsKey("LoadingImageSource"))
