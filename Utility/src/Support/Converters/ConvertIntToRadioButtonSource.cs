@@ -33,9 +33,8 @@ namespace Utility.Support.Converters
                 }
                 else if (value is bool)
                 {
-                    var val = (bool)value;
                     // A bool value ignores the parameter entirely.
-                    bol = val;
+                    bol = (bool)value;
                 }
                 result = bol ? "btn_small_radio_on" : "btn_small_radio_off";
 
