@@ -910,8 +910,7 @@ namespace TorlaZa.ViewModels
                 {
                     if (parameters.ContainsKey("OldTicketData"))
                     {
-                        var val = parameters["OldTicketData"];
-                        Page_6_1_3_ViewModel.Page_6_1_3_MyTicketData data = val as Page_6_1_3_ViewModel.Page_6_1_3_MyTicketData;
+                        Page_6_1_3_ViewModel.Page_6_1_3_MyTicketData data = parameters["OldTicketData"] as Page_6_1_3_ViewModel.Page_6_1_3_MyTicketData;
                         if (data != null)
                         {
                             this.ShowLoading();
