@@ -342,8 +342,7 @@ namespace TorlaZa.ViewModels
             // the page as it was.
             if (parameters.ContainsKey("id"))
             {
-                var obj = parameters["id"];
-                if (obj is string productID)
+                if (parameters["id"] is string productID)
                 {
                     ShowLoading();
                     ProductData = await PRISALIN.Support.ApiCentre.Instance.Request0804(productID);
