@@ -467,8 +467,7 @@ namespace TorlaZa.ViewModels
                     // 上傳照片
                     if (parameters.ContainsKey("Image"))
                     {
-                        object root = parameters["Image"];
-                        if (root is string imageString)
+                        if (parameters["Image"] is string imageString)
                         {
                             // 讀取進度 loading
                             ShowLoading("照片上傳中", "", true);
