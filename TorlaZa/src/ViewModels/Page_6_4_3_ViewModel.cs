@@ -99,10 +99,9 @@ namespace TorlaZa.ViewModels
             {
                 if (parameters.ContainsKey("TicketData"))
                 {
-                    var tmpData = parameters["TicketData"];
                     // Only an ITB_O_0502R_Data parameter builds the list. Anything else leaves the
                     // previous list in place.
-                    if (tmpData is ITB_O_0502R_Data ticketData)
+                    if (parameters["TicketData"] is ITB_O_0502R_Data ticketData)
                     {
                         // Each ticket gets its own ITB_O_0501R_Data copy of the booking, with
                         // tktPrice set to that ticket's price, so the detail and refund pages read
