@@ -17,5 +17,20 @@ namespace TorlaZa.Tests
             Assert.Contains("身分證必須為10碼", "A12345".CheckID());
             Assert.Contains("必須是英文開頭", "1123456789".CheckID());
         }
+
+        [Fact]
+        public void GetBoolReadsABooleansOwnText()
+        {
+            Assert.True(true.ToString().GetBool());
+            Assert.False(false.ToString().GetBool());
+        }
+
+        [Fact]
+        public void EncryptHandsBackNoPlainTextWhenItFails()
+        {
+            // The default key is no AES key length.
+            Assert.NotEqual("0912345678", "0912345678".Encrypt());
+            Assert.Equal("0912345678", "0912345678".Encrypt("0123456789abcdef").Decrypt("0123456789abcdef"));
+        }
     }
 }

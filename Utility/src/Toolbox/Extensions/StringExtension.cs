@@ -96,7 +96,7 @@ namespace Utility.Toolbox.Extensions
         /// <returns>轉換常式</returns>
         public static bool GetBool(this string value)
         {
-            if (value == "true") return true;
+            if (string.Equals(value, "true", StringComparison.OrdinalIgnoreCase)) return true;
             else return false;
         }
 
@@ -444,7 +444,7 @@ namespace Utility.Toolbox.Extensions
             }
             catch (Exception ex)
             {
-                return source;
+                return string.Empty;
             }
         }
 
