@@ -177,12 +177,14 @@ namespace TorlaZa.ViewModels
                     if (selectedLocation != "取消")
                     {
                         PickupLocation = selectedLocation;
-                        // A new pickup invalidates the earlier return choice and its stock. Both
-                        // stay cleared until a return location is picked again.
+                        // A new pickup invalidates the earlier return choice, its stock and the
+                        // count. They stay cleared until a return location is picked again.
                         ReturnLocation = "";
                         Inventory = "";
                         ItemLimit = 0;
                         _curLocationObj = null;
+                        Count = Math.Min(Count, ItemLimit);
+                        ProductCount = Count.ToString();
                     }
                         
                 });
@@ -208,6 +210,9 @@ namespace TorlaZa.ViewModels
                             Inventory = _curLocationObj.Inventory;
                             DetailID = _curLocationObj.DetailId;
                             ItemLimit = _curLocationObj.Inventory.GetInt();
+                            // A count above the new pair's stock comes down to it.
+                            Count = Math.Min(Count, ItemLimit);
+                            ProductCount = Count.ToString();
                         }
                             
                     }
@@ -224,6 +229,9 @@ namespace TorlaZa.ViewModels
                         // The variant's own limit caps the stock, e.g. stock 8 with limit 3 allows
                         // at most 3.
                         ItemLimit = Math.Min(data.Inventory.GetInt(), data.ItemLimit);
+                        // A count above the new variant's limit comes down to it.
+                        Count = Math.Min(Count, ItemLimit);
+                        ProductCount = Count.ToString();
                     }
                 });
 
