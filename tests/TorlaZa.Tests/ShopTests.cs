@@ -163,6 +163,35 @@ namespace TorlaZa.Tests
             Assert.Contains($"起點\n臺北轉運站\n終點\n臺中轉運站\n起始時間\n{pickup}\n結束時間\n{back}", cart);
         }
 
+        // Another option, return place or pickup place brings a count above its stock down to it.
+        [Fact]
+        public void ACountComesDownToTheStockOfAnotherOptionOrPlace()
+        {
+            using var app = Member();
+            app.Tap("旅運探索");
+            app.Tap("太陽餅禮盒");
+            app.Tap("加入購物車");
+            for (int i = 0; i < 6; i++)
+                TapAfter(app, "btn_small_plus");
+            Assert.Matches(@"btn_small_minus\n\[\d+\] Button """"\n5\n", TapAfter(app, "原味/12入"));
+            app.Run("back");
+            app.Run("back");
+
+            TapAfter(app, "伴手禮");
+            app.Tap("行李箱租借");
+            app.Tap("加入購物車");
+            TapAfter(app, "領取地點");
+            app.Run("answer 臺北轉運站");
+            TapAfter(app, "歸還地點");
+            app.Run("answer 臺北轉運站");
+            for (int i = 0; i < 7; i++)
+                TapAfter(app, "btn_small_plus");
+            TapAfter(app, "歸還地點");
+            Assert.Matches(@"btn_small_minus\n\[\d+\] Button """"\n5\n", app.Run("answer 臺中轉運站"));
+            TapAfter(app, "領取地點");
+            Assert.Matches(@"btn_small_minus\n\[\d+\] Button """"\n0\n", app.Run("answer 臺中轉運站"));
+        }
+
         [Fact]
         public void CartEditsQuantityOptionAndDeliveryTimeAndDeletes()
         {
@@ -298,6 +327,29 @@ namespace TorlaZa.Tests
             Assert.Contains("取消訂單成功", app.Run("answer 確認"));
             Assert.Contains("目前沒有紀錄", app.Tap("確認"));
             Assert.Contains(sale, app.Tap("取消"));
+        }
+
+        [Fact]
+        public void PurchaseRecordsPageOnWithinTheChosenStatus()
+        {
+            using var app = Member();
+            var first = Order(app);
+            app.Open("/NavigationPage/Page_1_1_1");
+            var second = Order(app);
+            foreach (var sale in new[] { first, second })
+            {
+                app.Api.MarkPaid(sale);
+                app.Api.Ship(sale);
+            }
+            var settings = app.Backend("_set");
+            settings.GetType().GetField("pageSize").SetValue(settings, 1);
+
+            app.Open("/NavigationPage/Page_1_1_1/Page_5_1_1/Page_5_3_1");
+            app.Tap("商品");
+            var page = app.Tap("出貨中");
+            Assert.Contains(second, page);
+            Assert.DoesNotContain(first, page);
+            Assert.Contains(first, app.Tap("下一頁"));
         }
 
         [Fact]

@@ -714,8 +714,10 @@ namespace TorlaZa.ViewModels
                         this.IsPointListEmpty = false;
                         break;
                     case 1:
-                        // Every order reload goes back to the first status tab.
-                        this.ProductTabsCommand.Execute(0);
+                        // Loading page 1 (any reload, or paging back to it) goes back to the first
+                        // status tab; the other pages keep the selected one.
+                        if (this.CurrentPage == 1)
+                            this.ProductTabsCommand.Execute(0);
                         await RefreshRawOrderData(this.CurrentPage);
                         this.TickedHistoryList = new ObservableCollection<ITB_O_0502R_Data>();
                         this.PointList = new ObservableCollection<ITB_O_0117R_Data>();
