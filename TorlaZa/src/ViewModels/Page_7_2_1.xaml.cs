@@ -307,6 +307,7 @@ namespace TorlaZa.ViewModels
                     // where it was. It is set before CouponResult, whose setter refilters the
                     // list.
                     ProductPageIndex = pageIndex;
+                    ProductIsEnd = result.isEnd;
                     CouponResult = result;
                 }
                 else
