@@ -46,6 +46,7 @@ namespace TorlaZa.ViewModels
         bool _AD_WidthPageVisible = false;
         string _AD_WidthPage = "";
         static object _notifyActionSubscriber;
+        static EventHandler<FCMCloudMessage> _notification;
         public Page_1_1_1_ViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
         {
             NavigationService = navigationService;
@@ -55,7 +56,9 @@ namespace TorlaZa.ViewModels
 
             // Shows an incoming notification as a 5 s toast at the bottom, on the main thread, and
             // only if its body is non-empty. The toast's "看更多" action routes by the message type.
-            DataCentre.Instance.Device.Notification += (s, e) =>
+            // Only the newest home page shows it: each navigation home makes another view model.
+            DataCentre.Instance.Device.Notification -= _notification;
+            DataCentre.Instance.Device.Notification += _notification = (s, e) =>
             {
                 if (!string.IsNullOrEmpty(e.body))
                     Device.BeginInvokeOnMainThread(() =>
