@@ -207,22 +207,28 @@ namespace TorlaZa.ViewModels
             // 加到最愛路線
             FavoriteCommand = new DelegateCommand(async () =>
             {
-                // DataObject is an ITB_O_0309R only when TicketData was built by
-                // CheckPaymentStatusAndRefreshView. Any other type makes the command do nothing.
-                var tmpdata = TicketData.DataObject as ITB_O_0309R;
-                if (tmpdata != null)
+                try
                 {
-                    var response = await ApiCentre.Instance.Request0115(tmpdata.compId, "", tmpdata._begStnName, tmpdata._endStnName, "", "");
-                    // The server's reply is shown as a toast whatever the result code.
-                    DataCentre.Instance.ToastMessage(response);
-                    if (response.result == "0")
+                    // DataObject is an ITB_O_0309R only when TicketData was built by
+                    // CheckPaymentStatusAndRefreshView. Any other type makes the command do nothing.
+                    var tmpdata = TicketData.DataObject as ITB_O_0309R;
+                    if (tmpdata != null)
                     {
+                        var response = await ApiCentre.Instance.Request0115(tmpdata.compId, "", tmpdata._begStnName, tmpdata._endStnName, "", "");
+                        // The server's reply is shown as a toast whatever the result code.
                         DataCentre.Instance.ToastMessage(response);
+                        if (response.result == "0")
+                        {
+                            DataCentre.Instance.ToastMessage(response);
+                        }
+                        else
+                        {
+                            DataCentre.Instance.ToastMessage(response);
+                        }
                     }
-                    else
-                    {
-                        DataCentre.Instance.ToastMessage(response);
-                    }
+                }
+                catch (Exception)
+                {
                 }
             });
 
@@ -535,6 +541,7 @@ namespace TorlaZa.ViewModels
             }
             catch (Exception)
             {
+                HideLoading();
                 return false;
             }
         }
