@@ -89,7 +89,7 @@ namespace TorlaZa.Droid
             //QR Code
             ZXing.Net.Mobile.Forms.Android.Platform.Init();
             Xamarin.FormsGoogleMaps.Init(this, bundle, config);
-            // Popup must be initialised before OnBackPressed calls Popup.SendBackPressed.
+            // Popup must be initialised before the first popup is pushed.
             Rg.Plugins.Popup.Popup.Init(this, bundle);
             Acr.UserDialogs.UserDialogs.Init(this);
             CrossCurrentActivity.Current.Init(this, bundle);
@@ -323,9 +323,9 @@ namespace TorlaZa.Droid
                 }
                 else
                 {
-                    // SendBackPressed reports whether a popup is showing. In that case only the
-                    // top popup is closed.
-                    if (Popup.SendBackPressed(base.OnBackPressed))
+                    // With a popup showing only the top popup is closed, else the page stack goes
+                    // back. Popup.SendBackPressed would close the popup or go back itself as well.
+                    if (PopupNavigation.Instance.PopupStack.Any())
                     {
                         PopupNavigation.Instance.PopAsync();
                     }
