@@ -210,7 +210,8 @@ namespace TorlaZa.ViewModels
                 try
                 {
                     // DataObject is an ITB_O_0309R only when TicketData was built by
-                    // CheckPaymentStatusAndRefreshView. Any other type makes the command do nothing.
+                    // CheckPaymentStatusAndRefreshView. Any other type makes the command do
+                    // nothing.
                     var tmpdata = TicketData.DataObject as ITB_O_0309R;
                     if (tmpdata != null)
                     {

@@ -183,7 +183,7 @@ namespace TorlaZa.ViewModels
                         Inventory = "";
                         ItemLimit = 0;
                         _curLocationObj = null;
-                        Count = Math.Min(Count, ItemLimit);
+                        Count = 0;
                         ProductCount = Count.ToString();
                     }
                         
