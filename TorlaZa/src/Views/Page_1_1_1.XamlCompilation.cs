@@ -6,7 +6,9 @@ using Xamarin.Essentials;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_1_1_1.BannerIndicator.cs
     [ XamlCompilation(XamlCompilationOptions.Compile) ]
+#endif
     public partial class Page_1_1_1 : PageBase
     {
     }

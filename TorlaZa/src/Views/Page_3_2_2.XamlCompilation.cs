@@ -4,8 +4,10 @@ using Xamarin.Forms.GoogleMaps;
 using DLToolkit.Forms.Controls;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;
+#if false // namespaces this app does not have
 using TorlaZa.Forms;
 using TorlaZa.Helper;
+#endif
 using TorlaZa.Models;
 using PanCardView;
 using FFImageLoading.Forms;
@@ -14,7 +16,9 @@ using Prism.Navigation;
 
 namespace TorlaZa.Views
 {
+#if false // set once, in Page_3_2_2.xaml.cs
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Page_3_2_2 : PageBase
     {
     }
